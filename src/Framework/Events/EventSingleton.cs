@@ -1,0 +1,20 @@
+namespace com.fenvito.blackbox.Framework.Events
+{
+    public class EventSingleton<T> : IEventSingleton, IEvent where T: class, IEventSingleton, new()
+    {
+        private static T _instance;
+        public static T Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    _instance = new T();
+                    EventSystem.AddEventSingleton(_instance);
+                }
+
+                return _instance;
+            }
+        }
+    }
+}

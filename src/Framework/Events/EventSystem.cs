@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+
+namespace com.fenvito.blackbox.Framework.Events
+{
+	/// <summary>
+	/// Typed event bus keyed by the runtime event type; listeners are stored as objects and cast
+	/// back to Action&lt;T&gt; on dispatch.
+	/// </summary>
+	public static class EventSystem
+	{
+		private static readonly Dictionary<Type, HashSet<object>> Subscribtions = new Dictionary<Type, HashSet<object>>();
+		private static readonly Dictionary<Type, IEvent> SingletonEvents = new Dictionary<Type, IEvent>();
+		private static readonly List<SubscriptionData> OutdatedSubscriptions = new List<SubscriptionData>();
+
+		public static void AddEventSingleton( IEventSingleton e )
+		{
+			SingletonEvents.Add( e.GetType(), e );
+		}
+
+		public static void Dispatch<T>() where T : IEventSingleton
+		{
+			var type = typeof( T );
+			IEvent singleton;
+			if ( !SingletonEvents.TryGetValue( type, out singleton ) )
+			{
+				// Singleton events are created lazily on first dispatch and reused afterwards; an
+				// event type added earlier through AddEventSingleton is never recreated.
+				singleton = Activator.CreateInstance<T>();
+				SingletonEvents.Add( type, singleton );
+			}
+
+			Dispatch( (T)singleton );
+		}
+
+		public static void Dispatch<T>( T e ) where T : IEvent
+		{
+			// Removals are deferred until the next dispatch, so a listener that unsubscribes from
+			// inside a callback never changes the set being iterated.
+			FlushOutdatedListeners();
+			// Listeners are looked up by the runtime type, so dispatching a derived event through
+			// a base-typed variable only reaches listeners of the derived type.
+			var type = e.GetType();
+			HashSet<object> eventListeners;
+			if ( Subscribtions.TryGetValue( type, out eventListeners ) )
+			{
+				foreach ( var eventListener in eventListeners )
+				{
+					if ( eventListener == null )
+						continue;
+					var callback = (Action<T>)eventListener;
+					callback( e );
+				}
+			}
+		}
+
+		public static void Subscribe<T>( Action<T> callback ) where T : IEvent
+		{
+			var type = typeof( T );
+			HashSet<object> eventListeners;
+			if ( !Subscribtions.TryGetValue( type, out eventListeners ) )
+			{
+				eventListeners = new HashSet<object>();
+				Subscribtions[type] = eventListeners;
+			}
+
+			// Subscribing the same delegate twice is a no-op because the set ignores duplicates.
+			eventListeners.Add( callback );
+		}
+
+		public static void Unsubscribe<T>( Action<T> callback ) where T : IEvent
+		{
+			OutdatedSubscriptions.Add( new SubscriptionData( typeof( T ), callback ) );
+		}
+
+		private static void FlushOutdatedListeners()
+		{
+			foreach ( var outdatedListener in OutdatedSubscriptions )
+			{
+				HashSet<object> eventListeners;
+				if ( !Subscribtions.TryGetValue( outdatedListener.EventType, out eventListeners ) )
+					continue;
+				eventListeners.Remove( outdatedListener.Callback );
+			}
+
+			OutdatedSubscriptions.Clear();
+		}
+
+		#region Nested Types
+
+		private struct SubscriptionData
+		{
+			public Type EventType;
+			public object Callback;
+
+			public SubscriptionData( Type eventType, object callback )
+			{
+				EventType = eventType;
+				Callback = callback;
+			}
+		}
+
+		#endregion
+	}
+}

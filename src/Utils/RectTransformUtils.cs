@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace com.fenvito.blackbox.Utils
+{
+    public class RectTransformUtils
+    {
+        public RectTransformUtils()
+        {
+            
+        }
+    }
+}
