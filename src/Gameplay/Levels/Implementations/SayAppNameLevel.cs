@@ -174,7 +174,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 
 		private void MuteSound(bool mute)
 		{
-			_volumeManager.AdjustVolume(SoundStreamType.System | SoundStreamType.Music, mute ? SoundAdjustmentType.Mute : SoundAdjustmentType.UnMute);
+			_volumeManager.AdjustVolume(SoundStreamType.System | SoundStreamType.Music, mute ? SoundAdjustmentType.Mute : SoundAdjustmentType.Unmute);
 		}
 	}
 }

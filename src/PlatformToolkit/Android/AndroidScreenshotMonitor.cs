@@ -1,7 +1,7 @@
 using Battlehub.Dispatcher;
 using UnityEngine;
 
-namespace com.fenvito.blackbox
+namespace com.fenvito.blackbox.PlatformToolkit.Android
 {
     public class AndroidScreenshotMonitor : AndroidContextualObject, IScreenshotMonitor
     {

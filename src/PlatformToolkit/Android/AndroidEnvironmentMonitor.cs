@@ -4,7 +4,7 @@ using UnityEngine;
 
 using com.fenvito.blackbox.Utils;
 
-namespace com.fenvito.blackbox
+namespace com.fenvito.blackbox.PlatformToolkit.Android
 {
 	/// <summary>
 	/// Lazily builds the Java helper by passing the current Unity activity to its constructor, on

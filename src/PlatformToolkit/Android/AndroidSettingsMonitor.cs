@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace com.fenvito.blackbox
+namespace com.fenvito.blackbox.PlatformToolkit.Android
 {
     public class AndroidSettingsMonitor : AndroidContextualObject, ISettingsMonitor
     {

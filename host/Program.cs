@@ -1,0 +1,234 @@
+// The start: does the engine's part for the game's scripts. It builds a scene in code, runs the
+// player loop and reads commands from standard input, one a line (see README.md).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+namespace Host
+{
+    public static class Program
+    {
+        private static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>
+        {
+            { "diagnostics", () => Scene("Main", typeof(com.fenvito.blackbox.Main)) },
+            { "keys", () => Scene("KeysListener", typeof(KeysListener)) },
+        };
+
+        public static int Main(string[] args)
+        {
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            if (args.Length != 1 || !Scenes.ContainsKey(args[0]))
+            {
+                Console.Error.WriteLine("usage: Host <scene>; scenes: " + string.Join(", ", Scenes.Keys));
+                return 2;
+            }
+            Device.Echo = true;
+            Runtime.Start();
+            Scenes[args[0]]();
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                var words = Split(line);
+                if (words.Count == 0 || words[0].StartsWith("#"))
+                {
+                    continue;
+                }
+                if (words[0] == "quit")
+                {
+                    break;
+                }
+                try
+                {
+                    Run(words);
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("error: " + (e is TargetInvocationException ? e.InnerException : e).Message);
+                }
+            }
+            Runtime.Broadcast("OnApplicationQuit");
+            return 0;
+        }
+
+        /// <summary>A scene object with its component; the engine-typed fields get blank placeholders.</summary>
+        private static GameObject Scene(string name, params Type[] components)
+        {
+            var root = new GameObject(name);
+            root.SetActive(false);
+            foreach (var type in components)
+            {
+                root.AddComponent(type);
+            }
+            Serialization.FillPlaceholders(root);
+            foreach (var sensor in new[] { "GetOrientation", "GetGravity", "GetLinearAcceleration", "GetAcceleration", "GetRotationRate", "GetRotationVector" })
+            {
+                Device.Set("com.fenvito.systemutils.EnvironmentMonitor", sensor, new object[0], "0,0,0");
+            }
+            root.SetActive(true);
+            return root;
+        }
+
+        private static List<string> Split(string line) =>
+            Regex.Matches(line, "\"([^\"]*)\"|(\\S+)").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value).ToList();
+
+        private static void Run(List<string> words)
+        {
+            var rest = words.Skip(1).ToArray();
+            switch (words[0])
+            {
+                case "frames":
+                    Frames(int.Parse(rest[0]));
+                    break;
+                case "wait":
+                    Frames((int)Math.Ceiling(float.Parse(rest[0]) / Runtime.FrameTime - 0.001f));
+                    break;
+                case "show":
+                    foreach (var root in Runtime.Roots.Where(r => r.activeSelf))
+                    {
+                        Show(root.transform, 0);
+                    }
+                    break;
+                case "tap":
+                    UnityEngine.StandIn.Pointer.Tap(Find(rest[0]));
+                    break;
+                case "call":
+                    Call(rest[0], rest[1], rest.Skip(2).ToArray());
+                    break;
+                case "set":
+                    Set(rest[0], rest[1]);
+                    break;
+                case "device":
+                    Device.Set(rest[0], rest[1], rest.Skip(2).Take(rest.Length - 3).ToArray<object>(), rest[rest.Length - 1]);
+                    break;
+                case "fire":
+                    Console.WriteLine("fired " + Device.Fire(rest[0], rest[1], rest.Skip(2).ToArray<object>()));
+                    break;
+                case "input":
+                    Input(rest);
+                    break;
+                case "focus":
+                    Runtime.Broadcast("OnApplicationFocus", bool.Parse(rest[0]));
+                    break;
+                case "pause":
+                    Runtime.Broadcast("OnApplicationPause", bool.Parse(rest[0]));
+                    break;
+                default:
+                    throw new ArgumentException("unknown command " + words[0]);
+            }
+        }
+
+        private static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                Runtime.Frame();
+            }
+        }
+
+        private static void Show(Transform transform, int depth)
+        {
+            var indent = new string(' ', depth * 2);
+            var text = transform.GetComponents<Component>()
+                .Select(c => c.GetType().GetProperty("text", typeof(string))?.GetValue(c) as string)
+                .FirstOrDefault(t => t != null);
+            Console.WriteLine(indent + transform.name + (text == null ? string.Empty : ": " + text.Replace("\n", "\n" + indent + "    ")));
+            foreach (Transform child in transform)
+            {
+                if (child.gameObject.activeSelf)
+                {
+                    Show(child, depth + 1);
+                }
+            }
+        }
+
+        private static GameObject Find(string path)
+        {
+            var parts = path.Split(new[] { '/' }, 2);
+            var root = Runtime.Roots.FirstOrDefault(r => r.name == parts[0]) ?? throw new ArgumentException("no object " + parts[0]);
+            return (parts.Length == 1 ? root.transform : root.transform.Find(parts[1]) ?? throw new ArgumentException("no object " + path)).gameObject;
+        }
+
+        /// <summary>A component by its type name, else the object at a path.</summary>
+        private static IEnumerable<object> Targets(string name)
+        {
+            var components = UnityEngine.Object.FindObjectsOfType<Component>().Where(c => c.GetType().Name == name || c.GetType().FullName == name).ToArray();
+            if (components.Length > 0)
+            {
+                return components.Take(1);
+            }
+            var engineType = typeof(Application).Assembly.GetType("UnityEngine." + name);
+            if (engineType != null)
+            {
+                return new object[] { engineType };
+            }
+            return Find(name).GetComponents<Component>();
+        }
+
+        private static void Call(string target, string method, string[] args)
+        {
+            foreach (var component in Targets(target))
+            {
+                var info = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .FirstOrDefault(m => m.Name == method && m.GetParameters().Length == args.Length);
+                if (info != null)
+                {
+                    var parameters = info.GetParameters();
+                    var result = info.Invoke(component, args.Select((a, i) => Device.Convert(a, parameters[i].ParameterType)).ToArray());
+                    if (result != null)
+                    {
+                        Console.WriteLine(result);
+                    }
+                    return;
+                }
+            }
+            throw new ArgumentException("no method " + method + " on " + target);
+        }
+
+        private static void Set(string targetAndMember, string value)
+        {
+            int dot = targetAndMember.LastIndexOf('.');
+            var member = targetAndMember.Substring(dot + 1);
+            foreach (var target in Targets(targetAndMember.Substring(0, dot)))
+            {
+                var type = target as Type ?? target.GetType();
+                var instance = target is Type ? null : target;
+                const BindingFlags flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+                var field = type.GetField(member, flags);
+                var property = type.GetProperty(member, flags);
+                if (field != null)
+                {
+                    field.SetValue(instance, Device.Convert(value, field.FieldType));
+                    return;
+                }
+                if (property != null && property.CanWrite)
+                {
+                    property.SetValue(instance, Device.Convert(value, property.PropertyType));
+                    return;
+                }
+            }
+            throw new ArgumentException("no member " + targetAndMember);
+        }
+
+        private static void Input(string[] args)
+        {
+            var values = args.Skip(1).Select(a => float.Parse(a, CultureInfo.InvariantCulture)).ToArray();
+            switch (args[0])
+            {
+                case "acceleration":
+                    UnityEngine.Input.acceleration = new Vector3(values[0], values[1], values[2]);
+                    break;
+                case "gyro":
+                    UnityEngine.Input.gyro.attitude = new Quaternion(values[0], values[1], values[2], values[3]);
+                    break;
+                default:
+                    throw new ArgumentException("unknown input " + args[0]);
+            }
+        }
+    }
+}

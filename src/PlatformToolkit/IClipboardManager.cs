@@ -1,0 +1,7 @@
+namespace com.fenvito.blackbox.PlatformToolkit
+{
+    public interface IClipboardManager : IPlatformTool
+    {
+        string GetClippedText();
+    }
+}

@@ -1,0 +1,7 @@
+namespace com.fenvito.blackbox.PlatformToolkit
+{
+    public interface IContactsMonitor : IPlatformTool
+    {
+        bool HasContact(string name, string phoneNumber);
+    }
+}

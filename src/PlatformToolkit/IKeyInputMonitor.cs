@@ -1,0 +1,7 @@
+namespace com.fenvito.blackbox.PlatformToolkit
+{
+    public interface IKeyInputMonitor : IPlatformTool
+    {
+        bool IsKeyDown(KeyInputType key);
+    }
+}

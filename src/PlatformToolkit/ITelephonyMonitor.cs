@@ -1,0 +1,9 @@
+namespace com.fenvito.blackbox.PlatformToolkit
+{
+    public interface ITelephonyMonitor : IPlatformTool
+    {
+        bool HasCellularCapabilities();
+
+        bool IsSimCardAvailable();
+    }
+}

@@ -1,0 +1,9 @@
+namespace com.fenvito.blackbox.PlatformToolkit
+{
+    public enum KeyInputType
+    {
+        VolumeUp,
+        VolumeDown,
+        Power,
+    }
+}

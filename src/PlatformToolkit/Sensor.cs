@@ -1,0 +1,9 @@
+namespace com.fenvito.blackbox.PlatformToolkit
+{
+    public enum Sensor
+    {
+        Light,
+        Proximity,
+        MagneticField,
+    }
+}

@@ -1,0 +1,10 @@
+namespace com.fenvito.blackbox.PlatformToolkit
+{
+    public enum SoundAdjustmentType
+    {
+        Raise,
+        Lower,
+        Mute,
+        Unmute,
+    }
+}

@@ -1,0 +1,280 @@
+// Stand-in for the engine's core services: Time, coroutine yield instructions, Debug, Application,
+// Screen, SystemInfo, Handheld and the script attributes.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float realtimeSinceStartup { get; private set; }
+        public static float timeSinceLevelLoad => time;
+        public static float timeScale { get; set; } = 1f;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedTime { get; internal set; }
+        public static int frameCount { get; private set; }
+
+        internal static void Advance(float step)
+        {
+            frameCount++;
+            unscaledDeltaTime = step;
+            deltaTime = step * timeScale;
+            unscaledTime += step;
+            realtimeSinceStartup += step;
+            time += deltaTime;
+        }
+    }
+
+    public class YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour owner;
+        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal object wait;
+        internal float resumeTime;
+        internal int frame;
+        internal bool done;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            this.owner = owner;
+            stack.Push(routine);
+            Root = routine;
+        }
+
+        internal IEnumerator Root { get; }
+
+        internal void Finish()
+        {
+            done = true;
+            stack.Clear();
+        }
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) => this.seconds = seconds;
+    }
+
+    public class WaitForSecondsRealtime : YieldInstruction
+    {
+        public float waitTime { get; set; }
+        public WaitForSecondsRealtime(float time) => waitTime = time;
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public void Reset() { }
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        private readonly Func<bool> _predicate;
+        public WaitUntil(Func<bool> predicate) => _predicate = predicate;
+        public override bool keepWaiting => !_predicate();
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        private readonly Func<bool> _predicate;
+        public WaitWhile(Func<bool> predicate) => _predicate = predicate;
+        public override bool keepWaiting => _predicate();
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; internal set; } = true;
+        public float progress => isDone ? 1f : 0f;
+    }
+
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public static class Debug
+    {
+        private static void Write(LogType type, string message)
+        {
+            Console.WriteLine(type == LogType.Log ? message : "[" + type + "] " + message);
+            Application.Log(message, type);
+        }
+
+        public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null");
+        public static void Log(object message, Object context) => Log(message);
+        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
+        public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString());
+        public static void LogWarning(object message, Object context) => LogWarning(message);
+        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
+        public static void LogError(object message) => Write(LogType.Error, message?.ToString());
+        public static void LogError(object message, Object context) => LogError(message);
+        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
+        public static void LogException(Exception exception) => Write(LogType.Exception, exception.ToString());
+        public static void Assert(bool condition, string message = null)
+        {
+            if (!condition)
+            {
+                Write(LogType.Assert, message ?? "Assertion failed");
+            }
+        }
+    }
+
+    public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, Android = 11, IPhonePlayer = 8 }
+
+    public enum SystemLanguage
+    {
+        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
+        Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian,
+        Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian,
+        Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified,
+        ChineseTraditional, Unknown
+    }
+
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    public static class Application
+    {
+        private static string _dataPath;
+
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+
+        internal static void Log(string message, LogType type) => logMessageReceived?.Invoke(message, string.Empty, type);
+
+        public static RuntimePlatform platform => RuntimePlatform.Android;
+        public static bool isEditor => false;
+        public static bool isPlaying => true;
+        public static bool isMobilePlatform => true;
+
+        /// <summary>The host's data folder: GAME_DATA, else ./data.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                if (_dataPath == null)
+                {
+                    _dataPath = Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_DATA") ?? "data");
+                    Directory.CreateDirectory(_dataPath);
+                }
+                return _dataPath;
+            }
+        }
+
+        /// <summary>The phone's language; the host may set it.</summary>
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+
+        /// <summary>Device state: the host sets it.</summary>
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+
+        public static int targetFrameRate { get; set; } = -1;
+
+        public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
+
+        public static void Quit() => Runtime.Broadcast("OnApplicationQuit");
+    }
+
+    public enum SleepTimeout { NeverSleep = -1, SystemSetting = -2 }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1080;
+        public static int height { get; set; } = 1920;
+        public static float dpi { get; set; } = 420f;
+        public static int sleepTimeout { get; set; } = (int)SleepTimeout.SystemSetting;
+    }
+
+    public static class SystemInfo
+    {
+        public static bool supportsGyroscope { get; set; } = true;
+    }
+
+    public static class Handheld
+    {
+        public static void Vibrate() => Console.WriteLine("Vibrate");
+    }
+
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class SelectionBase : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class AddComponentMenu : Attribute
+    {
+        public AddComponentMenu(string menuName) { }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class CreateAssetMenu : Attribute
+    {
+        public string fileName { get; set; }
+        public string menuName { get; set; }
+        public int order { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0, m_Type1, m_Type2;
+        public RequireComponent(Type requiredComponent) => m_Type0 = requiredComponent;
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) => m_Type1 = requiredComponent2;
+        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) => m_Type2 = requiredComponent3;
+    }
+
+    public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad }
+
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute
+    {
+        public RuntimeInitializeOnLoadMethodAttribute() { }
+        public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType) { }
+    }
+
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public abstract class PropertyAttribute : Attribute { }
+
+    public sealed class RangeAttribute : PropertyAttribute
+    {
+        public readonly float min, max;
+        public RangeAttribute(float min, float max)
+        {
+            this.min = min;
+            this.max = max;
+        }
+    }
+
+    public sealed class TooltipAttribute : PropertyAttribute
+    {
+        public TooltipAttribute(string tooltip) { }
+    }
+
+    public sealed class HeaderAttribute : PropertyAttribute
+    {
+        public HeaderAttribute(string header) { }
+    }
+
+    public sealed class SpaceAttribute : PropertyAttribute
+    {
+        public SpaceAttribute() { }
+        public SpaceAttribute(float height) { }
+    }
+
+    public sealed class TextAreaAttribute : PropertyAttribute
+    {
+        public TextAreaAttribute() { }
+        public TextAreaAttribute(int minLines, int maxLines) { }
+    }
+}

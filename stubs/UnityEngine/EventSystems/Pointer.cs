@@ -1,0 +1,61 @@
+// Stand-in for the engine's input module: the host's taps and drags, sent to the pointer handlers as the EventSystem would.
+using System;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.StandIn
+{
+    public static class Pointer
+    {
+        /// <summary>Pointer down, up and click at a screen position (default: the screen's centre).</summary>
+        public static void Tap(GameObject target, Vector2? position = null)
+        {
+            var data = new PointerEventData { position = position ?? new Vector2(Screen.width / 2f, Screen.height / 2f) };
+            data.pressPosition = data.position;
+            Execute<IPointerDownHandler>(target, data, h => h.OnPointerDown(data));
+            Execute<IPointerUpHandler>(target, data, h => h.OnPointerUp(data));
+            Execute<IPointerClickHandler>(target, data, h => h.OnPointerClick(data));
+        }
+
+        /// <summary>Pointer down, begin drag, drag in equal steps from one screen position to another, pointer up, end drag.</summary>
+        public static void Drag(GameObject target, Vector2 from, Vector2 to, int steps)
+        {
+            var data = new PointerEventData { position = from, pressPosition = from };
+            Execute<IPointerDownHandler>(target, data, h => h.OnPointerDown(data));
+            Execute<IBeginDragHandler>(target, data, h => h.OnBeginDrag(data));
+            for (int i = 1; i <= Math.Max(1, steps); i++)
+            {
+                var next = Vector2.Lerp(from, to, (float)i / Math.Max(1, steps));
+                data.delta = next - data.position;
+                data.position = next;
+                Execute<IDragHandler>(target, data, h => h.OnDrag(data));
+            }
+            Execute<IPointerUpHandler>(target, data, h => h.OnPointerUp(data));
+            Execute<IEndDragHandler>(target, data, h => h.OnEndDrag(data));
+        }
+
+        /// <summary>Sends to the handlers on the target or its nearest ancestor that has one, as ExecuteEvents.ExecuteHierarchy does.</summary>
+        private static void Execute<T>(GameObject target, PointerEventData data, Action<T> send) where T : IEventSystemHandler
+        {
+            for (var t = target.transform; t != null; t = t.parent)
+            {
+                var handlers = Array.FindAll(t.GetComponents<T>(), h => !(h is Behaviour b) || b.isActiveAndEnabled);
+                if (handlers.Length > 0)
+                {
+                    foreach (var handler in handlers)
+                    {
+                        try
+                        {
+                            send(handler);
+                        }
+                        catch (Exception e)
+                        {
+                            Runtime.Errors.Add(e);
+                            Debug.LogException(e);
+                        }
+                    }
+                    return;
+                }
+            }
+        }
+    }
+}
