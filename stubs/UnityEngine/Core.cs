@@ -185,14 +185,31 @@ namespace UnityEngine
         public static void Quit() => Runtime.Broadcast("OnApplicationQuit");
     }
 
-    public enum SleepTimeout { NeverSleep = -1, SystemSetting = -2 }
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    /// <summary>Only declared as a field type by the game.</summary>
+    public class GUIStyle { }
+
+    public static class ScreenCapture
+    {
+        private static readonly byte[] BlankPng = Convert.FromBase64String(
+            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg==");
+
+        /// <summary>Writes a blank image under the data folder, as the phone writes the screen there.</summary>
+        public static void CaptureScreenshot(string filename) =>
+            File.WriteAllBytes(Path.Combine(Application.persistentDataPath, filename), BlankPng);
+    }
 
     public static class Screen
     {
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
         public static float dpi { get; set; } = 420f;
-        public static int sleepTimeout { get; set; } = (int)SleepTimeout.SystemSetting;
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
     public static class SystemInfo

@@ -7,6 +7,24 @@ namespace com.fenvito.blackbox.Framework.Core
     {
         private static T _instance;
 
+        /// <summary>
+        /// Loaded once from Resources, at the path named by T's [ResourcePath].
+        /// </summary>
+        public static T Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    _instance = Resources.Load<T>(GetFilePath());
+                    if (_instance == null)
+                        Debug.LogError("No " + typeof(T).Name + " found in Resources at " + GetFilePath());
+                }
+
+                return _instance;
+            }
+        }
+
         protected ScriptableSingleton()
         {
 

@@ -9,7 +9,6 @@ using com.fenvito.blackbox.Gameplay.Events;
 using com.fenvito.blackbox.Gameplay.Levels;
 using com.fenvito.blackbox.Gameplay.Purchases;
 using com.fenvito.blackbox.Gameplay.Shop;
-using com.fenvito.blackbox.SDKManagers;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.Analytics;

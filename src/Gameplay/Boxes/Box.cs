@@ -3,7 +3,6 @@ using com.fenvito.blackbox.Framework.Core;
 using com.fenvito.blackbox.Framework.Events;
 using com.fenvito.blackbox.Gameplay.Challenges;
 using com.fenvito.blackbox.Gameplay.Data;
-using com.fenvito.blackbox.Gameplay.Diagnostics;
 using com.fenvito.blackbox.Gameplay.Events;
 using com.fenvito.blackbox.Gameplay.Levels;
 using com.fenvito.blackbox.Gameplay.Maps;

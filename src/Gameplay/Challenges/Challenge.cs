@@ -1,5 +1,4 @@
 using System;
-using com.fenvito.blackbox.Gameplay.Diagnostics;
 using com.fenvito.blackbox.Gameplay.Hints;
 using UnityEngine;
 

@@ -14,7 +14,6 @@ using com.fenvito.blackbox.Gameplay.UI.Dialogs;
 using com.fenvito.blackbox.Utils;
 using JetBrains.Annotations;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
 
 namespace com.fenvito.blackbox.Gameplay.Maps

@@ -6,7 +6,6 @@ using com.fenvito.blackbox.Gameplay.PlayServices;
 using com.fenvito.blackbox.Gameplay.UI.Dialogs;
 using JetBrains.Annotations;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 namespace com.fenvito.blackbox.Gameplay.Maps
 {

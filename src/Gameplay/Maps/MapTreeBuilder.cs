@@ -3,7 +3,6 @@ using com.fenvito.blackbox.Framework.Core.DataStructures;
 using com.fenvito.blackbox.Gameplay.Boxes;
 using com.fenvito.blackbox.Gameplay.Levels;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 namespace com.fenvito.blackbox.Gameplay.Maps
 {

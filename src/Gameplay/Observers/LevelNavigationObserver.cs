@@ -4,7 +4,6 @@ using com.fenvito.blackbox.Gameplay.Events;
 using com.fenvito.blackbox.Gameplay.Tutorial;
 using com.fenvito.blackbox.Gameplay.UI.Dialogs;
 using com.fenvito.blackbox.Localization;
-using fenvito.gitoff.boxes2.managers.data_manager;
 
 namespace com.fenvito.blackbox.Gameplay.Observers
 {

@@ -1,7 +1,6 @@
 using com.fenvito.blackbox.Core;
 using UnityEngine.Purchasing;
 using System;
-using fenvito.gitoff.boxes2.managers.data_manager;
 using UnityEngine;
 using System.Collections.Generic;
 using com.fenvito.blackbox.Gameplay.Shop;

@@ -1,7 +1,6 @@
 using System;
 using com.fenvito.blackbox.Gameplay.UI;
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 
 namespace com.fenvito.blackbox.Gameplay.Tutorial

@@ -354,7 +354,7 @@ namespace com.fenvito.blackbox.Framework.Achievements
 {
 	using System;
 	using UnityEngine;
-	using Utils;
+	using com.fenvito.blackbox.Utils;
 
 	public abstract class Achievement : IDisposable
 	{

@@ -1,5 +1,4 @@
 using System.Collections;
-using com.fenvito.blackbox.Framework.Subscribers;
 using com.fenvito.blackbox.Gameplay.Boxes;
 using com.fenvito.blackbox.PlatformToolkit;
 using DG.Tweening;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using com.fenvito.blackbox.Framework.Subscribers;
 using UnityEngine;
 
 namespace com.fenvito.blackbox.Gameplay.Levels.Implementations

@@ -1,5 +1,4 @@
 using com.fenvito.blackbox.Gameplay.UI.Dialogs;
-using Facebook.Unity;
 using UnityEngine;
 
 namespace com.fenvito.blackbox.Gameplay.Levels.Implementations

@@ -1,4 +1,5 @@
 using com.fenvito.blackbox.Framework.Extensions;
+using com.fenvito.blackbox.Framework.Utils;
 using com.fenvito.blackbox.PlatformToolkit;
 using com.fenvito.blackbox.Utils;
 using DG.Tweening;

@@ -4,7 +4,6 @@ using BarcodeScanner;
 using BarcodeScanner.Scanner;
 using com.fenvito.blackbox.Framework.Extensions;
 using DG.Tweening;
-using Lean.Touch;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,12 +1,9 @@
 using System.Linq;
 using com.fenvito.blackbox.PlatformToolkit;
-using com.fenvito.blackbox.PlatformToolkit.iOS;
-using com.fenvito.blackbox.PlatformToolkit.iOS.SpeechInterop;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using com.fenvito.blackbox.Framework.Extensions;
-using com.fenvito.blackbox.Framework.Patterns;
 using com.fenvito.blackbox.Gameplay.UI.Dialogs;
 using com.fenvito.blackbox.Utils;
 

@@ -1,6 +1,4 @@
 using UnityEngine;
-using com.fenvito.blackbox.Gameplay.Challenges.Conditions;
-using com.fenvito.blackbox.Gameplay.Challenges.Operators;
 using com.fenvito.blackbox.Gameplay.Data;
 using com.fenvito.blackbox.PlatformToolkit;
 using com.fenvito.blackbox.Core;

@@ -12,7 +12,6 @@ using com.fenvito.blackbox.Framework.Extensions;
 using com.fenvito.blackbox.Gameplay.Events;
 using com.fenvito.blackbox.Core;
 using com.fenvito.blackbox.PlatformToolkit;
-using com.fenvito.blackbox.UI;
 using com.fenvito.blackbox.Utils;
 
 namespace com.fenvito.blackbox.Gameplay.UI.Dialogs
@@ -537,7 +536,7 @@ namespace com.fenvito.blackbox.Gameplay.UI.Dialogs
             var transitionController = GameApplication.Instance.LevelLoader.TransitionGroup.TransitionController;
             transitionController.Activate();
             transitionController.RevealMap();
-            GameApplication.Instance.Map.Show();
+            GameApplication.Instance.Map.Show(true);
         }
     }
 }

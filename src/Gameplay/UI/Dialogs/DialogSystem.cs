@@ -3,6 +3,7 @@ using com.fenvito.blackbox.Gameplay.Events;
 using com.fenvito.blackbox.Gameplay.Purchases;
 using JetBrains.Annotations;
 using UnityEngine;
+using UnityEngine.UI;
 using com.fenvito.blackbox.Core;
 using com.fenvito.blackbox.Utils;
 
@@ -22,15 +23,20 @@ namespace com.fenvito.blackbox.Gameplay.UI.Dialogs
 
 		/// <summary>
 		/// If delay is greater than 0, the dialog is created at once but shown and configured only
-		/// after the wait. The returned instance is therefore not yet initialized.
+		/// after the wait. The returned instance is therefore not yet initialized. A dimAmount above
+		/// 0 darkens what lies behind the dialog; closeOnClickOutside hides it on a tap beside it.
 		/// </summary>
-		public static GenericDialog ShowGenericDialog(GenericDialogConfiguration config, float delay = 0f, bool blockInputDuringDelay = true)
+		public static GenericDialog ShowGenericDialog(GenericDialogConfiguration config, float delay = 0f, bool blockInputDuringDelay = true, float dimAmount = 0f, bool closeOnClickOutside = false)
         {
             // Deactivating the prefab means the clone starts inactive, so its Awake and OnEnable
             // wait until Show. The prefab is then switched back on.
             Instance.GenericDialog.gameObject.SetActive(false);
             var dialog = Instantiate(Instance.GenericDialog);
             Instance.GenericDialog.gameObject.SetActive(true);
+            if (dimAmount > 0f || closeOnClickOutside)
+            {
+                AddBackdrop(dialog, dimAmount, closeOnClickOutside);
+            }
 
             if (delay > 0f)
             {
@@ -98,6 +104,28 @@ namespace com.fenvito.blackbox.Gameplay.UI.Dialogs
             // This counts every child of Container, including anything that is not a dialog.
             var t = Instance.Container.transform;
             return t.childCount;
+        }
+
+        /// <summary>
+        /// Puts a black image of alpha dimAmount behind the dialog's content, stretched over the
+        /// dialog's root (which covers the screen, as it takes the pointer for the drag). A tap on
+        /// it is a tap beside the content; it goes away once the dialog hides.
+        /// </summary>
+        private static void AddBackdrop(GenericDialog dialog, float dimAmount, bool closeOnClickOutside)
+        {
+            var backdrop = new GameObject("Backdrop", typeof(RectTransform), typeof(Image));
+            var rect = (RectTransform)backdrop.transform;
+            rect.SetParent(dialog.transform, false);
+            rect.SetAsFirstSibling();
+            rect.anchorMin = Vector2.zero;
+            rect.anchorMax = Vector2.one;
+            rect.sizeDelta = Vector2.zero;
+            backdrop.GetComponent<Image>().color = new Color(0f, 0f, 0f, dimAmount);
+            if (closeOnClickOutside)
+            {
+                backdrop.AddComponent<Button>().onClick.AddListener(dialog.Hide);
+            }
+            dialog.Hidden += () => backdrop.SetActive(false);
         }
 
         private static GenericDialog Instantiate(GenericDialog dialogPrefab)

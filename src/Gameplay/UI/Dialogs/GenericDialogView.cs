@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
+using com.fenvito.blackbox.Utils;
 
 namespace com.fenvito.blackbox.Gameplay.UI.Dialogs
 {
