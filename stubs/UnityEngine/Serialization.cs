@@ -117,7 +117,10 @@ namespace UnityEngine.StandIn
             }
         }
 
-        /// <summary>An engine object in a JSON asset: "#path" inside the same prefab, "@path" another resource.</summary>
+        /// <summary>
+        /// An engine object in a JSON asset: "#path" inside the same prefab, "@path" another resource,
+        /// or an asset written in place as {"type": "TypeName", fields...}.
+        /// </summary>
         private class ObjectReferenceConverter : JsonConverter
         {
             public override bool CanConvert(Type objectType) => typeof(Object).IsAssignableFrom(objectType);
@@ -127,6 +130,13 @@ namespace UnityEngine.StandIn
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
             {
                 var reference = JToken.Load(reader);
+                if (reference is JObject inline && inline["type"] != null)
+                {
+                    var asset = (Object)Activator.CreateInstance(FindType((string)inline["type"]), true);
+                    inline.Remove("type");
+                    Populate(asset, inline);
+                    return asset;
+                }
                 return reference.Type == JTokenType.String ? Resolve((string)reference, objectType) : null;
             }
         }
