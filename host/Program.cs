@@ -18,6 +18,7 @@ namespace Host
         {
             { "diagnostics", () => Scene("Main", typeof(com.fenvito.blackbox.Main)) },
             { "keys", () => Scene("KeysListener", typeof(KeysListener)) },
+            { "game", GameScene.Build },
         };
 
         public static int Main(string[] args)
@@ -29,7 +30,11 @@ namespace Host
                 return 2;
             }
             Device.Echo = true;
-            Runtime.Start();
+            // The phone at rest: its sensors read zero vectors until the run says otherwise.
+            foreach (var sensor in new[] { "GetOrientation", "GetGravity", "GetLinearAcceleration", "GetAcceleration", "GetRotationRate", "GetRotationVector" })
+            {
+                Device.Set("com.fenvito.systemutils.EnvironmentMonitor", sensor, new object[0], "0,0,0");
+            }
             Scenes[args[0]]();
             string line;
             while ((line = Console.ReadLine()) != null)
@@ -53,6 +58,8 @@ namespace Host
                 }
             }
             Runtime.Broadcast("OnApplicationQuit");
+            // As the engine does at shutdown, every object is destroyed (OnDisable, OnDestroy).
+            Runtime.Clear();
             return 0;
         }
 
@@ -66,10 +73,6 @@ namespace Host
                 root.AddComponent(type);
             }
             Serialization.FillPlaceholders(root);
-            foreach (var sensor in new[] { "GetOrientation", "GetGravity", "GetLinearAcceleration", "GetAcceleration", "GetRotationRate", "GetRotationVector" })
-            {
-                Device.Set("com.fenvito.systemutils.EnvironmentMonitor", sensor, new object[0], "0,0,0");
-            }
             root.SetActive(true);
             return root;
         }
@@ -131,12 +134,15 @@ namespace Host
             }
         }
 
+        /// <summary>Prints the active objects that hold a text, or hold one below them, with their texts.</summary>
         private static void Show(Transform transform, int depth)
         {
+            if (!transform.GetComponentsInChildren<Component>().Any(c => Text(c) != null))
+            {
+                return;
+            }
             var indent = new string(' ', depth * 2);
-            var text = transform.GetComponents<Component>()
-                .Select(c => c.GetType().GetProperty("text", typeof(string))?.GetValue(c) as string)
-                .FirstOrDefault(t => t != null);
+            var text = transform.GetComponents<Component>().Select(Text).FirstOrDefault(t => t != null);
             Console.WriteLine(indent + transform.name + (text == null ? string.Empty : ": " + text.Replace("\n", "\n" + indent + "    ")));
             foreach (Transform child in transform)
             {
@@ -146,6 +152,8 @@ namespace Host
                 }
             }
         }
+
+        private static string Text(Component component) => component.GetType().GetProperty("text", typeof(string))?.GetValue(component) as string;
 
         private static GameObject Find(string path)
         {

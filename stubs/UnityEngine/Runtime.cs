@@ -437,7 +437,6 @@ namespace UnityEngine.StandIn
         /// <summary>Runs one frame of the player loop.</summary>
         public static void Frame()
         {
-            Start();
             Time.Advance(FrameTime);
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time + 0.0001f)
             {

@@ -216,7 +216,8 @@ namespace UnityEngine.StandIn
             {
                 return LoadPrefab(json);
             }
-            var assetType = type == typeof(Object) || type.IsAbstract ? FindType((string)json["type"]) : type;
+            var assetType = json["type"] != null ? FindType((string)json["type"]) : type;
+            json.Remove("type");
             var asset = (Object)Activator.CreateInstance(assetType, true);
             asset.name = System.IO.Path.GetFileName(path);
             Populate(asset, json);

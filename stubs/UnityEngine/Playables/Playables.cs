@@ -28,11 +28,15 @@ namespace UnityEngine
                 var value = resolver.GetReferenceValue(exposedName, out bool valid);
                 if (valid)
                 {
-                    return value as T;
+                    return Of(value);
                 }
             }
-            return defaultValue as T;
+            return Of(defaultValue);
         }
+
+        /// <summary>The object itself, or its T component when it names a game object's Transform (a path in a prefab).</summary>
+        private static T Of(Object value) =>
+            value as T ?? (typeof(Component).IsAssignableFrom(typeof(T)) ? (value as Component)?.GetComponent(typeof(T)) as T : null);
     }
 }
 

@@ -89,7 +89,8 @@ namespace UnityEngine.Purchasing
         {
             var store = new Store(listener, builder.products);
             Console.WriteLine("billing: initialised with " + builder.products.byId.Count + " products");
-            listener.OnInitialized(store, store);
+            // The store answers on the main loop's next frame, as a store's answer comes later.
+            Battlehub.Dispatcher.Dispatcher.Invoke(() => listener.OnInitialized(store, store));
         }
 
         private sealed class Store : IStoreController, IExtensionProvider

@@ -13,11 +13,12 @@ namespace UnityEngine.UI
         [SerializeField] private Material _material;
         [SerializeField] private bool _raycastTarget = true;
         [NonSerialized] private Coroutine _fade;
-        private static Material _defaultMaterial;
+        /// <summary>The default UI material, under the engine's own name (the game swaps it by reflection).</summary>
+        private static Material s_DefaultUI;
 
         public virtual Color color { get => _color; set => _color = value; }
         public virtual Material material { get => _material != null ? _material : DefaultMaterial; set => _material = value; }
-        private static Material DefaultMaterial => _defaultMaterial ??= new Material(Shader.Find("UI/Default"));
+        private static Material DefaultMaterial => s_DefaultUI ??= new Material(Shader.Find("UI/Default"));
         public virtual bool raycastTarget { get => _raycastTarget; set => _raycastTarget = value; }
         public virtual Texture mainTexture => null;
         public RectTransform rectTransform => transform as RectTransform;

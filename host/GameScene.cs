@@ -1,0 +1,144 @@
+// The game's scene, built in code as the game's scene wires it: the application with its map,
+// level loader, screens, dialog system, input block and tutorial. Engine objects that nothing sets
+// get blank placeholders.
+using System;
+using System.Linq;
+using System.Reflection;
+using com.fenvito.blackbox.Framework.Cameras;
+using com.fenvito.blackbox.Gameplay;
+using com.fenvito.blackbox.Gameplay.Credits;
+using com.fenvito.blackbox.Gameplay.Hints;
+using com.fenvito.blackbox.Gameplay.Leaderboard;
+using com.fenvito.blackbox.Gameplay.Maps;
+using com.fenvito.blackbox.Gameplay.Shop;
+using com.fenvito.blackbox.Gameplay.Tutorial;
+using com.fenvito.blackbox.Gameplay.UI.Dialogs;
+using com.fenvito.blackbox.Localization;
+using com.fenvito.blackbox.Utils;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+    internal static class GameScene
+    {
+        private static readonly Vector2 ScreenSize = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
+
+        public static void Build()
+        {
+            var camera = Add(null, "Main Camera", typeof(Camera), typeof(Follower));
+            camera.tag = "MainCamera";
+            camera.GetComponent<Camera>().orthographic = true;
+
+            var app = Add(null, "GameApplication", typeof(GameApplication), typeof(LocalizationManager));
+            Set(app.GetComponent<LocalizationManager>(), "_useSystemLanguage", true);
+            var application = app.GetComponent<GameApplication>();
+            Add(null, "InputBlock", typeof(InputBlock));
+            Add(null, "GoogleAnalyticsV4", typeof(GoogleAnalyticsV4));
+
+            var mapCanvas = Canvas("MapCanvas");
+            var map = Add(mapCanvas, "Map", typeof(RectTransform), typeof(Map), typeof(MapTouchResponse), typeof(MapScrollView), typeof(MapControlsBehaviour));
+            Stretch(map);
+            var content = Object.Instantiate(Resources.Load<GameObject>("Map/MapContent"), map.transform);
+            content.name = "MapContent";
+            application.Map = map.GetComponent<Map>();
+            application.Map.Tree = content.GetComponent<MapTree>();
+            var scroll = map.GetComponent<MapScrollView>();
+            scroll.Camera = camera.GetComponent<Camera>();
+            scroll.SoftBounds = Add(map, "SoftBounds", typeof(RectTransform)).GetComponent<RectTransform>();
+            scroll.HardBounds = Add(map, "HardBounds", typeof(RectTransform)).GetComponent<RectTransform>();
+            scroll.SoftBounds.sizeDelta = ScreenSize;
+            scroll.HardBounds.sizeDelta = ScreenSize * 2f;
+
+            var levelCanvas = Canvas("LevelCanvas");
+            var loader = Add(app, "LevelLoader", typeof(LevelLoader)).GetComponent<LevelLoader>();
+            application.LevelLoader = loader;
+            loader.LevelCanvas = levelCanvas.GetComponent<Canvas>();
+            loader.MapCaptureCamera = Add(null, "MapCaptureCamera", typeof(Camera), typeof(CaptureCamera)).GetComponent<CaptureCamera>();
+            loader.LevelCaptureCamera = Add(null, "LevelCaptureCamera", typeof(Camera), typeof(CaptureCamera)).GetComponent<CaptureCamera>();
+            loader.MapSnapshotHolder = Add(levelCanvas, "MapSnapshotHolder", typeof(RawImage)).GetComponent<RawImage>();
+            var group = Add(levelCanvas, "LevelTransitionGroup", typeof(RectTransform), typeof(LevelTransitionGroup)).GetComponent<LevelTransitionGroup>();
+            loader.TransitionGroup = group;
+            group.TransitionController = Add(group.gameObject, "TransitionController", typeof(RectTransform), typeof(Canvas), typeof(CanvasGroup), typeof(TransitionController)).GetComponent<TransitionController>();
+            group.TouchEventsProvider = Add(group.gameObject, "TouchEventsProvider", typeof(RectTransform), typeof(Image), typeof(TouchEventsProvider)).GetComponent<TouchEventsProvider>();
+            Set(group.TouchEventsProvider, "_coordinateSpace", levelCanvas.GetComponent<RectTransform>());
+            group.TransitionController.TouchEventsProvider = group.TouchEventsProvider;
+
+            var dialogCanvas = Canvas("DialogCanvas");
+            var dialogs = dialogCanvas.AddComponent<DialogSystem>();
+            dialogs.Container = dialogCanvas.GetComponent<Canvas>();
+            dialogs.GenericDialog = Resources.Load<GenericDialog>("Dialogs/Generic");
+            dialogs.GoldHintDialog = Resources.Load<GenericDialog>("Dialogs/GoldHint");
+            dialogs.PurchasePackDialog = Resources.Load<GenericDialog>("Dialogs/PurchasePack");
+
+            var tutorial = Add(null, "FueTutorialController", typeof(FueTutorialController)).GetComponent<FueTutorialController>();
+            tutorial.ShadowRoot = Stretch(Add(dialogCanvas, "TutorialShadowRoot", typeof(RectTransform)));
+            tutorial.FirstMapBox = content.GetComponentsInChildren<MapBox>(true).FirstOrDefault(b => b.AssignedChallengeId == 100);
+
+            var screens = Canvas("ScreensCanvas");
+            application.HintScreen = Screen<HintScreen>(screens, "HintScreen");
+            application.ShopScreen = Screen<ShopScreen>(screens, "ShopScreen");
+            application.CreditsScreen = Screen<CreditsScreen>(screens, "CreditsScreen");
+            application.LeaderboardScreen = Screen<LeaderboardScreen>(screens, "LeaderboardScreen");
+
+            foreach (var root in Runtime.Roots.ToArray())
+            {
+                Serialization.FillPlaceholders(root);
+            }
+            foreach (var root in Runtime.Roots.Where(r => r.name != "ScreensCanvas").ToArray())
+            {
+                root.SetActive(true);
+            }
+            // The game's [RuntimeInitializeOnLoadMethod] methods run once its scene has loaded; the
+            // two test screens are builds of their own and run none.
+            Runtime.Start();
+        }
+
+        /// <summary>A screen of a later issue: in the scene, not yet woken.</summary>
+        private static T Screen<T>(GameObject canvas, string name) where T : Component
+        {
+            var screen = Add(canvas, name, typeof(RectTransform), typeof(CanvasGroup), typeof(T));
+            return screen.GetComponent<T>();
+        }
+
+        private static GameObject Canvas(string name)
+        {
+            var canvas = Add(null, name, typeof(RectTransform), typeof(Canvas));
+            canvas.GetComponent<RectTransform>().sizeDelta = ScreenSize;
+            return canvas;
+        }
+
+        private static RectTransform Stretch(GameObject gameObject)
+        {
+            var rect = gameObject.GetComponent<RectTransform>();
+            rect.anchorMin = Vector2.zero;
+            rect.anchorMax = Vector2.one;
+            rect.sizeDelta = Vector2.zero;
+            return rect;
+        }
+
+        /// <summary>An object with its components; roots stay inactive until the whole scene is wired.</summary>
+        private static GameObject Add(GameObject parent, string name, params Type[] components)
+        {
+            var gameObject = new GameObject(name);
+            if (parent == null)
+            {
+                gameObject.SetActive(false);
+            }
+            else
+            {
+                gameObject.transform.SetParent(parent.transform, false);
+            }
+            foreach (var type in components)
+            {
+                gameObject.AddComponent(type);
+            }
+            return gameObject;
+        }
+
+        private static void Set(object target, string field, object value) =>
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+}
