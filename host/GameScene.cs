@@ -31,6 +31,8 @@ namespace Host
             var camera = Add(null, "Main Camera", typeof(Camera), typeof(Follower));
             camera.tag = "MainCamera";
             camera.GetComponent<Camera>().orthographic = true;
+            // One world unit a screen pixel, so the canvases' units are pixels too.
+            camera.GetComponent<Camera>().orthographicSize = ScreenSize.y / 2f;
 
             var app = Add(null, "GameApplication", typeof(GameApplication), typeof(LocalizationManager));
             Set(app.GetComponent<LocalizationManager>(), "_useSystemLanguage", true);
@@ -74,7 +76,8 @@ namespace Host
             dialogs.PurchasePackDialog = Resources.Load<GenericDialog>("Dialogs/PurchasePack");
 
             var tutorial = Add(null, "FueTutorialController", typeof(FueTutorialController)).GetComponent<FueTutorialController>();
-            tutorial.ShadowRoot = Stretch(Add(dialogCanvas, "TutorialShadowRoot", typeof(RectTransform)));
+            // The dialog canvas holds dialogs only: DialogSystem counts its children as open dialogs.
+            tutorial.ShadowRoot = Stretch(Add(Canvas("TutorialCanvas"), "TutorialShadowRoot", typeof(RectTransform)));
             tutorial.FirstMapBox = content.GetComponentsInChildren<MapBox>(true).FirstOrDefault(b => b.AssignedChallengeId == 100);
 
             var screens = Canvas("ScreensCanvas");

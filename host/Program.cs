@@ -100,6 +100,9 @@ namespace Host
                 case "tap":
                     UnityEngine.StandIn.Pointer.Tap(Find(rest[0]));
                     break;
+                case "drag":
+                    UnityEngine.StandIn.Pointer.Drag(Find(rest[0]), Centre, Centre + new Vector2(float.Parse(rest[1]), float.Parse(rest[2])), 10);
+                    break;
                 case "call":
                     Call(rest[0], rest[1], rest.Skip(2).ToArray());
                     break;
@@ -125,6 +128,8 @@ namespace Host
                     throw new ArgumentException("unknown command " + words[0]);
             }
         }
+
+        private static Vector2 Centre => new Vector2(Screen.width / 2f, Screen.height / 2f);
 
         private static void Frames(int count)
         {

@@ -4,12 +4,29 @@ using System.IO;
 
 namespace Tests
 {
-    /// <summary>Runs the host on a scene with commands on its standard input, in a fresh data folder.</summary>
+    /// <summary>Runs the host on a scene with commands on its standard input.</summary>
     public static class HostRun
     {
+        /// <summary>A run in a fresh data folder, removed afterwards.</summary>
         public static string Run(string scene, params string[] commands)
         {
-            var data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            var data = NewDataFolder();
+            try
+            {
+                return RunIn(data, scene, commands);
+            }
+            finally
+            {
+                Directory.Delete(data, true);
+            }
+        }
+
+        public static string NewDataFolder() =>
+            Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"))).FullName;
+
+        /// <summary>A run on the data folder given, as a later launch of the same phone.</summary>
+        public static string RunIn(string data, string scene, params string[] commands)
+        {
             var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + " " + scene)
             {
                 RedirectStandardInput = true,
@@ -25,10 +42,6 @@ namespace Tests
                 process.StandardInput.Close();
                 var output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
-                if (Directory.Exists(data))
-                {
-                    Directory.Delete(data, true);
-                }
                 return output + error.Result;
             }
         }

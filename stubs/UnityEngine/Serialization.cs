@@ -341,6 +341,10 @@ namespace UnityEngine.StandIn
                     {
                         child = new GameObject(field.Name) { isAsset = owner.isAsset };
                         child.transform.SetParent(owner.transform, false);
+                        if (owner.transform is RectTransform)
+                        {
+                            child.AddComponent<RectTransform>();
+                        }
                     }
                     blank = type == typeof(GameObject) ? child : (object)(child.GetComponent(type) ?? child.AddComponent(type));
                 }

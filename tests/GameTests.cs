@@ -1,0 +1,127 @@
+using System;
+using System.IO;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Tests
+{
+    public class GameTests
+    {
+        private const string Boxes = "MapCanvas/Map/MapContent/Boxes/";
+        private const string Blockers = "MapCanvas/Map/MapContent/Blockers/";
+        private const string Dialog = "DialogCanvas/GenericDialog(Clone)/Content/";
+
+        private static JObject Save(string data) => JObject.Parse(File.ReadAllText(Path.Combine(data, "Data")));
+
+        private static string SavedGame(object save)
+        {
+            var data = HostRun.NewDataFolder();
+            File.WriteAllText(Path.Combine(data, "Data"), JObject.FromObject(save).ToString());
+            return data;
+        }
+
+        [Fact]
+        public void AFirstRunGoesThroughTheTutorialToTheFirstMapBox()
+        {
+            var data = HostRun.NewDataFolder();
+            var output = HostRun.RunIn(data, "game",
+                "frames 5",
+                "input acceleration 2.5 1.5 -1",
+                "frames 1",
+                "input acceleration 0 0 -1",
+                "wait 7",
+                "call TutorialLevel ContinueTutorial",
+                "wait 2",
+                "show",
+                "call GenericDialog Hide",
+                "wait 1",
+                "call GenericDialog Hide",
+                "wait 2",
+                "show",
+                "call GenericDialog Hide",
+                "wait 2",
+                "tap TutorialCanvas/TutorialShadowRoot/TutorialShadow/BlockingOverlay/Target",
+                "wait 1");
+
+            Assert.Contains("analytics: ChallengeCompleted {Id=0", output);
+            Assert.True((bool)Save(data)["InitialTutorialComplete"]);
+            Assert.Contains("Message: Welcome home!", output);
+            Assert.Contains("Message: This is the map.", output);
+            Assert.Contains("ScreenBrightness", output);
+            Assert.DoesNotContain("error:", output);
+        }
+
+        [Fact]
+        public void ALevelOpensFromItsMapBoxAndATapTapOrADragGoesBack()
+        {
+            var data = SavedGame(new { InitialTutorialComplete = true });
+            var transition = "LevelCanvas/PutInBuffer(Clone)/Transition/LevelTransitionGroup/TouchEventsProvider";
+            var output = HostRun.RunIn(data, "game",
+                "frames 3",
+                "tap " + Boxes + "Box_1900",
+                "wait 1",
+                "device com.fenvito.systemutils.ClipboardManager GetClippedText Orbita",
+                "wait 2",
+                "tap " + transition,
+                "frames 3",
+                "tap " + transition,
+                "wait 2",
+                "tap LevelCanvas/PutInBuffer(Clone)",
+                "call " + Boxes + "Box_1900 GetBool Finished",
+                "tap " + Boxes + "Box_1900",
+                "wait 1",
+                "drag " + transition + " 0 -600",
+                "wait 2",
+                "tap LevelCanvas/PutInBuffer(Clone)");
+
+            Assert.Contains("analytics: LevelOpened {Id=19", output);
+            Assert.Contains("analytics: ChallengeCompleted {Id=1900", output);
+            Assert.Contains("True", output);
+            Assert.Equal(2, output.Split("error: no object LevelCanvas/PutInBuffer(Clone)").Length - 1);
+        }
+
+        [Fact]
+        public void APauseSavesAndSchedulesTheRemindersAndTheNextRunWelcomesBack()
+        {
+            var data = SavedGame(new { InitialTutorialComplete = true });
+            var output = HostRun.RunIn(data, "game", "frames 3", "pause true", "frames 1", "pause false");
+
+            Assert.Contains("notification: in 1.00:00:00", output);
+            Assert.Contains("notification: in 2.00:00:00", output);
+            Assert.Contains("notifications: cancelled 2", output);
+            Assert.True((bool)Save(data)["LastGameLaunch"]["_isCaptured"]);
+            Assert.Contains("Message: Welcome back!", HostRun.RunIn(data, "game", "wait 2", "show"));
+
+            var twoDaysAgo = DateTime.Now.AddDays(-2).ToBinary().ToString();
+            data = SavedGame(new { InitialTutorialComplete = true, LastGameLaunch = new { _lastLaunchTime = twoDaysAgo, _isCaptured = true } });
+            var gift = HostRun.RunIn(data,
+                "game", "wait 2", "show", "tap " + Dialog + "GeneralButton", "frames 1");
+            Assert.Contains("Message: Long time no see!", gift);
+            Assert.DoesNotContain("Welcome back!", gift);
+            Assert.Equal(6, (int)Save(data)["Credits"]["_count"]);
+        }
+
+        [Fact]
+        public void ABlockerUnlocksWhenItsPermissionIsGranted()
+        {
+            var data = SavedGame(new { InitialTutorialComplete = true });
+            var output = HostRun.RunIn(data, "game",
+                "frames 3",
+                "tap " + Blockers + "Blocker_ContactsPermission",
+                "wait 2",
+                "show",
+                "tap " + Dialog + "GeneralButton",
+                "wait 1",
+                "call " + Blockers + "Blocker_ContactsPermission get_Status",
+                "fire com.fenvito.systemutils.PermissionRequestListener onPermissionGranted android.permission.READ_CONTACTS",
+                "wait 3",
+                "call " + Blockers + "Blocker_ContactsPermission get_Status",
+                "call " + Boxes + "Box_200 get_Status");
+
+            Assert.Contains("following permissions: ReadContacts", output);
+            Assert.Contains("java: com.fenvito.systemutils.PermissionsManager.requestPermissions(android.permission.READ_CONTACTS)", output);
+            Assert.Contains("Locked\n", output);
+            Assert.EndsWith("Unlocked\nUnlocked\n", output);
+        }
+    }
+}
