@@ -22,7 +22,7 @@ using Object = UnityEngine.Object;
 
 namespace Host
 {
-    internal static class GameScene
+    internal static partial class GameScene
     {
         private static readonly Vector2 ScreenSize = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
 
@@ -90,7 +90,7 @@ namespace Host
             {
                 Serialization.FillPlaceholders(root);
             }
-            foreach (var root in Runtime.Roots.Where(r => r.name != "ScreensCanvas").ToArray())
+            foreach (var root in Runtime.Roots.ToArray())
             {
                 root.SetActive(true);
             }
@@ -99,10 +99,11 @@ namespace Host
             Runtime.Start();
         }
 
-        /// <summary>A screen of a later issue: in the scene, not yet woken.</summary>
+        /// <summary>A screen not joined yet: in the scene, never woken.</summary>
         private static T Screen<T>(GameObject canvas, string name) where T : Component
         {
             var screen = Add(canvas, name, typeof(RectTransform), typeof(CanvasGroup), typeof(T));
+            screen.SetActive(false);
             return screen.GetComponent<T>();
         }
 

@@ -103,6 +103,9 @@ namespace Host
                 case "drag":
                     UnityEngine.StandIn.Pointer.Drag(Find(rest[0]), Centre, Centre + new Vector2(float.Parse(rest[1]), float.Parse(rest[2])), 10);
                     break;
+                case "contact":
+                    Contact(rest[0] == "enter", Find(rest[1]), Find(rest[2]));
+                    break;
                 case "call":
                     Call(rest[0], rest[1], rest.Skip(2).ToArray());
                     break;
@@ -126,6 +129,21 @@ namespace Host
                     break;
                 default:
                     throw new ArgumentException("unknown command " + words[0]);
+            }
+        }
+
+        /// <summary>A contact between two objects, 2D when one has a 2D collider, a trigger when that collider is one.</summary>
+        private static void Contact(bool enter, GameObject a, GameObject b)
+        {
+            var collider2D = a.GetComponent<Collider2D>() ?? b.GetComponent<Collider2D>();
+            var collider = a.GetComponent<Collider>() ?? b.GetComponent<Collider>();
+            if (collider2D != null)
+            {
+                (enter ? (Action<GameObject, GameObject, bool>)Contacts.Enter2D : Contacts.Exit2D)(a, b, collider2D.isTrigger);
+            }
+            else
+            {
+                (enter ? (Action<GameObject, GameObject, bool>)Contacts.Enter : Contacts.Exit)(a, b, collider != null && collider.isTrigger);
             }
         }
 
@@ -175,7 +193,8 @@ namespace Host
             {
                 return components.Take(1);
             }
-            var engineType = typeof(Application).Assembly.GetType("UnityEngine." + name);
+            var engineType = typeof(Application).Assembly.GetType("UnityEngine." + name)
+                ?? typeof(Application).Assembly.GetTypes().FirstOrDefault(t => t.FullName == name || t.Name == name && t.IsAbstract && t.IsSealed);
             if (engineType != null)
             {
                 return new object[] { engineType };
