@@ -81,11 +81,14 @@ namespace Host
             tutorial.FirstMapBox = content.GetComponentsInChildren<MapBox>(true).FirstOrDefault(b => b.AssignedChallengeId == 100);
 
             var screens = Canvas("ScreensCanvas");
-            application.HintScreen = Screen<HintScreen>(screens, "HintScreen");
-            application.ShopScreen = Screen<ShopScreen>(screens, "ShopScreen");
-            application.CreditsScreen = Screen<CreditsScreen>(screens, "CreditsScreen");
-            application.LeaderboardScreen = Screen<LeaderboardScreen>(screens, "LeaderboardScreen");
+            application.HintScreen = HintScreen(screens);
+            application.ShopScreen = ShopScreen(screens);
+            application.CreditsScreen = CreditsScreen(screens);
+            application.LeaderboardScreen = LeaderboardScreen(screens);
 
+            levelCanvas.AddComponent<CanvasScaleReplicator>().ReferenceCanvas = mapCanvas.GetComponent<Canvas>(); // levels size their layout by the reference canvas
+            ShopButton(mapCanvas, map);
+            MapScreenshot(mapCanvas, camera, scroll);
             foreach (var root in Runtime.Roots.ToArray())
             {
                 Serialization.FillPlaceholders(root);
@@ -99,12 +102,20 @@ namespace Host
             Runtime.Start();
         }
 
-        /// <summary>A screen not joined yet: in the scene, never woken.</summary>
-        private static T Screen<T>(GameObject canvas, string name) where T : Component
+        /// <summary>A pull-to-close label: "pull" until the pull reaches the soft threshold, then "release".</summary>
+        private static PullTextControl PullText(GameObject screen, string name, ScrollRect scrollRect, PullTextType type)
         {
-            var screen = Add(canvas, name, typeof(RectTransform), typeof(CanvasGroup), typeof(T));
-            screen.SetActive(false);
-            return screen.GetComponent<T>();
+            var label = Add(screen, name, typeof(RectTransform), typeof(Text), typeof(PullTextControl)).GetComponent<PullTextControl>();
+            label.ScrollRect = scrollRect;
+            label.Type = type;
+            label.Offset = 50f;
+            label.PullText = label.GetComponent<Text>();
+            label.PullTextStrings = new[]
+            {
+                new PullTextString { ProgressValue = 0f, LocalizationTerm = "PullText.PullToClose" },
+                new PullTextString { ProgressValue = 1f, LocalizationTerm = "PullText.ReleaseToClose" },
+            };
+            return label;
         }
 
         private static GameObject Canvas(string name)

@@ -35,6 +35,12 @@ namespace Host
             {
                 Device.Set("com.fenvito.systemutils.EnvironmentMonitor", sensor, new object[0], "0,0,0");
             }
+            // The phone's language when the game starts (LocalizationManager reads it as the scene is built).
+            var language = Environment.GetEnvironmentVariable("GAME_LANGUAGE");
+            if (!string.IsNullOrEmpty(language))
+            {
+                Application.systemLanguage = Enum.Parse<SystemLanguage>(language);
+            }
             Scenes[args[0]]();
             string line;
             while ((line = Console.ReadLine()) != null)
@@ -194,7 +200,7 @@ namespace Host
                 return components.Take(1);
             }
             var engineType = typeof(Application).Assembly.GetType("UnityEngine." + name)
-                ?? typeof(Application).Assembly.GetTypes().FirstOrDefault(t => t.FullName == name || t.Name == name && t.IsAbstract && t.IsSealed);
+                ?? typeof(Application).Assembly.GetTypes().FirstOrDefault(t => t.FullName == name || t.Name == name);
             if (engineType != null)
             {
                 return new object[] { engineType };

@@ -25,7 +25,10 @@ namespace Tests
             Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"))).FullName;
 
         /// <summary>A run on the data folder given, as a later launch of the same phone.</summary>
-        public static string RunIn(string data, string scene, params string[] commands)
+        public static string RunIn(string data, string scene, params string[] commands) => RunIn(data, scene, commands, null);
+
+        /// <summary>The same on a phone whose system language is that one (GAME_LANGUAGE; null: the host's default).</summary>
+        public static string RunIn(string data, string scene, string[] commands, string language)
         {
             var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + " " + scene)
             {
@@ -35,6 +38,7 @@ namespace Tests
                 WorkingDirectory = AppContext.BaseDirectory,
             };
             start.Environment["GAME_DATA"] = data;
+            start.Environment["GAME_LANGUAGE"] = language;
             using (var process = Process.Start(start))
             {
                 var error = process.StandardError.ReadToEndAsync();

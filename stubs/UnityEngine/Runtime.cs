@@ -326,6 +326,11 @@ namespace UnityEngine.StandIn
                 }
                 if (!moved)
                 {
+                    // Its last step may have stopped it (its object deactivated): the stack is empty then.
+                    if (coroutine.done)
+                    {
+                        return;
+                    }
                     coroutine.stack.Pop();
                     if (coroutine.stack.Count == 0)
                     {

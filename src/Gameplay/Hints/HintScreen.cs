@@ -132,9 +132,9 @@ namespace com.fenvito.blackbox.Gameplay.Hints
             {
                 _scrollSnapRect.Init();
                 
-                _shareButton.GetComponentInChildren<Text>().text = LocalizationManager.Instance.GetString("HintScreen.ShareButton");
-                _revealButton.GetComponentInChildren<Text>().text = LocalizationManager.Instance.GetString("HintScreen.ActivateButton");
-                _learnMoreButton.GetComponentInChildren<Text>().text = LocalizationManager.Instance.GetString("HintScreen.LearnMoreButton");
+                _shareButton.GetComponentInChildren<Text>(true).text = LocalizationManager.Instance.GetString("HintScreen.ShareButton");
+                _revealButton.GetComponentInChildren<Text>(true).text = LocalizationManager.Instance.GetString("HintScreen.ActivateButton");
+                _learnMoreButton.GetComponentInChildren<Text>(true).text = LocalizationManager.Instance.GetString("HintScreen.LearnMoreButton");
             });
             
             _revealButton.onClick.AddListener(OnRevealBtnClick);

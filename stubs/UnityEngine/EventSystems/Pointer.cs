@@ -16,7 +16,7 @@ namespace UnityEngine.StandIn
             Execute<IPointerClickHandler>(target, data, h => h.OnPointerClick(data));
         }
 
-        /// <summary>Pointer down, begin drag, drag in equal steps from one screen position to another, pointer up, end drag.</summary>
+        /// <summary>Pointer down, begin drag, drag in equal steps (one a frame) from one screen position to another, pointer up, end drag.</summary>
         public static void Drag(GameObject target, Vector2 from, Vector2 to, int steps)
         {
             var data = new PointerEventData { position = from, pressPosition = from };
@@ -28,6 +28,8 @@ namespace UnityEngine.StandIn
                 data.delta = next - data.position;
                 data.position = next;
                 Execute<IDragHandler>(target, data, h => h.OnDrag(data));
+                // A finger moves one step a frame, so handlers that read the drag each frame see it.
+                Runtime.Frame();
             }
             Execute<IPointerUpHandler>(target, data, h => h.OnPointerUp(data));
             Execute<IEndDragHandler>(target, data, h => h.OnEndDrag(data));

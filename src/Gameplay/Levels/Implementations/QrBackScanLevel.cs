@@ -154,9 +154,8 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
                     }
                     else
                     {
-                        // The delay is added to the current value, which is -1 after Update starts
-                        // a scan, so at time 100 it becomes 102 rather than 103.
-                        _restartTime += Time.realtimeSinceStartup + 3f;
+                        // The next scan starts once the new code has faded in.
+                        _restartTime = Time.realtimeSinceStartup + 3f;
                         QrLevelPart newPart = GetNextLevelPart();
                         QrLevelProgressKeeper.SetLevelPartInProgress((int) newPart.PartType);
 
@@ -170,8 +169,8 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
                 }
                 else
                 {
-                    // Same arithmetic for a wrong code: at time 100 the next scan starts at 100.
-                    _restartTime += Time.realtimeSinceStartup + 1f;
+                    // A wrong code is scanned again a second later.
+                    _restartTime = Time.realtimeSinceStartup + 1f;
                 }
 
                 // The device vibrates on every scan, right or wrong.

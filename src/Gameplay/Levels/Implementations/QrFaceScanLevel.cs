@@ -122,9 +122,8 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
                 }
                 else
                 {
-                    // The delay adds to _restartTime, which is -1 while scanning, so the retry
-                    // starts 1 s from now minus one.
-                    _restartTime += Time.realtimeSinceStartup + 1f;
+                    // A wrong code is scanned again a second later.
+                    _restartTime = Time.realtimeSinceStartup + 1f;
                 }
 
                 Handheld.Vibrate();

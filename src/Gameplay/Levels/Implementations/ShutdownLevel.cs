@@ -43,7 +43,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 		private void ShutdownEventCallback()
 		{
 			ShutdownEventDataKeeper.SetEventRecievedStatus(true);
-			ChallengeBox.Complete();
+			OnChallengeCompleted(ChallengeBox.Complete());
 			Game.DataKeeper.Save();
 		}
 
