@@ -26,10 +26,7 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args) => Device.Call<T>(className, methodName, args, false);
         public void CallStatic(string methodName, params object[] args) => Device.Call<object>(className, methodName, args, true);
         public T CallStatic<T>(string methodName, params object[] args) => Device.Call<T>(className, methodName, args, false);
-        public T Get<T>(string fieldName) => Device.Call<T>(className, fieldName, new object[0], false);
         public T GetStatic<T>(string fieldName) => Device.Call<T>(className, fieldName, new object[0], false);
-        public void Set<T>(string fieldName, T value) => Device.Set(className, fieldName, new object[0], value);
-        public void SetStatic<T>(string fieldName, T value) => Device.Set(className, fieldName, new object[0], value);
         public virtual void Dispose() { }
     }
 
@@ -90,13 +87,6 @@ namespace UnityEngine.StandIn
 
         /// <summary>Sets what the Java class answers to method (with these arguments, or to any when none are given).</summary>
         public static void Set(string className, string method, object[] args, object value) => Values[Key(className, method, args)] = value;
-
-        public static void Clear()
-        {
-            Values.Clear();
-            Callbacks.Clear();
-            Calls.Clear();
-        }
 
         internal static void Record(string className, string method, object[] args)
         {

@@ -5,9 +5,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; }
         public Quaternion attitude { get; set; } = Quaternion.identity;
-        public Vector3 rotationRate { get; set; }
-        public Vector3 gravity { get; set; }
-        public Vector3 userAcceleration { get; set; }
     }
 
     public static class Input

@@ -8,7 +8,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideAndDontSave = 61, DontSave = 52 }
+    public enum HideFlags { HideAndDontSave = 61 }
 
     public class Object
     {
@@ -19,8 +19,6 @@ namespace UnityEngine
 
         public virtual string name { get => _name ?? string.Empty; set => _name = value; }
         [NonSerialized] public HideFlags hideFlags;
-
-        public int GetInstanceID() => _id;
 
         private static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
@@ -58,8 +56,6 @@ namespace UnityEngine
             return clone;
         }
 
-        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false);
-
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type type) => Runtime.FindObjects(type).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => Runtime.FindObjects(typeof(T)).Cast<T>().ToArray();
@@ -92,7 +88,6 @@ namespace UnityEngine
         }
 
         public Transform transform => _transform;
-        public GameObject gameObject => this;
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy => activeSelfValue && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy);
         internal bool IsLive => !isAsset && !destroyed && activeInHierarchy;
@@ -142,7 +137,7 @@ namespace UnityEngine
             }
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (var required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                foreach (var required in new[] { require.m_Type0, require.m_Type1 })
                 {
                     if (required != null && GetComponent(required) == null && !required.IsAbstract)
                     {
@@ -161,9 +156,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
-        public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
         public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
-        public Component[] GetComponents(Type type) => components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
 
         internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
         {
@@ -182,12 +175,9 @@ namespace UnityEngine
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => GetComponentsInChildren(type, includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
 
         public T GetComponentInParent<T>() => GetComponentsInParent<T>().FirstOrDefault();
-        public Component GetComponentInParent(Type type) => GetComponentsInParent<Component>(true).FirstOrDefault(type.IsInstanceOfType);
 
         public T[] GetComponentsInParent<T>(bool includeInactive = false)
         {
@@ -201,8 +191,6 @@ namespace UnityEngine
             }
             return found.ToArray();
         }
-
-        public static GameObject Find(string name) => Runtime.FindObjects(typeof(Transform)).Cast<Transform>().FirstOrDefault(t => t.name == name)?.gameObject;
     }
 
     public class Component : Object
@@ -212,18 +200,14 @@ namespace UnityEngine
         public GameObject gameObject => gameObjectValue;
         public Transform transform => gameObjectValue?.transform;
         public override string name { get => gameObjectValue?.name; set => gameObjectValue.name = value; }
-        public string tag { get => gameObjectValue.tag; set => gameObjectValue.tag = value; }
         public bool CompareTag(string value) => gameObjectValue.CompareTag(value);
 
         public T GetComponent<T>() => gameObjectValue.GetComponent<T>();
         public Component GetComponent(Type type) => gameObjectValue.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => gameObjectValue.TryGetComponent(out component);
         public T[] GetComponents<T>() => gameObjectValue.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObjectValue.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => gameObjectValue.GetComponentInChildren(type, includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObjectValue.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObjectValue.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObjectValue.GetComponentsInParent<T>(includeInactive);
     }
 
     public class Behaviour : Component
@@ -253,20 +237,9 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Runtime.StartCoroutine(this, routine);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Runtime.Call(this, methodName));
         public void StopCoroutine(Coroutine routine) => Runtime.StopCoroutine(this, routine);
-        public void StopCoroutine(IEnumerator routine) => Runtime.StopCoroutine(this, routine);
-        public void StopAllCoroutines() => Runtime.StopCoroutines(this);
         public void Invoke(string methodName, float time) => Runtime.Invoke(this, methodName, time);
-        public void CancelInvoke() => Runtime.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Runtime.CancelInvoke(this, methodName);
-        public bool IsInvoking(string methodName) => Runtime.IsInvoking(this, methodName);
-        public static void print(object message) => Debug.Log(message);
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
-    }
+    public class ScriptableObject : Object { }
 }

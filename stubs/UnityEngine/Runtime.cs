@@ -102,8 +102,6 @@ namespace UnityEngine.StandIn
             return result;
         }
 
-        internal static object Call(Component target, string name) => FindMessage(target.GetType(), name)?.Invoke(target, null);
-
         /// <summary>Sends a message to every live component, as the engine does for application events.</summary>
         public static void Broadcast(string name, params object[] args)
         {
@@ -290,9 +288,9 @@ namespace UnityEngine.StandIn
             return coroutine;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, object routine)
+        internal static void StopCoroutine(MonoBehaviour owner, Coroutine routine)
         {
-            foreach (var coroutine in Coroutines.Where(c => c.owner == owner && (c == routine || c.Root == routine)).ToArray())
+            foreach (var coroutine in Coroutines.Where(c => c.owner == owner && c == routine).ToArray())
             {
                 coroutine.Finish();
             }
@@ -356,10 +354,6 @@ namespace UnityEngine.StandIn
                 {
                     coroutine.resumeTime = Time.time + seconds.seconds;
                 }
-                if (yielded is WaitForSecondsRealtime realtime)
-                {
-                    coroutine.resumeTime = Time.realtimeSinceStartup + realtime.waitTime;
-                }
                 coroutine.wait = yielded;
                 coroutine.frame = Time.frameCount;
                 return;
@@ -374,14 +368,10 @@ namespace UnityEngine.StandIn
                     return endOfFrame;
                 case WaitForSeconds _:
                     return !endOfFrame && Time.time >= coroutine.resumeTime - 0.0001f;
-                case WaitForSecondsRealtime _:
-                    return !endOfFrame && Time.realtimeSinceStartup >= coroutine.resumeTime - 0.0001f;
                 case CustomYieldInstruction custom:
                     return !endOfFrame && !custom.keepWaiting;
                 case Coroutine other:
                     return !endOfFrame && other.done;
-                case AsyncOperation operation:
-                    return !endOfFrame && operation.isDone;
                 default:
                     return !endOfFrame && coroutine.frame < Time.frameCount;
             }
@@ -401,7 +391,6 @@ namespace UnityEngine.StandIn
 
         internal static void Invoke(MonoBehaviour owner, string method, float delay) => Invokes.Add((owner, method, Time.time + delay));
         internal static void CancelInvoke(MonoBehaviour owner, string method) => Invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method) => Invokes.Any(i => i.owner == owner && i.method == method);
 
         private static void RunInvokes()
         {

@@ -20,7 +20,6 @@ namespace UnityEngine
             obj == null ? string.Empty : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, Serialization.Settings);
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type) => JsonConvert.DeserializeObject(json, type, Serialization.Settings);
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, Serialization.Settings);
     }
 
     public static class PlayerPrefs
@@ -30,20 +29,8 @@ namespace UnityEngine
         private static JObject Values => _values ?? (_values = File.Exists(Path) ? JObject.Parse(File.ReadAllText(Path)) : new JObject());
 
         public static void SetInt(string key, int value) => Values[key] = value;
-        public static void SetFloat(string key, float value) => Values[key] = value;
-        public static void SetString(string key, string value) => Values[key] = value;
         public static int GetInt(string key, int defaultValue = 0) => Values[key] is JValue v && v.Type == JTokenType.Integer ? (int)v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Values[key] is JValue v && v.Type == JTokenType.Float ? (float)v : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Values[key] is JValue v && v.Type == JTokenType.String ? (string)v : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.RemoveAll();
         public static void Save() => File.WriteAllText(Path, Values.ToString());
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
     }
 
     public static class Resources
@@ -54,7 +41,6 @@ namespace UnityEngine
         public static string Root => System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Load(path, typeof(Object));
 
         public static Object Load(string path, Type type)
         {
@@ -81,9 +67,6 @@ namespace UnityEngine
             }
             return type.IsInstanceOfType(asset) ? asset : null;
         }
-
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest { asset = Load<T>(path) };
-        public static void UnloadUnusedAssets() { }
     }
 }
 

@@ -37,7 +37,6 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-        public int GetSiblingIndex() => parentValue == null ? 0 : parentValue.children.IndexOf(this);
 
         public void SetSiblingIndex(int index)
         {
@@ -48,9 +47,7 @@ namespace UnityEngine
             }
         }
 
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public bool IsChildOf(Transform other) => this == other || (parentValue != null && parentValue.IsChildOf(other));
 
         public void SetParent(Transform newParent) => SetParent(newParent, true);
 
@@ -137,11 +134,8 @@ namespace UnityEngine
             return new Vector3(Div(local.x, scale.x), Div(local.y, scale.y), Div(local.z, scale.z));
         }
 
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-        public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
-        public Vector3 forward => rotation * Vector3.forward;
 
         public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
         {
@@ -149,8 +143,6 @@ namespace UnityEngine
             this.position = position;
         }
 
-        public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
         public void Rotate(Vector3 axis, float angle) => localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
@@ -159,8 +151,6 @@ namespace UnityEngine
             position = point + turn * (position - point);
             rotation = turn * rotation;
         }
-
-        public void Translate(Vector3 translation) => position += rotation * translation;
     }
 
     public sealed class RectTransform : Transform
@@ -213,19 +203,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            var parentRect = ParentRect;
-            if (axis == Axis.Horizontal)
-            {
-                _sizeDelta.x = size - parentRect.width * (_anchorMax.x - _anchorMin.x);
-            }
-            else
-            {
-                _sizeDelta.y = size - parentRect.height * (_anchorMax.y - _anchorMin.y);
-            }
-        }
-
         public void GetWorldCorners(Vector3[] fourCornersArray)
         {
             var r = rect;
@@ -234,7 +211,5 @@ namespace UnityEngine
             fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0f));
             fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0f));
         }
-
-        public enum Axis { Horizontal, Vertical }
     }
 }

@@ -11,19 +11,14 @@ namespace UnityEngine
 {
     public struct AnimatorStateInfo
     {
-        private readonly string _name;
-
-        internal AnimatorStateInfo(string name, float normalizedTime, float length)
+        internal AnimatorStateInfo(float normalizedTime, float length)
         {
-            _name = name;
             this.normalizedTime = normalizedTime;
             this.length = length;
         }
 
         public float normalizedTime { get; }
         public float length { get; }
-        public int shortNameHash => Animator.StringToHash(_name ?? string.Empty);
-        public bool IsName(string name) => _name == name;
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
@@ -46,16 +41,9 @@ namespace UnityEngine
 
         public static int StringToHash(string name) => Shader.PropertyToID(name);
 
-        public float speed { get => _speed; set => _speed = value; }
-
         public void SetBool(string name, bool value) => _parameters[StringToHash(name)] = value;
         public bool GetBool(string name) => _parameters.TryGetValue(StringToHash(name), out var value) && value is bool b && b;
-        public void SetFloat(string name, float value) => _parameters[StringToHash(name)] = value;
-        public float GetFloat(string name) => _parameters.TryGetValue(StringToHash(name), out var value) && value is float f ? f : 0f;
-        public void SetInteger(string name, int value) => _parameters[StringToHash(name)] = value;
-        public int GetInteger(string name) => _parameters.TryGetValue(StringToHash(name), out var value) && value is int i ? i : 0;
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
-        public void ResetTrigger(string name) => _triggers.Remove(StringToHash(name));
 
         /// <summary>A trigger stays set until a state of its name takes it, on the animator's next update.</summary>
         public void SetTrigger(int id)
@@ -73,7 +61,7 @@ namespace UnityEngine
         {
             var state = Find(_state);
             float length = state?.length ?? 0f;
-            return new AnimatorStateInfo(_state, length > 0f ? _stateTime / length : 0f, length);
+            return new AnimatorStateInfo(length > 0f ? _stateTime / length : 0f, length);
         }
 
         /// <summary>This animator's own copies of its states' behaviours of type T.</summary>

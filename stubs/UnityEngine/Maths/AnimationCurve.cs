@@ -10,22 +10,6 @@ namespace UnityEngine
         public float value;
         public float inTangent;
         public float outTangent;
-
-        public Keyframe(float time, float value)
-        {
-            this.time = time;
-            this.value = value;
-            inTangent = 0f;
-            outTangent = 0f;
-        }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            this.time = time;
-            this.value = value;
-            this.inTangent = inTangent;
-            this.outTangent = outTangent;
-        }
     }
 
     [Serializable]
@@ -36,13 +20,6 @@ namespace UnityEngine
         public AnimationCurve()
         {
         }
-
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            this.keys = keys ?? new Keyframe[0];
-        }
-
-        public int length { get { return keys == null ? 0 : keys.Length; } }
 
         // Outside the keys the curve holds the first or last value (the engine's default clamp mode).
         public float Evaluate(float time)

@@ -28,34 +28,10 @@ namespace UnityEngine
             height = size.y;
         }
 
-        public Vector2 position
-        {
-            get { return new Vector2(x, y); }
-            set { x = value.x; y = value.y; }
-        }
-
         public Vector2 size
         {
             get { return new Vector2(width, height); }
             set { width = value.x; height = value.y; }
-        }
-
-        public Vector2 center
-        {
-            get { return new Vector2(x + width / 2f, y + height / 2f); }
-            set { x = value.x - width / 2f; y = value.y - height / 2f; }
-        }
-
-        public Vector2 min
-        {
-            get { return new Vector2(xMin, yMin); }
-            set { xMin = value.x; yMin = value.y; }
-        }
-
-        public Vector2 max
-        {
-            get { return new Vector2(xMax, yMax); }
-            set { xMax = value.x; yMax = value.y; }
         }
 
         // Setting one edge keeps the opposite edge where it was.
@@ -91,16 +67,6 @@ namespace UnityEngine
         public bool Contains(Vector3 point)
         {
             return Contains((Vector2)point);
-        }
-
-        public static bool operator ==(Rect a, Rect b)
-        {
-            return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height;
-        }
-
-        public static bool operator !=(Rect a, Rect b)
-        {
-            return !(a == b);
         }
 
         public bool Equals(Rect other)
@@ -166,34 +132,11 @@ namespace UnityEngine
             SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
         }
 
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.min);
-            Encapsulate(bounds.max);
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y
-                && point.z >= lo.z && point.z <= hi.z;
-        }
-
         public bool Intersects(Bounds other)
         {
             Vector3 lo = min, hi = max, otherLo = other.min, otherHi = other.max;
             return lo.x <= otherHi.x && hi.x >= otherLo.x && lo.y <= otherHi.y && hi.y >= otherLo.y
                 && lo.z <= otherHi.z && hi.z >= otherLo.z;
-        }
-
-        public static bool operator ==(Bounds a, Bounds b)
-        {
-            return a.center == b.center && a.extents == b.extents;
-        }
-
-        public static bool operator !=(Bounds a, Bounds b)
-        {
-            return !(a == b);
         }
 
         public bool Equals(Bounds other)
@@ -225,8 +168,6 @@ namespace UnityEngine
         public float m01, m11, m21, m31;
         public float m02, m12, m22, m32;
         public float m03, m13, m23, m33;
-
-        public static Matrix4x4 zero { get { return new Matrix4x4(); } }
 
         public static Matrix4x4 identity
         {
@@ -298,24 +239,6 @@ namespace UnityEngine
             }
         }
 
-        public static Matrix4x4 Translate(Vector3 v)
-        {
-            var m = identity;
-            m.m03 = v.x;
-            m.m13 = v.y;
-            m.m23 = v.z;
-            return m;
-        }
-
-        public static Matrix4x4 Scale(Vector3 v)
-        {
-            var m = identity;
-            m.m00 = v.x;
-            m.m11 = v.y;
-            m.m22 = v.z;
-            return m;
-        }
-
         public static Matrix4x4 Rotate(Quaternion q)
         {
             float x = q.x, y = q.y, z = q.z, w = q.w;
@@ -332,135 +255,6 @@ namespace UnityEngine
             return m;
         }
 
-        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
-        {
-            var m = Rotate(q);
-            m.m00 *= s.x;
-            m.m10 *= s.x;
-            m.m20 *= s.x;
-            m.m01 *= s.y;
-            m.m11 *= s.y;
-            m.m21 *= s.y;
-            m.m02 *= s.z;
-            m.m12 *= s.z;
-            m.m22 *= s.z;
-            m.m03 = pos.x;
-            m.m13 = pos.y;
-            m.m23 = pos.z;
-            return m;
-        }
-
-        public Quaternion rotation { get { return Quaternion.FromMatrix(this); } }
-
-        public Matrix4x4 inverse
-        {
-            get
-            {
-                // Gauss-Jordan elimination with partial pivoting, in double; a singular matrix gives zero.
-                var a = new double[4, 8];
-                for (var row = 0; row < 4; row++)
-                {
-                    for (var column = 0; column < 4; column++)
-                    {
-                        a[row, column] = this[row, column];
-                    }
-                    a[row, row + 4] = 1.0;
-                }
-                for (var column = 0; column < 4; column++)
-                {
-                    var pivot = column;
-                    for (var row = column + 1; row < 4; row++)
-                    {
-                        if (Math.Abs(a[row, column]) > Math.Abs(a[pivot, column]))
-                        {
-                            pivot = row;
-                        }
-                    }
-                    if (Math.Abs(a[pivot, column]) < 1e-12)
-                    {
-                        return zero;
-                    }
-                    if (pivot != column)
-                    {
-                        for (var k = 0; k < 8; k++)
-                        {
-                            (a[pivot, k], a[column, k]) = (a[column, k], a[pivot, k]);
-                        }
-                    }
-                    var scale = 1.0 / a[column, column];
-                    for (var k = 0; k < 8; k++)
-                    {
-                        a[column, k] *= scale;
-                    }
-                    for (var row = 0; row < 4; row++)
-                    {
-                        if (row == column || a[row, column] == 0.0)
-                        {
-                            continue;
-                        }
-                        var factor = a[row, column];
-                        for (var k = 0; k < 8; k++)
-                        {
-                            a[row, k] -= factor * a[column, k];
-                        }
-                    }
-                }
-                var result = new Matrix4x4();
-                for (var row = 0; row < 4; row++)
-                {
-                    for (var column = 0; column < 4; column++)
-                    {
-                        result[row, column] = (float)a[row, column + 4];
-                    }
-                }
-                return result;
-            }
-        }
-
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            var x = m00 * p.x + m01 * p.y + m02 * p.z + m03;
-            var y = m10 * p.x + m11 * p.y + m12 * p.z + m13;
-            var z = m20 * p.x + m21 * p.y + m22 * p.z + m23;
-            var w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-            w = 1f / w;
-            return new Vector3(x * w, y * w, z * w);
-        }
-
-        public Vector3 MultiplyPoint3x4(Vector3 p)
-        {
-            return new Vector3(
-                m00 * p.x + m01 * p.y + m02 * p.z + m03,
-                m10 * p.x + m11 * p.y + m12 * p.z + m13,
-                m20 * p.x + m21 * p.y + m22 * p.z + m23);
-        }
-
-        public Vector3 MultiplyVector(Vector3 v)
-        {
-            return new Vector3(
-                m00 * v.x + m01 * v.y + m02 * v.z,
-                m10 * v.x + m11 * v.y + m12 * v.z,
-                m20 * v.x + m21 * v.y + m22 * v.z);
-        }
-
-        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
-        {
-            var result = new Matrix4x4();
-            for (var row = 0; row < 4; row++)
-            {
-                for (var column = 0; column < 4; column++)
-                {
-                    var sum = 0f;
-                    for (var k = 0; k < 4; k++)
-                    {
-                        sum += a[row, k] * b[k, column];
-                    }
-                    result[row, column] = sum;
-                }
-            }
-            return result;
-        }
-
         public static Vector4 operator *(Matrix4x4 m, Vector4 v)
         {
             return new Vector4(
@@ -468,16 +262,6 @@ namespace UnityEngine
                 m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
                 m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
                 m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
-        }
-
-        public static bool operator ==(Matrix4x4 a, Matrix4x4 b)
-        {
-            return a.Equals(b);
-        }
-
-        public static bool operator !=(Matrix4x4 a, Matrix4x4 b)
-        {
-            return !a.Equals(b);
         }
 
         public bool Equals(Matrix4x4 other)

@@ -7,8 +7,6 @@ namespace UnityEngine
     [Serializable]
     public struct Quaternion : IEquatable<Quaternion>
     {
-        public const float kEpsilon = 0.000001f;
-
         public float x;
         public float y;
         public float z;
@@ -24,13 +22,6 @@ namespace UnityEngine
 
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
-        public Quaternion normalized { get { return Normalize(this); } }
-
-        public void Normalize()
-        {
-            this = Normalize(this);
-        }
-
         public static Quaternion Normalize(Quaternion q)
         {
             var mag = Math.Sqrt((double)q.x * q.x + (double)q.y * q.y + (double)q.z * q.z + (double)q.w * q.w);
@@ -44,12 +35,6 @@ namespace UnityEngine
         public static float Dot(Quaternion a, Quaternion b)
         {
             return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-        }
-
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            var dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return dot > 1f - kEpsilon ? 0f : (float)(Math.Acos(dot) * 2.0 * (180.0 / Math.PI));
         }
 
         public static Quaternion Inverse(Quaternion q)
@@ -158,84 +143,6 @@ namespace UnityEngine
             return Normalize(new Quaternion(cross.x, cross.y, cross.z, 1f + dot));
         }
 
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
-        }
-
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
-        {
-            var f = forward.normalized;
-            if (f == Vector3.zero)
-            {
-                return identity;
-            }
-            var r = Vector3.Cross(upwards, f);
-            if (r.sqrMagnitude < 0.000001f)
-            {
-                return FromToRotation(Vector3.forward, f);
-            }
-            r = r.normalized;
-            var u = Vector3.Cross(f, r);
-            return FromBasis(r, u, f);
-        }
-
-        // The rotation whose matrix has the given columns (an orthonormal, right-handed basis).
-        private static Quaternion FromBasis(Vector3 c0, Vector3 c1, Vector3 c2)
-        {
-            double m00 = c0.x, m10 = c0.y, m20 = c0.z;
-            double m01 = c1.x, m11 = c1.y, m21 = c1.z;
-            double m02 = c2.x, m12 = c2.y, m22 = c2.z;
-            var trace = m00 + m11 + m22;
-            double qx, qy, qz, qw;
-            if (trace > 0.0)
-            {
-                var s = Math.Sqrt(trace + 1.0) * 2.0;
-                qw = 0.25 * s;
-                qx = (m21 - m12) / s;
-                qy = (m02 - m20) / s;
-                qz = (m10 - m01) / s;
-            }
-            else if (m00 > m11 && m00 > m22)
-            {
-                var s = Math.Sqrt(1.0 + m00 - m11 - m22) * 2.0;
-                qw = (m21 - m12) / s;
-                qx = 0.25 * s;
-                qy = (m01 + m10) / s;
-                qz = (m02 + m20) / s;
-            }
-            else if (m11 > m22)
-            {
-                var s = Math.Sqrt(1.0 + m11 - m00 - m22) * 2.0;
-                qw = (m02 - m20) / s;
-                qx = (m01 + m10) / s;
-                qy = 0.25 * s;
-                qz = (m12 + m21) / s;
-            }
-            else
-            {
-                var s = Math.Sqrt(1.0 + m22 - m00 - m11) * 2.0;
-                qw = (m10 - m01) / s;
-                qx = (m02 + m20) / s;
-                qy = (m12 + m21) / s;
-                qz = 0.25 * s;
-            }
-            return Normalize(new Quaternion((float)qx, (float)qy, (float)qz, (float)qw));
-        }
-
-        internal static Quaternion FromMatrix(Matrix4x4 m)
-        {
-            var c0 = new Vector3(m.m00, m.m10, m.m20).normalized;
-            var c1 = new Vector3(m.m01, m.m11, m.m21).normalized;
-            var c2 = new Vector3(m.m02, m.m12, m.m22).normalized;
-            return FromBasis(c0, c1, c2);
-        }
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-        {
-            return LerpUnclamped(a, b, Mathf.Clamp01(t));
-        }
-
         public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
         {
             var sign = Dot(a, b) < 0f ? -1f : 1f;
@@ -244,11 +151,6 @@ namespace UnityEngine
                 a.y + (sign * b.y - a.y) * t,
                 a.z + (sign * b.z - a.z) * t,
                 a.w + (sign * b.w - a.w) * t));
-        }
-
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            return SlerpUnclamped(a, b, Mathf.Clamp01(t));
         }
 
         public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
@@ -276,16 +178,6 @@ namespace UnityEngine
                 (float)(wa * a.w + wb * b.w)));
         }
 
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            var angle = Angle(from, to);
-            if (angle == 0f)
-            {
-                return to;
-            }
-            return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
-        }
-
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(
@@ -301,16 +193,6 @@ namespace UnityEngine
             var u = new Vector3(q.x, q.y, q.z);
             var t = 2f * Vector3.Cross(u, v);
             return v + q.w * t + Vector3.Cross(u, t);
-        }
-
-        public static bool operator ==(Quaternion a, Quaternion b)
-        {
-            return Dot(a, b) > 1f - kEpsilon;
-        }
-
-        public static bool operator !=(Quaternion a, Quaternion b)
-        {
-            return !(a == b);
         }
 
         public bool Equals(Quaternion other)

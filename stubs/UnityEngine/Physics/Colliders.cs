@@ -18,7 +18,6 @@ namespace UnityEngine
         [SerializeField] private Vector3 _center;
         [SerializeField] private Vector3 _size = Vector3.one;
 
-        public Vector3 center { get => _center; set => _center = value; }
         public Vector3 size { get => _size; set => _size = value; }
 
         public override Bounds bounds
@@ -41,9 +40,6 @@ namespace UnityEngine
         [SerializeField] private Vector3 _center;
         [SerializeField] private float _radius = 0.5f;
 
-        public Vector3 center { get => _center; set => _center = value; }
-        public float radius { get => _radius; set => _radius = value; }
-
         public override Bounds bounds
         {
             get
@@ -65,10 +61,8 @@ namespace UnityEngine
     public class Collider2D : Component
     {
         [SerializeField] private bool _isTrigger;
-        [SerializeField] private Vector2 _offset;
 
         public bool isTrigger { get => _isTrigger; set => _isTrigger = value; }
-        public Vector2 offset { get => _offset; set => _offset = value; }
     }
 
     public class BoxCollider2D : Collider2D

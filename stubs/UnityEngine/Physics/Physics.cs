@@ -15,14 +15,11 @@ namespace UnityEngine
 
         public Vector3 origin { get; set; }
         public Vector3 direction { get => _direction; set => _direction = value.normalized; }
-        public Vector3 GetPoint(float distance) => origin + _direction * distance;
     }
 
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public float distance { get; set; }
-        public Collider collider { get; set; }
     }
 
     public static class Physics
@@ -43,26 +40,16 @@ namespace UnityEngine
         }
 
         public GameObject gameObject { get; }
-        public Transform transform => gameObject.transform;
-        public Collider collider => gameObject.GetComponent<Collider>();
-        public Rigidbody rigidbody => gameObject.GetComponent<Rigidbody>();
     }
 
     public class Collision2D
     {
-        private readonly GameObject _self;
-
-        internal Collision2D(GameObject self, GameObject other)
+        internal Collision2D(GameObject other)
         {
-            _self = self;
             gameObject = other;
         }
 
         public GameObject gameObject { get; }
-        public Transform transform => gameObject.transform;
-        public Collider2D collider => gameObject.GetComponent<Collider2D>();
-        public Collider2D otherCollider => _self.GetComponent<Collider2D>();
-        public Rigidbody2D rigidbody => gameObject.GetComponent<Rigidbody2D>();
     }
 }
 
@@ -79,8 +66,8 @@ namespace UnityEngine.StandIn
         private static void Send2D(GameObject a, GameObject b, bool trigger, string phase)
         {
             var message = (trigger ? "OnTrigger" : "OnCollision") + phase + "2D";
-            Deliver(a, message, trigger ? (object)b.GetComponent<Collider2D>() : new Collision2D(a, b));
-            Deliver(b, message, trigger ? (object)a.GetComponent<Collider2D>() : new Collision2D(b, a));
+            Deliver(a, message, trigger ? (object)b.GetComponent<Collider2D>() : new Collision2D(b));
+            Deliver(b, message, trigger ? (object)a.GetComponent<Collider2D>() : new Collision2D(a));
         }
 
         private static void Send3D(GameObject a, GameObject b, bool trigger, string phase)

@@ -34,14 +34,10 @@ namespace UnityEngine
     public class Rigidbody2D : MonoBehaviour
     {
         [SerializeField] private Vector2 _velocity;
-        [SerializeField] private float _angularVelocity;
         [SerializeField] private float _mass = 1f;
         [SerializeField] private bool _isKinematic;
 
         public Vector2 velocity { get => _velocity; set => _velocity = value; }
-        public float angularVelocity { get => _angularVelocity; set => _angularVelocity = value; }
-        public float mass { get => _mass; set => _mass = value; }
-        public bool isKinematic { get => _isKinematic; set => _isKinematic = value; }
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) =>
             _velocity += force / _mass * (mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime);

@@ -10,8 +10,6 @@ namespace UnityEngine
     public interface IExposedPropertyTable
     {
         Object GetReferenceValue(string id, out bool idValid);
-        void SetReferenceValue(string id, Object value);
-        void ClearReferenceValue(string id);
     }
 
     /// <summary>A reference to a scene object, found through the director's table by name, else defaultValue.</summary>
@@ -70,7 +68,6 @@ namespace UnityEngine.Playables
 
     public interface IPlayableAsset
     {
-        double duration { get; }
         Playable CreatePlayable(PlayableGraph graph, GameObject owner);
     }
 
@@ -102,7 +99,6 @@ namespace UnityEngine.Playables
             behaviour?.OnPlayableCreate(this);
         }
 
-        public static Playable Null => default;
         internal IPlayableBehaviour behaviour => data?.behaviour;
         public bool IsValid() => data != null && !data.destroyed;
     }
@@ -130,7 +126,6 @@ namespace UnityEngine.Playables
         public static PlayState GetPlayState(this Playable playable) => playable.data?.state ?? PlayState.Paused;
         internal static void SetPlayState(this Playable playable, PlayState value) => playable.data.state = value;
         public static PlayableGraph GetGraph(this Playable playable) => playable.data?.graph ?? default;
-        public static bool IsValid(this Playable playable) => playable.IsValid();
     }
 
     internal sealed class GraphData
@@ -187,13 +182,8 @@ namespace UnityEngine.Playables
         [NonSerialized] private double _time;
         [NonSerialized] private PlayState _state;
 
-        public PlayableAsset playableAsset { get => _playableAsset; set => _playableAsset = value; }
-        public bool playOnAwake { get => _playOnAwake; set => _playOnAwake = value; }
-        public double initialTime { get => _initialTime; set => _initialTime = value; }
         public double time { get => _time; set => _time = value; }
         public double duration => _playableAsset != null ? _playableAsset.duration : 0d;
-        public PlayState state => _state;
-        public PlayableGraph playableGraph => _graph;
 
         public void Play()
         {
@@ -225,16 +215,6 @@ namespace UnityEngine.Playables
                 graph.Destroy();
                 _time = _initialTime;
             }
-        }
-
-        /// <summary>Evaluates the graph at time now, building it if need be, without playing.</summary>
-        public void Evaluate()
-        {
-            if (!_graph.IsValid())
-            {
-                Build();
-            }
-            Step(0f);
         }
 
         private void Build()
@@ -293,28 +273,6 @@ namespace UnityEngine.Playables
             int index = _referenceNames.IndexOf(id);
             idValid = index >= 0;
             return idValid ? _referenceValues[index] : null;
-        }
-
-        public void SetReferenceValue(string id, Object value)
-        {
-            int index = _referenceNames.IndexOf(id);
-            if (index >= 0)
-            {
-                _referenceValues[index] = value;
-                return;
-            }
-            _referenceNames.Add(id);
-            _referenceValues.Add(value);
-        }
-
-        public void ClearReferenceValue(string id)
-        {
-            int index = _referenceNames.IndexOf(id);
-            if (index >= 0)
-            {
-                _referenceNames.RemoveAt(index);
-                _referenceValues.RemoveAt(index);
-            }
         }
     }
 }

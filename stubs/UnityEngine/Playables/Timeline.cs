@@ -10,8 +10,6 @@ namespace UnityEngine.Timeline
     /// <summary>A clip asset and its behaviour in one; each graph plays its own copy (serialized fields copied).</summary>
     public class BasicPlayableBehaviour : ScriptableObject, IPlayableAsset, IPlayableBehaviour
     {
-        public virtual double duration => double.PositiveInfinity;
-
         public virtual Playable CreatePlayable(PlayableGraph graph, GameObject owner) => new Playable(graph, Instantiate(this));
 
         public virtual void OnGraphStart(Playable playable) { }

@@ -2,7 +2,6 @@
 // of view and the Screen (or target texture) size; it draws nothing.
 using System;
 using System.Linq;
-using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -22,10 +21,8 @@ namespace UnityEngine
 
         public bool orthographic { get => _orthographic; set => _orthographic = value; }
         public float orthographicSize { get => _orthographicSize; set => _orthographicSize = value; }
-        public float fieldOfView { get => _fieldOfView; set => _fieldOfView = value; }
         public float nearClipPlane { get => _nearClipPlane; set => _nearClipPlane = value; }
         public float farClipPlane { get => _farClipPlane; set => _farClipPlane = value; }
-        public Rect rect { get => _rect; set => _rect = value; }
         public RenderTexture targetTexture { get => _targetTexture; set => _targetTexture = value; }
         public RenderTexture activeTexture => _targetTexture;
 
@@ -42,19 +39,6 @@ namespace UnityEngine
         public int pixelWidth => (int)pixelRect.width;
         public int pixelHeight => (int)pixelRect.height;
         public float aspect { get => _aspect > 0f ? _aspect : pixelRect.height > 0f ? pixelRect.width / pixelRect.height : 1f; set => _aspect = value; }
-
-        /// <summary>Sends OnPreRender and OnPostRender to the camera's scripts; nothing is drawn.</summary>
-        public void Render()
-        {
-            foreach (var script in GetComponents<MonoBehaviour>())
-            {
-                Runtime.Send(script, "OnPreRender");
-            }
-            foreach (var script in GetComponents<MonoBehaviour>())
-            {
-                Runtime.Send(script, "OnPostRender");
-            }
-        }
 
         // Half the view's height at a distance in front of the camera.
         private float HalfHeight(float distance) => _orthographic ? _orthographicSize : distance * (float)Math.Tan(_fieldOfView * 0.5f * Mathf.Deg2Rad);
@@ -83,14 +67,7 @@ namespace UnityEngine
             return new Vector3((position.x - pixels.x) / pixels.width, (position.y - pixels.y) / pixels.height, position.z);
         }
 
-        public Vector3 ViewportToScreenPoint(Vector3 position)
-        {
-            var pixels = pixelRect;
-            return new Vector3(pixels.x + position.x * pixels.width, pixels.y + position.y * pixels.height, position.z);
-        }
-
         public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
-        public Vector3 WorldToScreenPoint(Vector3 position) => ViewportToScreenPoint(WorldToViewportPoint(position));
 
         public Ray ScreenPointToRay(Vector3 position)
         {

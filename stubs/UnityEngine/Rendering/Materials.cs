@@ -57,22 +57,12 @@ namespace UnityEngine
         }
 
         public Shader shader { get => _shader; set => _shader = value; }
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 
-        private T Get<T>(string name, T fallback) => _values.TryGetValue(Shader.PropertyToID(name), out var value) ? (T)value : fallback;
         private void Set(string name, object value) => _values[Shader.PropertyToID(name)] = value;
 
-        public bool HasProperty(string name) => _values.ContainsKey(Shader.PropertyToID(name));
-        public float GetFloat(string name) => Get(name, 0f);
         public void SetFloat(string name, float value) => Set(name, value);
-        public Color GetColor(string name) => Get(name, Color.white);
-        public void SetColor(string name, Color value) => Set(name, value);
-        public Texture GetTexture(string name) => Get<Texture>(name, null);
         public void SetTexture(string name, Texture value) => Set(name, value);
-        public Vector2 GetTextureScale(string name) => Get(name + "_ST.scale", Vector2.one);
         public void SetTextureScale(string name, Vector2 value) => Set(name + "_ST.scale", value);
-        public Vector2 GetTextureOffset(string name) => Get(name + "_ST.offset", Vector2.zero);
         public void SetTextureOffset(string name, Vector2 value) => Set(name + "_ST.offset", value);
     }
 
@@ -80,27 +70,6 @@ namespace UnityEngine
     {
         [SerializeField] private Vector3[] _vertices = new Vector3[0];
         [SerializeField] private int[] _triangles = new int[0];
-
-        public Vector3[] vertices { get => (Vector3[])_vertices.Clone(); set => _vertices = (Vector3[])value.Clone(); }
-        public int[] triangles { get => (int[])_triangles.Clone(); set => _triangles = (int[])value.Clone(); }
-        public int vertexCount => _vertices.Length;
-
-        public Bounds bounds
-        {
-            get
-            {
-                if (_vertices.Length == 0)
-                {
-                    return new Bounds();
-                }
-                var result = new Bounds(_vertices[0], Vector3.zero);
-                foreach (var vertex in _vertices)
-                {
-                    result.Encapsulate(vertex);
-                }
-                return result;
-            }
-        }
 
         public void Clear()
         {

@@ -4,9 +4,9 @@ using System;
 
 namespace UnityEngine
 {
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
+    public enum FilterMode { Bilinear }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+    public enum RenderTextureFormat { Default = 7 }
 
     public class Texture : Object
     {
@@ -35,19 +35,6 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
             _format = textureFormat;
-        }
-
-        public TextureFormat format => _format;
-
-        public Color[] GetPixels() => (Color[])(_pixels ?? new Color[width * height]).Clone();
-
-        public void SetPixels(Color[] colors)
-        {
-            if (colors.Length != width * height)
-            {
-                throw new ArgumentException("SetPixels: " + colors.Length + " colours for a " + width + "x" + height + " texture");
-            }
-            _pixels = (Color[])colors.Clone();
         }
 
         /// <summary>Reads the screen, which holds nothing drawn: the area reads blank.</summary>
@@ -88,9 +75,6 @@ namespace UnityEngine
             _format = format;
         }
 
-        public static RenderTexture active { get; set; }
-
-        public int depth => _depth;
         public RenderTextureFormat format => _format;
 
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default) =>
@@ -98,9 +82,7 @@ namespace UnityEngine
 
         public static void ReleaseTemporary(RenderTexture temp) => temp?.Release();
 
-        public bool Create() => _created = true;
         public void Release() => _created = false;
-        public bool IsCreated() => _created;
     }
 
     public class Sprite : Object
@@ -113,20 +95,6 @@ namespace UnityEngine
         private Sprite() { }
 
         public Texture2D texture => _texture;
-        public Rect rect => _rect;
-        /// <summary>The pivot in pixels from the rect's corner.</summary>
-        public Vector2 pivot => _pivot;
-        public float pixelsPerUnit => _pixelsPerUnit;
-
-        public Bounds bounds
-        {
-            get
-            {
-                var size = _rect.size / _pixelsPerUnit;
-                var center = (_rect.size / 2f - _pivot) / _pixelsPerUnit;
-                return new Bounds(center, size);
-            }
-        }
 
         /// <summary>A sprite over a texture area; pivot is relative to the rect (0..1).</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>

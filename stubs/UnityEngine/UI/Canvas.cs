@@ -1,7 +1,7 @@
 // Stand-in for the engine's Canvas, CanvasGroup and CanvasRenderer: they keep their state and draw nothing.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay }
 
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
@@ -17,12 +17,10 @@ namespace UnityEngine
     {
         [SerializeField] private float _alpha = 1f;
         [SerializeField] private bool _interactable = true;
-        [SerializeField] private bool _blocksRaycasts = true;
         [SerializeField] private bool _ignoreParentGroups;
 
         public float alpha { get => _alpha; set => _alpha = Mathf.Clamp01(value); }
         public bool interactable { get => _interactable; set => _interactable = value; }
-        public bool blocksRaycasts { get => _blocksRaycasts; set => _blocksRaycasts = value; }
         public bool ignoreParentGroups { get => _ignoreParentGroups; set => _ignoreParentGroups = value; }
     }
 

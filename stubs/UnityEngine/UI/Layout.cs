@@ -71,8 +71,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] private float _spacing;
 
-        public float spacing { get => _spacing; set => _spacing = value; }
-
         protected void SetChildrenAlongAxis(int axis, bool isVertical)
         {
             bool along = axis == (isVertical ? 1 : 0);
@@ -106,12 +104,6 @@ namespace UnityEngine.UI
     {
         public override void SetLayoutHorizontal() => SetChildrenAlongAxis(0, false);
         public override void SetLayoutVertical() => SetChildrenAlongAxis(1, false);
-    }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-        public override void SetLayoutHorizontal() => SetChildrenAlongAxis(0, true);
-        public override void SetLayoutVertical() => SetChildrenAlongAxis(1, true);
     }
 
     public class AspectRatioFitter : UIBehaviour
