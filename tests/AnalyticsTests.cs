@@ -16,11 +16,7 @@ namespace Tests
 
         private static string Run(string language, bool savedGame, params string[] commands)
         {
-            var data = HostRun.NewDataFolder();
-            if (savedGame)
-            {
-                File.WriteAllText(Path.Combine(data, "Data"), "{\"InitialTutorialComplete\": true}");
-            }
+            var data = savedGame ? HostRun.SavedGame(new { InitialTutorialComplete = true }) : HostRun.NewDataFolder();
             return HostRun.RunIn(data, "game", commands, language);
         }
 

@@ -11,15 +11,6 @@ namespace Tests
         private const string Blockers = "MapCanvas/Map/MapContent/Blockers/";
         private const string Dialog = "DialogCanvas/GenericDialog(Clone)/Content/";
 
-        private static JObject Save(string data) => JObject.Parse(File.ReadAllText(Path.Combine(data, "Data")));
-
-        private static string SavedGame(object save)
-        {
-            var data = HostRun.NewDataFolder();
-            File.WriteAllText(Path.Combine(data, "Data"), JObject.FromObject(save).ToString());
-            return data;
-        }
-
         [Fact]
         public void AFirstRunGoesThroughTheTutorialToTheFirstMapBox()
         {
@@ -44,7 +35,7 @@ namespace Tests
                 "wait 1");
 
             Assert.Contains("analytics: ChallengeCompleted {Id=0", output);
-            Assert.True((bool)Save(data)["InitialTutorialComplete"]);
+            Assert.True((bool)HostRun.Save(data)["InitialTutorialComplete"]);
             Assert.Contains("Message: Welcome home!", output);
             Assert.Contains("Message: This is the map.", output);
             Assert.Contains("ScreenBrightness", output);
@@ -54,7 +45,7 @@ namespace Tests
         [Fact]
         public void ALevelOpensFromItsMapBoxAndATapTapOrADragGoesBack()
         {
-            var data = SavedGame(new { InitialTutorialComplete = true });
+            var data = HostRun.SavedGame(new { InitialTutorialComplete = true });
             var transition = "LevelCanvas/PutInBuffer(Clone)/Transition/LevelTransitionGroup/TouchEventsProvider";
             var output = HostRun.RunIn(data, "game",
                 "frames 3",
@@ -83,28 +74,28 @@ namespace Tests
         [Fact]
         public void APauseSavesAndSchedulesTheRemindersAndTheNextRunWelcomesBack()
         {
-            var data = SavedGame(new { InitialTutorialComplete = true });
+            var data = HostRun.SavedGame(new { InitialTutorialComplete = true });
             var output = HostRun.RunIn(data, "game", "frames 3", "pause true", "frames 1", "pause false");
 
             Assert.Contains("notification: in 1.00:00:00", output);
             Assert.Contains("notification: in 2.00:00:00", output);
             Assert.Contains("notifications: cancelled 2", output);
-            Assert.True((bool)Save(data)["LastGameLaunch"]["_isCaptured"]);
+            Assert.True((bool)HostRun.Save(data)["LastGameLaunch"]["_isCaptured"]);
             Assert.Contains("Message: Welcome back!", HostRun.RunIn(data, "game", "wait 2", "show"));
 
             var twoDaysAgo = DateTime.Now.AddDays(-2).ToBinary().ToString();
-            data = SavedGame(new { InitialTutorialComplete = true, LastGameLaunch = new { _lastLaunchTime = twoDaysAgo, _isCaptured = true } });
+            data = HostRun.SavedGame(new { InitialTutorialComplete = true, LastGameLaunch = new { _lastLaunchTime = twoDaysAgo, _isCaptured = true } });
             var gift = HostRun.RunIn(data,
                 "game", "wait 2", "show", "tap " + Dialog + "GeneralButton", "frames 1");
             Assert.Contains("Message: Long time no see!", gift);
             Assert.DoesNotContain("Welcome back!", gift);
-            Assert.Equal(6, (int)Save(data)["Credits"]["_count"]);
+            Assert.Equal(6, (int)HostRun.Save(data)["Credits"]["_count"]);
         }
 
         [Fact]
         public void ABlockerUnlocksWhenItsPermissionIsGranted()
         {
-            var data = SavedGame(new { InitialTutorialComplete = true });
+            var data = HostRun.SavedGame(new { InitialTutorialComplete = true });
             var output = HostRun.RunIn(data, "game",
                 "frames 3",
                 "tap " + Blockers + "Blocker_ContactsPermission",

@@ -18,16 +18,9 @@ namespace Tests
             "tap LevelCanvas/PutInBuffer(Clone)/Content/Boxes/Box", "wait 2",
         };
 
-        private static string SavedGame(object save)
-        {
-            var data = HostRun.NewDataFolder();
-            File.WriteAllText(Path.Combine(data, "Data"), JObject.FromObject(save).ToString());
-            return data;
-        }
-
         private static JObject Saved(string data, out int credits)
         {
-            var save = JObject.Parse(File.ReadAllText(Path.Combine(data, "Data")));
+            var save = HostRun.Save(data);
             credits = (int)save["Credits"]["_count"];
             return (JObject)save["Challenges"].First(c => (int)c["Id"] == 1900);
         }
@@ -37,7 +30,7 @@ namespace Tests
         [Fact]
         public void HintsRevealForARisingCostTypeOutAndStayRevealed()
         {
-            var data = SavedGame(new { InitialTutorialComplete = true, Credits = new { _count = 10 } });
+            var data = HostRun.SavedGame(new { InitialTutorialComplete = true, Credits = new { _count = 10 } });
             var output = Run(data,
                 "call " + Screen + "Cards GetCurrentElementIndex",
                 "tap " + Screen + "RevealButton", "frames 4", "show", "wait 4",
@@ -60,7 +53,7 @@ namespace Tests
         [Fact]
         public void WithTooFewCreditsNothingIsTakenAndAShareWithoutFacebookEarnsNothing()
         {
-            var data = SavedGame(new { InitialTutorialComplete = true, Credits = new { _count = 0 } });
+            var data = HostRun.SavedGame(new { InitialTutorialComplete = true, Credits = new { _count = 0 } });
             var output = Run(data,
                 "tap " + Screen + "RevealButton", "wait 1", "show", "tap " + Dialog + "GeneralButton", "wait 1",
                 "tap " + Screen + "ShareButton", "wait 1", "tap " + Dialog + "LeftButton", "wait 2",
@@ -77,7 +70,7 @@ namespace Tests
         [Fact]
         public void TheGoldHintStaysLockedUnpaidAndAPaidOneCompletesTheOverboardBonus()
         {
-            var data = SavedGame(new
+            var data = HostRun.SavedGame(new
             {
                 InitialTutorialComplete = true,
                 Credits = new { _count = 4 },

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using Newtonsoft.Json.Linq;
 
 namespace Tests
 {
@@ -20,6 +21,17 @@ namespace Tests
                 Directory.Delete(data, true);
             }
         }
+
+        /// <summary>A new data folder holding this save (the game's Data file).</summary>
+        public static string SavedGame(object save)
+        {
+            var data = NewDataFolder();
+            File.WriteAllText(Path.Combine(data, "Data"), JObject.FromObject(save).ToString());
+            return data;
+        }
+
+        /// <summary>The save that the game left in the data folder.</summary>
+        public static JObject Save(string data) => JObject.Parse(File.ReadAllText(Path.Combine(data, "Data")));
 
         public static string NewDataFolder() =>
             Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"))).FullName;

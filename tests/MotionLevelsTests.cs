@@ -16,14 +16,13 @@ namespace Tests
         /// <summary>A run on a save past the tutorial with the packs given: the phone as set up, the box's level opened, then the commands.</summary>
         private static (string Output, string Data) Play(int box, int[] packs, string[] phone, params string[] commands)
         {
-            var data = HostRun.NewDataFolder();
-            File.WriteAllText(Path.Combine(data, "Data"), JObject.FromObject(new { InitialTutorialComplete = true, BoughtLevelPacks = packs }).ToString());
+            var data = HostRun.SavedGame(new { InitialTutorialComplete = true, BoughtLevelPacks = packs });
             var output = HostRun.RunIn(data, "game", phone.Concat(new[] { "frames 3", "tap " + Boxes + "Box_" + box, "wait 1" }).Concat(commands).ToArray());
             return (output, data);
         }
 
         private static bool Complete(string data, int challenge) =>
-            JObject.Parse(File.ReadAllText(Path.Combine(data, "Data")))["Challenges"].Any(c => (int)c["Id"] == challenge && (bool)c["Complete"]);
+            HostRun.Save(data)["Challenges"].Any(c => (int)c["Id"] == challenge && (bool)c["Complete"]);
 
         private static string[] Shake(string x) => new[] { "input acceleration " + x + " 0 -1", "frames 1", "input acceleration 0 0 -1", "wait 1.5" };
 
@@ -71,8 +70,7 @@ namespace Tests
             Assert.Contains("analytics: LevelCompleted {Id=6", run.Output);
             Assert.True(Complete(run.Data, 600));
 
-            var data = HostRun.NewDataFolder();
-            File.WriteAllText(Path.Combine(data, "Data"), "{\"InitialTutorialComplete\": true, \"BoughtLevelPacks\": [2]}");
+            var data = HostRun.SavedGame(new { InitialTutorialComplete = true, BoughtLevelPacks = new[] { 2 } });
             File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"_TUTLVLOPND\": 1}");
             var pressed = HostRun.RunIn(data, "game", "frames 3", "tap " + Boxes + "Box_600", "wait 2",
                 "tap DialogCanvas/GenericDialog(Clone)/Content/LeftButton", "wait 16");

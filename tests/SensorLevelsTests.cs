@@ -21,12 +21,11 @@ namespace Tests
         /// <summary>A run on a save with the tutorial done and these packs bought; the save it leaves.</summary>
         private static string Play(int[] packs, out JObject saved, params string[] commands)
         {
-            var data = HostRun.NewDataFolder();
+            var data = HostRun.SavedGame(new { InitialTutorialComplete = true, BoughtLevelPacks = packs });
             try
             {
-                File.WriteAllText(Path.Combine(data, "Data"), JObject.FromObject(new { InitialTutorialComplete = true, BoughtLevelPacks = packs }).ToString());
                 var output = HostRun.RunIn(data, "game", commands);
-                saved = JObject.Parse(File.ReadAllText(Path.Combine(data, "Data")));
+                saved = HostRun.Save(data);
                 return output;
             }
             finally

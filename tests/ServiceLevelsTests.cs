@@ -25,12 +25,7 @@ namespace Tests
             return (data, HostRun.RunIn(data, "game", before.Concat(new[] { "frames 3", "tap " + Boxes + box, "wait 2" }).Concat(after).ToArray()));
         }
 
-        private static string NewGame()
-        {
-            var data = HostRun.NewDataFolder();
-            File.WriteAllText(Path.Combine(data, "Data"), "{\"InitialTutorialComplete\": true}");
-            return data;
-        }
+        private static string NewGame() => HostRun.SavedGame(new { InitialTutorialComplete = true });
 
         private static (string data, string output) Play(string box, params string[] after) => Play(new string[0], box, after);
 

@@ -17,10 +17,9 @@ namespace Tests
         /// <summary>A run on a save past the tutorial with the Discovery pack bought: the phone's start value, then the level opened from its box.</summary>
         private static (string output, JObject save) Play(int box, string start, params string[] commands)
         {
-            var data = HostRun.NewDataFolder();
-            File.WriteAllText(Path.Combine(data, "Data"), JObject.FromObject(new { InitialTutorialComplete = true, BoughtLevelPacks = new[] { 1 } }).ToString());
+            var data = HostRun.SavedGame(new { InitialTutorialComplete = true, BoughtLevelPacks = new[] { 1 } });
             var output = HostRun.RunIn(data, "game", new[] { start, "focus true", "frames 3", "tap MapCanvas/Map/MapContent/Boxes/Box_" + box, "wait 1" }.Concat(commands).ToArray());
-            return (output, JObject.Parse(File.ReadAllText(Path.Combine(data, "Data"))));
+            return (output, HostRun.Save(data));
         }
 
         private static void AssertCompleted((string output, JObject save) run, int level, params int[] challenges)
@@ -85,7 +84,7 @@ namespace Tests
             Assert.Equal(dialogs.OrderBy(p => p), dialogs);
             Assert.Contains("analytics: HintsOpened {ChallegenId=100", output);
             Assert.EndsWith("False\n", output);
-            AssertCompleted((output, JObject.Parse(File.ReadAllText(Path.Combine(data, "Data")))), 1, 100, 101);
+            AssertCompleted((output, HostRun.Save(data)), 1, 100, 101);
         }
 
         [Fact]

@@ -12,14 +12,9 @@ namespace Tests
         private const string Dialog = "DialogCanvas/GenericDialog(Clone)/Content/";
         private const string PayNext = "set UnityEngine.Purchasing.StandardPurchasingModule.PayNext true";
 
-        private static string Data()
-        {
-            var data = HostRun.NewDataFolder();
-            File.WriteAllText(Path.Combine(data, "Data"), "{\"InitialTutorialComplete\":true}");
-            return data;
-        }
+        private static string Data() => HostRun.SavedGame(new { InitialTutorialComplete = true });
 
-        private static JObject Save(string data) => JObject.Parse(File.ReadAllText(Path.Combine(data, "Data")));
+        private static JObject Save(string data) => HostRun.Save(data);
 
         [Fact]
         public void TheMapButtonOpensTheShopWithItsItemsAndPricesABuyEndsUnpaidAndAPullClosesIt()

@@ -12,12 +12,11 @@ namespace Tests
 
         private static string Run(out string data, params string[] commands)
         {
-            data = HostRun.NewDataFolder();
-            File.WriteAllText(Path.Combine(data, "Data"), "{\"InitialTutorialComplete\": true}");
+            data = HostRun.SavedGame(new { InitialTutorialComplete = true });
             return HostRun.RunIn(data, "game", commands);
         }
 
-        private static int Credits(string data) => (int)JObject.Parse(File.ReadAllText(Path.Combine(data, "Data")))["Credits"]["_count"];
+        private static int Credits(string data) => (int)HostRun.Save(data)["Credits"]["_count"];
 
         [Fact]
         public void TheLeaderboardAsksToLogInAndClosesWithoutRowsWhenTheLoginIsCancelled()
