@@ -51,8 +51,13 @@ namespace Host
             scroll.Camera = camera.GetComponent<Camera>();
             scroll.SoftBounds = Add(map, "SoftBounds", typeof(RectTransform)).GetComponent<RectTransform>();
             scroll.HardBounds = Add(map, "HardBounds", typeof(RectTransform)).GetComponent<RectTransform>();
-            scroll.SoftBounds.sizeDelta = ScreenSize;
-            scroll.HardBounds.sizeDelta = ScreenSize * 2f;
+            // Soft bounds: every map element with half a screen around it; hard bounds: half a screen more.
+            var elements = content.GetComponentsInChildren<MapElement>(true).Select(e => (Vector2)e.transform.position).ToArray();
+            var min = new Vector2(elements.Min(p => p.x), elements.Min(p => p.y));
+            var max = new Vector2(elements.Max(p => p.x), elements.Max(p => p.y));
+            scroll.SoftBounds.position = scroll.HardBounds.position = (min + max) / 2f;
+            scroll.SoftBounds.sizeDelta = max - min + ScreenSize;
+            scroll.HardBounds.sizeDelta = max - min + ScreenSize * 2f;
 
             var levelCanvas = Canvas("LevelCanvas");
             var loader = Add(app, "LevelLoader", typeof(LevelLoader)).GetComponent<LevelLoader>();
@@ -88,7 +93,7 @@ namespace Host
 
             levelCanvas.AddComponent<CanvasScaleReplicator>().ReferenceCanvas = mapCanvas.GetComponent<Canvas>(); // levels size their layout by the reference canvas
             ShopButton(mapCanvas, map);
-            MapScreenshot(mapCanvas, camera, scroll);
+            MapScreenshot(mapCanvas, camera);
             foreach (var root in Runtime.Roots.ToArray())
             {
                 Serialization.FillPlaceholders(root);
