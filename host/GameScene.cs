@@ -16,6 +16,7 @@ using com.fenvito.blackbox.Gameplay.UI.Dialogs;
 using com.fenvito.blackbox.Localization;
 using com.fenvito.blackbox.Utils;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -40,7 +41,10 @@ namespace Host
             Add(null, "InputBlock", typeof(InputBlock));
             Add(null, "GoogleAnalyticsV4", typeof(GoogleAnalyticsV4));
 
+            // The map lies in the world, seen by the main camera that scrolls over it.
             var mapCanvas = Canvas("MapCanvas");
+            mapCanvas.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
+            mapCanvas.GetComponent<Canvas>().worldCamera = camera.GetComponent<Camera>();
             var map = Add(mapCanvas, "Map", typeof(RectTransform), typeof(Map), typeof(MapTouchResponse), typeof(MapScrollView), typeof(MapControlsBehaviour));
             Stretch(map);
             var content = Object.Instantiate(Resources.Load<GameObject>("Map/MapContent"), map.transform);
@@ -93,6 +97,7 @@ namespace Host
 
             levelCanvas.AddComponent<CanvasScaleReplicator>().ReferenceCanvas = mapCanvas.GetComponent<Canvas>(); // levels size their layout by the reference canvas
             ShopButton(mapCanvas, map);
+            MapButtons(mapCanvas, map.GetComponent<MapControlsBehaviour>());
             MapScreenshot(mapCanvas, camera);
             foreach (var root in Runtime.Roots.ToArray())
             {
@@ -105,6 +110,15 @@ namespace Host
             // The game's [RuntimeInitializeOnLoadMethod] methods run once its scene has loaded; the
             // two test screens are builds of their own and run none.
             Runtime.Start();
+        }
+
+        /// <summary>The map's buttons to the credits, the leaderboard and Play Games.</summary>
+        private static void MapButtons(GameObject mapCanvas, MapControlsBehaviour controls)
+        {
+            foreach (var (name, listener) in new (string, UnityAction)[] { ("MapCreditsButton", controls.OpenCredits), ("MapLeaderboardButton", controls.OpenLeaderboard), ("MapPlayServicesButton", controls.OpenPlayServices) })
+            {
+                Add(mapCanvas, name, typeof(RectTransform), typeof(Image), typeof(Button)).GetComponent<Button>().onClick.AddListener(listener);
+            }
         }
 
         /// <summary>A pull-to-close label: "pull" until the pull reaches the soft threshold, then "release".</summary>

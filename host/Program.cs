@@ -7,8 +7,12 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using com.fenvito.blackbox.Gameplay.Purchases;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.Purchasing;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -16,19 +20,31 @@ namespace Host
     {
         private static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>
         {
-            { "diagnostics", () => Scene("Main", typeof(com.fenvito.blackbox.Main)) },
+            { "diagnostics", () => Scene("Main", typeof(com.fenvito.blackbox.Main), "RaiseVolume", "LowerVolume", "SwitchCamera") },
             { "keys", () => Scene("KeysListener", typeof(KeysListener)) },
             { "game", GameScene.Build },
         };
 
         public static int Main(string[] args)
         {
-            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             if (args.Length != 1 || !Scenes.ContainsKey(args[0]))
             {
                 Console.Error.WriteLine("usage: Host <scene>; scenes: " + string.Join(", ", Scenes.Keys));
                 return 2;
             }
+            Start(args[0]);
+            string line;
+            while ((line = Console.ReadLine()) != null && Command(line))
+            {
+            }
+            Quit();
+            return 0;
+        }
+
+        /// <summary>Launches a scene on the phone at rest, as the engine does: the scene is built, then the application gets focus.</summary>
+        public static void Start(string scene)
+        {
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             Device.Echo = true;
             // The phone at rest: its sensors read zero vectors until the run says otherwise.
             foreach (var sensor in new[] { "GetOrientation", "GetGravity", "GetLinearAcceleration", "GetAcceleration", "GetRotationRate", "GetRotationVector" })
@@ -41,46 +57,57 @@ namespace Host
             {
                 Application.systemLanguage = Enum.Parse<SystemLanguage>(language);
             }
-            Scenes[args[0]]();
-            string line;
-            while ((line = Console.ReadLine()) != null)
-            {
-                var words = Split(line);
-                if (words.Count == 0 || words[0].StartsWith("#"))
-                {
-                    continue;
-                }
-                if (words[0] == "quit")
-                {
-                    break;
-                }
-                try
-                {
-                    Run(words);
-                }
-                catch (Exception e)
-                {
-                    Console.WriteLine("error: " + (e is TargetInvocationException ? e.InnerException : e).Message);
-                }
-            }
-            Runtime.Broadcast("OnApplicationQuit");
-            // As the engine does at shutdown, every object is destroyed (OnDisable, OnDestroy).
-            Runtime.Clear();
-            return 0;
+            Scenes[scene]();
+            Runtime.Broadcast("OnApplicationFocus", true);
         }
 
-        /// <summary>A scene object with its component; the engine-typed fields get blank placeholders.</summary>
-        private static GameObject Scene(string name, params Type[] components)
+        /// <summary>Runs one command line; false for quit.</summary>
+        public static bool Command(string line)
+        {
+            var words = Split(line);
+            if (words.Count == 0 || words[0].StartsWith("#"))
+            {
+                return true;
+            }
+            if (words[0] == "quit")
+            {
+                return false;
+            }
+            try
+            {
+                Run(words);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("error: " + (e is TargetInvocationException ? e.InnerException : e).Message);
+            }
+            return true;
+        }
+
+        /// <summary>What the engine does at quit: OnApplicationQuit, PlayerPrefs written, then every object destroyed (OnDisable, OnDestroy).</summary>
+        public static void Quit()
+        {
+            Runtime.Broadcast("OnApplicationQuit");
+            PlayerPrefs.Save();
+            Runtime.Clear();
+        }
+
+        /// <summary>A scene object with its component and a button for each of the component's methods named; the engine-typed fields get blank placeholders.</summary>
+        private static void Scene(string name, Type component, params string[] buttons)
         {
             var root = new GameObject(name);
             root.SetActive(false);
-            foreach (var type in components)
+            var behaviour = root.AddComponent(component);
+            foreach (var method in buttons)
             {
-                root.AddComponent(type);
+                var button = new GameObject(method + "Button");
+                button.transform.SetParent(root.transform, false);
+                button.AddComponent<RectTransform>();
+                button.AddComponent<Image>();
+                button.AddComponent<Button>().onClick.AddListener((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), behaviour, method));
             }
             Serialization.FillPlaceholders(root);
             root.SetActive(true);
-            return root;
         }
 
         private static List<string> Split(string line) =>
@@ -210,9 +237,10 @@ namespace Host
 
         private static void Call(string target, string method, string[] args)
         {
-            foreach (var component in Targets(target))
+            // A component's public methods only: what a button's listener or a provider calls.
+            foreach (var component in Targets(target).Where(t => !(t is Type)))
             {
-                var info = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                var info = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                     .FirstOrDefault(m => m.Name == method && m.GetParameters().Length == args.Length);
                 if (info != null)
                 {
@@ -236,6 +264,11 @@ namespace Host
             {
                 var type = target as Type ?? target.GetType();
                 var instance = target is Type ? null : target;
+                // Only a test's own code may make a purchase paid: the purchase path is never set from a run.
+                if (type.Namespace == typeof(StandardPurchasingModule).Namespace || type == typeof(PurchaseManager))
+                {
+                    throw new ArgumentException("the purchase path is not set from a run: " + targetAndMember);
+                }
                 const BindingFlags flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
                 var field = type.GetField(member, flags);
                 var property = type.GetProperty(member, flags);

@@ -11,8 +11,8 @@ namespace Tests
         private static readonly Lazy<string> LevelRun = new Lazy<string>(() => Run(null, true,
             "frames 3", "tap MapCanvas/Map/MapContent/Boxes/Box_1900", "wait 1",
             "device com.fenvito.systemutils.ClipboardManager GetClippedText Orbita", "wait 2",
-            "call MapControlsBehaviour OpenCredits", "wait 1", "call ScreensCanvas/CreditsScreen Close", "wait 1",
-            "call MapControlsBehaviour OpenCredits", "wait 1"));
+            "tap MapCanvas/MapCreditsButton", "wait 1", "call ScreensCanvas/CreditsScreen Close", "wait 1",
+            "tap MapCanvas/MapCreditsButton", "wait 1"));
 
         private static string Run(string language, bool savedGame, params string[] commands)
         {

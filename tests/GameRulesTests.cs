@@ -12,8 +12,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>These share the save file, so they run one at a time.</summary>
-    [Collection("Save data")]
+    /// <summary>These share the save file and the engine stand-in's static state, so they run one at a time.</summary>
+    [Collection("In process")]
     public class GameRulesTests
     {
         [Fact]

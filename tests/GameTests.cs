@@ -72,6 +72,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ATapOnTheMapLightsTheTappedBoxFirstAlsoWhenTheMapIsScrolled()
+        {
+            var data = HostRun.SavedGame(new { InitialTutorialComplete = true });
+            var output = HostRun.RunIn(data, "game",
+                "frames 3", "tap MapCanvas/Map", "wait 0.25", "call " + Boxes + "Box_100 GetBool Highlight", "call " + Boxes + "Box_101 GetBool Highlight",
+                "drag MapCanvas/Map -896 0", "wait 3", "tap MapCanvas/Map", "wait 1", "call " + Boxes + "Box_1900 GetBool Highlight", "call " + Boxes + "Box_1000 GetBool Highlight");
+
+            Assert.EndsWith("True\nFalse\nTrue\nFalse\n", output);
+        }
+
+        [Fact]
         public void APauseSavesAndSchedulesTheRemindersAndTheNextRunWelcomesBack()
         {
             var data = HostRun.SavedGame(new { InitialTutorialComplete = true });

@@ -12,7 +12,7 @@ namespace Tests
         private const string Dialog = "DialogCanvas/GenericDialog(Clone)/Content/";
 
         /// <summary>The PutInBuffer level opened from its map box (its first-level dialog put away), then its box tapped.</summary>
-        private static readonly string[] OpenHints =
+        internal static readonly string[] OpenHints =
         {
             "frames 3", "tap MapCanvas/Map/MapContent/Boxes/Box_1900", "wait 3", "call GenericDialog Hide", "wait 1",
             "tap LevelCanvas/PutInBuffer(Clone)/Content/Boxes/Box", "wait 2",
@@ -68,28 +68,19 @@ namespace Tests
         }
 
         [Fact]
-        public void TheGoldHintStaysLockedUnpaidAndAPaidOneCompletesTheOverboardBonus()
+        public void TheGoldHintStaysLockedUnpaid()
         {
             var data = HostRun.SavedGame(new
             {
                 InitialTutorialComplete = true,
-                Credits = new { _count = 4 },
                 Challenges = new[] { new { Id = 1900, Hint1Revealed = true, Hint2Revealed = true, Hint3Revealed = true } },
             });
-            var gold = "tap DialogCanvas/GoldHintDialog(Clone)/Content/LeftButton";
             var output = Run(data,
-                "drag " + Screen + "Cards 600 0", "wait 1",
-                "tap " + Screen + "LearnMoreButton", "wait 1", gold, "wait 1", "call " + Cards + "GoldHintCard get_IsRevealed",
-                "set StandardPurchasingModule.PayNext true",
-                "tap " + Screen + "LearnMoreButton", "wait 1", gold, "wait 1", "call " + Cards + "GoldHintCard get_IsRevealed",
-                "tap " + Screen + "CloseButton", "wait 2", "show", "tap " + Dialog + "GeneralButton", "wait 1");
+                "drag " + Screen + "Cards 600 0", "wait 1", "tap " + Screen + "LearnMoreButton", "wait 1",
+                "tap DialogCanvas/GoldHintDialog(Clone)/Content/LeftButton", "wait 1", "call " + Cards + "GoldHintCard get_IsRevealed");
 
-            Assert.Contains("billing: goldhint_1900 declined", output);
-            Assert.Contains("False\n", output);
-            Assert.Contains("billing: goldhint_1900 paid", output);
-            Assert.Contains("True\n", output);
-            Assert.Contains("Message: You opened every hint of this challenge!", output);
-            Assert.True((bool)Saved(data, out var credits)["GoldHintRevealed"]);
+            Assert.Contains("billing: goldhint_1900 declined\n[Error] OnPurchaseFailed: FAIL. Product: 'goldhint_1900', PurchaseFailureReason: PaymentDeclined\nPurchasing product: 'goldhint_1900'\nFalse\n", output);
+            Assert.False((bool)Saved(data, out var credits)["GoldHintRevealed"]);
             Assert.Equal(5, credits);
         }
     }

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("In process")]
     public class PlatformToolkitTests
     {
         [Theory]

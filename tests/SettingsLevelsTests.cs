@@ -18,7 +18,7 @@ namespace Tests
         private static (string output, JObject save) Play(int box, string start, params string[] commands)
         {
             var data = HostRun.SavedGame(new { InitialTutorialComplete = true, BoughtLevelPacks = new[] { 1 } });
-            var output = HostRun.RunIn(data, "game", new[] { start, "focus true", "frames 3", "tap MapCanvas/Map/MapContent/Boxes/Box_" + box, "wait 1" }.Concat(commands).ToArray());
+            var output = HostRun.RunIn(data, "game", new[] { start, "frames 3", "tap MapCanvas/Map/MapContent/Boxes/Box_" + box, "wait 1" }.Concat(commands).ToArray());
             return (output, HostRun.Save(data));
         }
 
@@ -65,7 +65,7 @@ namespace Tests
         {
             var data = HostRun.NewDataFolder();
             var output = HostRun.RunIn(data, "game",
-                Settings + "GetScreenBrightness 0.5", "focus true", "frames 5",
+                Settings + "GetScreenBrightness 0.5", "frames 5",
                 "input acceleration 2.5 1.5 -1", "frames 1", "input acceleration 0 0 -1", "wait 7",
                 "call TutorialLevel ContinueTutorial", "wait 2", "call GenericDialog Hide", "wait 1", "call GenericDialog Hide", "wait 2",
                 "call GenericDialog Hide", "wait 2", Target, "wait 2",

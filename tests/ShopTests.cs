@@ -1,6 +1,10 @@
+using System;
 using System.IO;
 using System.Linq;
+using com.fenvito.blackbox.Gameplay;
+using Host;
 using Newtonsoft.Json.Linq;
+using UnityEngine.Purchasing;
 using Xunit;
 
 namespace Tests
@@ -10,14 +14,13 @@ namespace Tests
         private const string Items = "ScreensCanvas/ShopScreen/Scroll/Content/";
         private const string Pull = "drag ScreensCanvas/ShopScreen/Scroll 0 -400";
         private const string Dialog = "DialogCanvas/GenericDialog(Clone)/Content/";
-        private const string PayNext = "set UnityEngine.Purchasing.StandardPurchasingModule.PayNext true";
 
         private static string Data() => HostRun.SavedGame(new { InitialTutorialComplete = true });
 
         private static JObject Save(string data) => HostRun.Save(data);
 
         [Fact]
-        public void TheMapButtonOpensTheShopWithItsItemsAndPricesABuyEndsUnpaidAndAPullClosesIt()
+        public void TheMapButtonOpensTheShopWithItsItemsAndPricesABuyEndsUnpaidWhateverTheRunTriesAndAPullClosesIt()
         {
             var data = Data();
             var output = HostRun.RunIn(data, "game",
@@ -26,6 +29,10 @@ namespace Tests
                 "tap MapCanvas/MapShopButton",
                 "wait 1",
                 "show",
+                "set StandardPurchasingModule.PayNext true",
+                "set PurchaseManager.DebugMode true",
+                "call PurchaseManager ProcessPurchase shop_hints5 x",
+                "call PurchaseManager OnLevelPackPurchaseComplete 1",
                 "tap " + Items + "ShopItem(Clone)/Button",
                 Pull,
                 "wait 1",
@@ -42,31 +49,10 @@ namespace Tests
             Assert.Equal(6, output.Split("Cost: $0.99").Length - 1);
             Assert.Contains("OnPurchaseFailed: FAIL. Product: 'shop_hints5', PurchaseFailureReason: PaymentDeclined", output);
             Assert.EndsWith("\nFalse\nTrue\n", output);
+            Assert.Equal(4, output.Split("\nerror: ").Length - 1);
             Assert.Equal(5, (int)Save(data)["Credits"]["_count"]);
+            Assert.Empty(Save(data)["BoughtLevelPacks"]);
             Assert.True((bool)Save(data)["ShopWasOpened"]);
-        }
-
-        [Fact]
-        public void APaidHintItemAddsItsCreditsAndTheThanksDialogOneMoreWhenTheShopCloses()
-        {
-            var data = Data();
-            var output = HostRun.RunIn(data, "game",
-                "frames 3",
-                "call MapControlsBehaviour OpenShop",
-                "wait 1",
-                PayNext,
-                "tap " + Items + "ShopItem(Clone)/Button",
-                "call ScreensCanvas/ShopScreen/Credits get_text",
-                Pull,
-                "wait 1",
-                "show",
-                "tap " + Dialog + "GeneralButton",
-                "frames 1");
-
-            Assert.Contains("billing: shop_hints5 paid", output);
-            Assert.Contains("You have 10 credits", output);
-            Assert.Contains("Message: Thank you for your support!", output);
-            Assert.Equal(11, (int)Save(data)["Credits"]["_count"]);
         }
 
         [Fact]
@@ -118,23 +104,74 @@ namespace Tests
         }
 
         [Fact]
-        public void ALockedBlockerOffersItsPackAndOnlyAPaidPurchaseUnlocksIt()
+        public void ALockedBlockerOffersItsPackAndAnUnpaidPurchaseLeavesItLocked()
         {
             var data = Data();
-            var blocker = "MapCanvas/Map/MapContent/Blockers/Blocker_DiscoveryPack";
-            var offer = new[] { "tap " + blocker, "wait 2", "tap " + Dialog + "RightButton", "wait 2" };
-            var buy = "tap DialogCanvas/PurchasePackDialog(Clone)/Content/GeneralButton";
-            var output = HostRun.RunIn(data, "game", new[] { "frames 3" }
-                .Concat(offer).Concat(new[] { "show", buy, "wait 1", "call " + blocker + " get_Status" })
-                .Concat(offer).Concat(new[] { PayNext, buy, "wait 3", "call " + blocker + " get_Status" }).ToArray());
+            var output = HostRun.RunIn(data, "game", new[] { "frames 3" }.Concat(Offer("Discovery")).Concat(new[] { "show", Buy, "wait 1", "call " + Blockers + "Blocker_DiscoveryPack get_Status" }).ToArray());
 
             Assert.Contains("Title: DISCOVERY", output);
             Assert.Contains("Label: Buy for $0.99", output);
             Assert.Contains("billing: pack_discovery declined", output);
-            Assert.Contains("Locked\n", output);
-            Assert.EndsWith("Unlocked\n", output);
-            Assert.Equal(8, (int)Save(data)["Credits"]["_count"]);
-            Assert.Equal(new[] { 1 }, Save(data)["BoughtLevelPacks"].ToObject<int[]>());
+            Assert.EndsWith("\nLocked\n", output);
+            Assert.Empty(Save(data)["BoughtLevelPacks"]);
+        }
+
+        private const string Blockers = "MapCanvas/Map/MapContent/Blockers/";
+        internal const string Buy = "tap DialogCanvas/PurchasePackDialog(Clone)/Content/GeneralButton";
+
+        /// <summary>The pack's blocker tapped and its offer taken up to the purchase dialog.</summary>
+        internal static string[] Offer(string pack) => new[] { "tap " + Blockers + "Blocker_" + pack + "Pack", "wait 2", "tap " + Dialog + "RightButton", "wait 2" };
+    }
+
+    /// <summary>
+    /// The paid purchases: only a test's own code makes the billing stand-in pay (StandardPurchasingModule.PayNext), so the
+    /// game scene is built in this process. It shares the engine stand-in's static state with the other in-process tests.
+    /// </summary>
+    [Collection("In process")]
+    public class PaidPurchaseTests
+    {
+        private const string Pay = "pay";
+
+        [Fact]
+        public void PaidPurchasesAddTheShopCreditsBuyTheLevelPackAndRevealTheGoldHint()
+        {
+            var data = Game.DataKeeper.Data;
+            data.InitialTutorialComplete = true;
+            var challenge = data.GetChallengeData(1900);
+            challenge.Hint1Revealed = challenge.Hint2Revealed = challenge.Hint3Revealed = true;
+            var credits = data.Credits.Count;
+            var commands = new[] { "frames 3", "tap MapCanvas/MapShopButton", "wait 1", Pay, "tap ScreensCanvas/ShopScreen/Scroll/Content/ShopItem(Clone)/Button",
+                    "drag ScreensCanvas/ShopScreen/Scroll 0 -400", "wait 1", "show", "tap DialogCanvas/GenericDialog(Clone)/Content/GeneralButton", "frames 1" }
+                .Concat(ShopTests.Offer("Eureka")).Concat(new[] { Pay, ShopTests.Buy, "wait 3" })
+                .Concat(HintScreenTests.OpenHints).Concat(new[] { "drag ScreensCanvas/HintScreen/Cards 600 0", "wait 1", "tap ScreensCanvas/HintScreen/LearnMoreButton", "wait 1",
+                    Pay, "tap DialogCanvas/GoldHintDialog(Clone)/Content/LeftButton", "wait 1", "tap ScreensCanvas/HintScreen/CloseButton", "wait 2", "show",
+                    "tap DialogCanvas/GenericDialog(Clone)/Content/GeneralButton", "wait 1" });
+            var console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            // The scene stays for the rest of the process: a game quits only with its process.
+            Program.Start("game");
+            foreach (var line in commands)
+            {
+                if (line == Pay)
+                {
+                    StandardPurchasingModule.PayNext = true;
+                }
+                else
+                {
+                    Program.Command(line);
+                }
+            }
+            Console.SetOut(console);
+
+            Assert.Contains("billing: shop_hints5 paid", output.ToString());
+            Assert.Contains("Message: Thank you for your support!", output.ToString());
+            Assert.Contains("billing: pack_eureka paid", output.ToString());
+            Assert.Contains("billing: goldhint_1900 paid", output.ToString());
+            Assert.Contains("Message: You opened every hint of this challenge!", output.ToString());
+            Assert.Contains(2, data.BoughtLevelPacks);
+            Assert.True(challenge.GoldHintRevealed);
+            Assert.Equal(credits + 5 + 1 + 5 + 1, data.Credits.Count);
         }
     }
 }

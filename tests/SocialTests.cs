@@ -22,7 +22,7 @@ namespace Tests
         public void TheLeaderboardAsksToLogInAndClosesWithoutRowsWhenTheLoginIsCancelled()
         {
             var output = Run(out var data,
-                "frames 3", "call MapControlsBehaviour OpenLeaderboard", "wait 2", "show", DialogButton, "frames 1",
+                "frames 3", "tap MapCanvas/MapLeaderboardButton", "wait 2", "show", DialogButton, "frames 1",
                 "call ScreensCanvas/LeaderboardScreen get_isActiveAndEnabled", "wait 2",
                 "call ScreensCanvas/LeaderboardScreen get_isActiveAndEnabled",
                 "call ScreensCanvas/LeaderboardScreen/ScrollView/Content get_childCount", "call InputBlock get_IsActive");
@@ -36,7 +36,7 @@ namespace Tests
         public void PlayGamesFailsToAuthenticateQuietlyAndACompletedChallengeReportsNothing()
         {
             var output = Run(out _,
-                "frames 3", "call MapControlsBehaviour OpenPlayServices", "frames 1",
+                "frames 3", "tap MapCanvas/MapPlayServicesButton", "frames 1",
                 "tap " + "MapCanvas/Map/MapContent/Boxes/Box_1900", "wait 1",
                 "device com.fenvito.systemutils.ClipboardManager GetClippedText Orbita", "wait 2");
 
@@ -52,7 +52,7 @@ namespace Tests
         {
             const string Screen = "ScreensCanvas/CreditsScreen";
             var output = Run(out _,
-                "frames 3", "call MapControlsBehaviour OpenCredits", "wait 1", "call " + Screen + " get_alpha",
+                "frames 3", "tap MapCanvas/MapCreditsButton", "wait 1", "call " + Screen + " get_alpha",
                 "call " + Screen + "/ScrollView/Content get_anchoredPosition",
                 "tap " + Screen + "/LinkButton", "tap " + Screen + "/CloseButton", "wait 1",
                 "call " + Screen + " get_isActiveAndEnabled", "call InputBlock get_IsActive");
@@ -63,9 +63,9 @@ namespace Tests
         }
 
         [Fact]
-        public void TheRateUsBlockerUnlocksOnceItsDialogOpensTheRateLinkAndThenOpensTheLinkAtOnce()
+        public void TheRateUsBlockerUnlocksOnceItsDialogOpensTheRateLinkAndThenOpensTheLinkAtOnceAndStaysUnlocked()
         {
-            var output = Run(out _,
+            var output = Run(out var data,
                 "frames 3", "tap " + Blockers + "Blocker_RateUs", "wait 2", "show", DialogButton, "wait 3",
                 "call " + Blockers + "Blocker_RateUs get_Status", "call MapCanvas/Map/MapContent/Boxes/Box_2200 get_Status",
                 "tap " + Blockers + "Blocker_RateUs", "wait 2", "show");
@@ -75,6 +75,7 @@ namespace Tests
             Assert.Contains("OpenURL: https://example.com/rate\nUnlocked\nUnlocked\n", output);
             Assert.EndsWith("}\nOpenURL: https://example.com/rate\n", output);
             Assert.Equal(2, output.Split("Message: Rate the game").Length);
+            Assert.EndsWith("\nUnlocked\n", HostRun.RunIn(data, "game", "frames 3", "call " + Blockers + "Blocker_RateUs get_Status"));
         }
 
         [Fact]

@@ -19,7 +19,7 @@ namespace Tests
                 "fire " + Systemutils + "ScreenshotMonitor setCallback",
                 "device " + Systemutils + "SoundMeter getAmplitude 0.8",
                 "frames 2",
-                "call Main RaiseVolume",
+                "tap Main/RaiseVolumeButton", "tap Main/LowerVolumeButton", "tap Main/SwitchCameraButton",
                 "show");
 
             Assert.Contains("Charge Level: 42.5%", output);
@@ -30,7 +30,7 @@ namespace Tests
             Assert.Contains("Max: 0.8\n", output.Replace("    ", ""));
             Assert.Contains("Average: 0.5\n", output.Replace("    ", ""));
             Assert.Matches(@"Last Screenshot Time: \n\s*\d\d:\d\d:\d\d", output);
-            Assert.Contains("java: " + Systemutils + "VolumeManager.RaiseVolume()", output);
+            Assert.Contains("java: " + Systemutils + "VolumeManager.RaiseVolume()\njava: " + Systemutils + "VolumeManager.LowerVolume()\njava: " + Systemutils + "CameraMonitor.activateFrontCamera()", output);
             Assert.DoesNotContain("[Exception]", output);
         }
 

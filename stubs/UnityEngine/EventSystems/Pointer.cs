@@ -9,7 +9,7 @@ namespace UnityEngine.StandIn
         /// <summary>Pointer down, up and click at a screen position (default: the screen's centre).</summary>
         public static void Tap(GameObject target, Vector2? position = null)
         {
-            var data = new PointerEventData { position = position ?? new Vector2(Screen.width / 2f, Screen.height / 2f) };
+            var data = new PointerEventData { position = position ?? new Vector2(Screen.width / 2f, Screen.height / 2f), pressEventCamera = EventCamera(target) };
             data.pressPosition = data.position;
             Execute<IPointerDownHandler>(target, data, h => h.OnPointerDown(data));
             Execute<IPointerUpHandler>(target, data, h => h.OnPointerUp(data));
@@ -19,7 +19,7 @@ namespace UnityEngine.StandIn
         /// <summary>Pointer down, begin drag, drag in equal steps (one a frame) from one screen position to another, pointer up, end drag.</summary>
         public static void Drag(GameObject target, Vector2 from, Vector2 to, int steps)
         {
-            var data = new PointerEventData { position = from, pressPosition = from };
+            var data = new PointerEventData { position = from, pressPosition = from, pressEventCamera = EventCamera(target) };
             Execute<IPointerDownHandler>(target, data, h => h.OnPointerDown(data));
             Execute<IBeginDragHandler>(target, data, h => h.OnBeginDrag(data));
             for (int i = 1; i <= Math.Max(1, steps); i++)
@@ -33,6 +33,14 @@ namespace UnityEngine.StandIn
             }
             Execute<IPointerUpHandler>(target, data, h => h.OnPointerUp(data));
             Execute<IEndDragHandler>(target, data, h => h.OnEndDrag(data));
+        }
+
+        /// <summary>The camera of the root canvas that takes the event, as its raycaster gives it: none for an overlay canvas.</summary>
+        private static Camera EventCamera(GameObject target)
+        {
+            var canvases = target.GetComponentsInParent<Canvas>();
+            var canvas = canvases.Length == 0 ? null : canvases[canvases.Length - 1];
+            return canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera;
         }
 
         /// <summary>Sends to the handlers on the target or its nearest ancestor that has one, as ExecuteEvents.ExecuteHierarchy does.</summary>

@@ -1,7 +1,7 @@
 // Stand-in for the engine's Canvas, CanvasGroup and CanvasRenderer: they keep their state and draw nothing.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay }
+    public enum RenderMode { ScreenSpaceOverlay, WorldSpace = 2 }
 
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
