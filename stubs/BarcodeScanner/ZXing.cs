@@ -1,31 +1,22 @@
-// Stand-in for ZXing's BarcodeReader: decoding finds the text the camera sees (BarcodeScanner.Scanner.Scanner.SeenText).
+// Stand-in for the engine build of ZXing.Net's BarcodeReader, which the package's .NET build lacks:
+// Decode takes the camera's Color32 pixels and hands them to the package's reader.
 using UnityEngine;
 
 namespace ZXing
 {
-    public enum BarcodeFormat { QR_CODE }
-
-    public class Result
+    public class BarcodeReader : BarcodeReaderGeneric
     {
-        public string Text { get; internal set; }
-        public BarcodeFormat BarcodeFormat { get; internal set; }
-    }
-
-    public class DecodingOptions
-    {
-        public bool TryHarder { get; set; }
-    }
-
-    public class BarcodeReader
-    {
-        public bool AutoRotate { get; set; }
-        public bool TryInverted { get; set; }
-        public DecodingOptions Options { get; } = new DecodingOptions();
-
         public Result Decode(Color32[] pixels, int width, int height)
         {
-            var text = BarcodeScanner.Scanner.Scanner.SeenText;
-            return text == null ? null : new Result { Text = text, BarcodeFormat = BarcodeFormat.QR_CODE };
+            var bytes = new byte[pixels.Length * 4];
+            for (var i = 0; i < pixels.Length; i++)
+            {
+                bytes[i * 4] = pixels[i].r;
+                bytes[i * 4 + 1] = pixels[i].g;
+                bytes[i * 4 + 2] = pixels[i].b;
+                bytes[i * 4 + 3] = pixels[i].a;
+            }
+            return Decode(bytes, width, height, RGBLuminanceSource.BitmapFormat.RGBA32);
         }
     }
 }
