@@ -21,7 +21,7 @@ namespace Tests
                 "frames 1",
                 "input acceleration 0 0 -1",
                 "wait 7",
-                "call TutorialLevel ContinueTutorial",
+                "tap LevelCanvas/Tutorial(Clone)",
                 "wait 2",
                 "show",
                 "call GenericDialog Hide",

@@ -81,8 +81,10 @@ namespace Tests
         public void RotateAroundCompletesOnAFullTurnLyingFlat()
         {
             var turn = Enumerable.Range(0, 15).SelectMany(i => new[] { Orientation(i * 30), "frames 3" });
-            var run = Play(2300, new[] { 1 }, new[] { Monitor + "IsSensorPresent 2 true", "input acceleration 0 0 -1" }, turn.Append("wait 1").ToArray());
+            var run = Play(2300, new[] { 1 }, new[] { Monitor + "IsSensorPresent 2 true", "input acceleration 0 0 -1" },
+                turn.Append("wait 1.5").Append("call LevelCanvas/RotateAround(Clone)/Content/Dashes/Dash0 get_sizeDelta").ToArray());
 
+            Assert.Contains("(8.00, 550.00)", run.Output);
             Assert.Contains("analytics: LevelCompleted {Id=23", run.Output);
             Assert.True(Complete(run.Data, 2300));
         }

@@ -62,21 +62,24 @@ namespace Tests
         }
 
         [Fact]
-        public void IncomingCallCompletesOnAnAcceptedThenARejectedCall()
+        public void IncomingCallPaintsItsBoxesAndCompletesOnAnAcceptedThenARejectedCall()
         {
-            Completes(Play("Box_1000", Device + "CallsMonitor isAcceptedIncomingCall true", "frames 2",
-                    Device + "CallsMonitor isAcceptedIncomingCall false", Device + "CallsMonitor isRejectedIncomingCall true", "frames 2"),
-                new[] { "ChallengeCompleted 1000", "ChallengeCompleted 1001", "LevelCompleted 10" }, 1000, 1001);
+            const string boxes = "call LevelCanvas/IncomingCall(Clone)/Content/Boxes/";
+            var run = Play("Box_1000", boxes + "AcceptCallBox get_color", boxes + "RejectCallBox get_color", Device + "CallsMonitor isAcceptedIncomingCall true", "frames 2",
+                Device + "CallsMonitor isAcceptedIncomingCall false", Device + "CallsMonitor isRejectedIncomingCall true", "frames 2");
+            Completes(run, new[] { "ChallengeCompleted 1000", "ChallengeCompleted 1001", "LevelCompleted 10" }, 1000, 1001);
+            Assert.Contains("RGBA(0.000, 1.000, 0.000, 1.000)\nRGBA(1.000, 0.000, 0.000, 1.000)", run.output);
         }
 
         [Fact]
-        public void AddContactsChecksOnResumeTheFirstContactThenTheSecondAddedAndDeleted()
+        public void AddContactsChecksOnResumeTheFirstContactThenShowsTheSecondBoxAddedAndDeleted()
         {
             const string contact = Device + "ContactsMonitor hasContact Orbita ";
-            Completes(Play("Box_200", contact + "120398129386 true", "frames 2", Finished("AddContacts", "FirstBox"), "pause true", "pause false", "frames 1",
-                    contact + "120368126389 true", "pause true", "pause false", "frames 1", Finished("AddContacts", "SecondBox"),
+            const string shown = "call LevelCanvas/AddContacts(Clone)/Content/Boxes/SecondBox get_isActiveAndEnabled";
+            Completes(Play("Box_200", shown, contact + "120398129386 true", "frames 2", Finished("AddContacts", "FirstBox"), "pause true", "pause false", "frames 1",
+                    "wait 5", shown, contact + "120368126389 true", "pause true", "pause false", "frames 1", Finished("AddContacts", "SecondBox"),
                     contact + "120368126389 false", "pause true", "pause false", "frames 1"),
-                new[] { "False", "ChallengeCompleted 200", "False", "ChallengeCompleted 201", "LevelCompleted 2" }, 200, 201);
+                new[] { "False", "False", "ChallengeCompleted 200", "True", "False", "ChallengeCompleted 201", "LevelCompleted 2" }, 200, 201);
         }
 
         [Fact]
@@ -120,8 +123,10 @@ namespace Tests
             using (var ntp = new NtpServer(new DateTime(2024, 1, 11, 12, 0, 0), new DateTime(2024, 1, 25, 12, 0, 0)))
             {
                 // A pause reads the date first, so the NtpDate object is there to point at the server.
-                Completes(Play(new[] { "pause true", "pause false", "set NtpDate.Server " + ntp.Names[0] }, "Box_1500", "set NtpDate.Server " + ntp.Names[1], "frames 2"),
-                    new[] { "ChallengeCompleted 1500", "ChallengeCompleted 1501", "LevelCompleted 15" }, 1500, 1501);
+                const string moon = "call LevelCanvas/MoonPhases(Clone)/Content/Moon get_sprite";
+                var run = Play(new[] { "pause true", "pause false", "set NtpDate.Server " + ntp.Names[0] }, "Box_1500", moon, "set NtpDate.Server " + ntp.Names[1], "frames 2", moon);
+                Completes(run, new[] { "ChallengeCompleted 1500", "ChallengeCompleted 1501", "LevelCompleted 15" }, 1500, 1501);
+                Assert.Matches("(?s)NewMoon \\(.*FullMoon \\(", run.output);
             }
         }
 

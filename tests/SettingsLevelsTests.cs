@@ -67,7 +67,7 @@ namespace Tests
             var output = HostRun.RunIn(data, "game",
                 Settings + "GetScreenBrightness 0.5", "focus true", "frames 5",
                 "input acceleration 2.5 1.5 -1", "frames 1", "input acceleration 0 0 -1", "wait 7",
-                "call TutorialLevel ContinueTutorial", "wait 2", "call GenericDialog Hide", "wait 1", "call GenericDialog Hide", "wait 2",
+                "tap LevelCanvas/Tutorial(Clone)", "wait 2", "call GenericDialog Hide", "wait 1", "call GenericDialog Hide", "wait 2",
                 "call GenericDialog Hide", "wait 2", Target, "wait 2",
                 "show", Target, "wait 2", "show", Target, "wait 6", "show",
                 "focus false", Settings + "GetScreenBrightness 0.01", "frames 2", "focus true", "frames 2",
