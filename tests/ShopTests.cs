@@ -11,9 +11,9 @@ namespace Tests
 {
     public class ShopTests
     {
-        private const string Items = "ScreensCanvas/ShopScreen/Scroll/Content/";
-        private const string Pull = "drag ScreensCanvas/ShopScreen/Scroll 0 -400";
-        private const string Dialog = "DialogCanvas/GenericDialog(Clone)/Content/";
+        internal const string Items = "ScreensCanvas/ShopScreen/Scroll/Content/";
+        internal const string Pull = "drag ScreensCanvas/ShopScreen/Scroll 0 -400";
+        internal const string Dialog = "DialogCanvas/GenericDialog(Clone)/Content/";
 
         private static string Data() => HostRun.SavedGame(new { InitialTutorialComplete = true });
 
@@ -116,7 +116,7 @@ namespace Tests
             Assert.Empty(Save(data)["BoughtLevelPacks"]);
         }
 
-        private const string Blockers = "MapCanvas/Map/MapContent/Blockers/";
+        internal const string Blockers = "MapCanvas/Map/MapContent/Blockers/";
         internal const string Buy = "tap DialogCanvas/PurchasePackDialog(Clone)/Content/GeneralButton";
 
         /// <summary>The pack's blocker tapped and its offer taken up to the purchase dialog.</summary>
@@ -140,12 +140,12 @@ namespace Tests
             var challenge = data.GetChallengeData(1900);
             challenge.Hint1Revealed = challenge.Hint2Revealed = challenge.Hint3Revealed = true;
             var credits = data.Credits.Count;
-            var commands = new[] { "frames 3", "tap MapCanvas/MapShopButton", "wait 1", Pay, "tap ScreensCanvas/ShopScreen/Scroll/Content/ShopItem(Clone)/Button",
-                    "drag ScreensCanvas/ShopScreen/Scroll 0 -400", "wait 1", "show", "tap DialogCanvas/GenericDialog(Clone)/Content/GeneralButton", "frames 1" }
-                .Concat(ShopTests.Offer("Eureka")).Concat(new[] { Pay, ShopTests.Buy, "wait 3" })
+            var commands = new[] { "frames 3", "tap MapCanvas/MapShopButton", "wait 1", Pay, "tap " + ShopTests.Items + "ShopItem(Clone)/Button",
+                    "call ScreensCanvas/ShopScreen/Credits get_text", ShopTests.Pull, "wait 1", "show", "tap " + ShopTests.Dialog + "GeneralButton", "frames 1" }
+                .Concat(ShopTests.Offer("Eureka")).Concat(new[] { Pay, ShopTests.Buy, "wait 3", "call " + ShopTests.Blockers + "Blocker_EurekaPack get_Status" })
                 .Concat(HintScreenTests.OpenHints).Concat(new[] { "drag ScreensCanvas/HintScreen/Cards 600 0", "wait 1", "tap ScreensCanvas/HintScreen/LearnMoreButton", "wait 1",
                     Pay, "tap DialogCanvas/GoldHintDialog(Clone)/Content/LeftButton", "wait 1", "tap ScreensCanvas/HintScreen/CloseButton", "wait 2", "show",
-                    "tap DialogCanvas/GenericDialog(Clone)/Content/GeneralButton", "wait 1" });
+                    "tap " + ShopTests.Dialog + "GeneralButton", "wait 1" });
             var console = Console.Out;
             var output = new StringWriter();
             Console.SetOut(output);
@@ -165,8 +165,10 @@ namespace Tests
             Console.SetOut(console);
 
             Assert.Contains("billing: shop_hints5 paid", output.ToString());
+            Assert.Contains("You have " + (credits + 5) + " credits", output.ToString());
             Assert.Contains("Message: Thank you for your support!", output.ToString());
             Assert.Contains("billing: pack_eureka paid", output.ToString());
+            Assert.Contains("\nUnlocked\n", output.ToString());
             Assert.Contains("billing: goldhint_1900 paid", output.ToString());
             Assert.Contains("Message: You opened every hint of this challenge!", output.ToString());
             Assert.Contains(2, data.BoughtLevelPacks);

@@ -1,5 +1,6 @@
 // Stand-in for the engine's input module: the host's taps and drags, sent to the pointer handlers as the EventSystem would.
 using System;
+using System.Linq;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.StandIn
@@ -38,8 +39,7 @@ namespace UnityEngine.StandIn
         /// <summary>The camera of the root canvas that takes the event, as its raycaster gives it: none for an overlay canvas.</summary>
         private static Camera EventCamera(GameObject target)
         {
-            var canvases = target.GetComponentsInParent<Canvas>();
-            var canvas = canvases.Length == 0 ? null : canvases[canvases.Length - 1];
+            var canvas = target.GetComponentsInParent<Canvas>().LastOrDefault();
             return canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera;
         }
 
