@@ -16,7 +16,7 @@ namespace Tests
 
         private static string Run(string language, bool savedGame, params string[] commands)
         {
-            var data = savedGame ? HostRun.SavedGame(new { InitialTutorialComplete = true }) : HostRun.NewDataFolder();
+            var data = savedGame ? HostRun.SavedGame(new { InitialTutorialComplete = true, BoughtLevelPacks = new[] { 2 } }) : HostRun.NewDataFolder();
             return HostRun.RunIn(data, "game", commands, language);
         }
 

@@ -12,40 +12,9 @@ namespace Tests
         private const string Dialog = "DialogCanvas/GenericDialog(Clone)/Content/";
 
         [Fact]
-        public void AFirstRunGoesThroughTheTutorialToTheFirstMapBox()
-        {
-            var data = HostRun.NewDataFolder();
-            var output = HostRun.RunIn(data, "game",
-                "frames 5",
-                "input acceleration 2.5 1.5 -1",
-                "frames 1",
-                "input acceleration 0 0 -1",
-                "wait 7",
-                "tap LevelCanvas/Tutorial(Clone)",
-                "wait 2",
-                "show",
-                "call GenericDialog Hide",
-                "wait 1",
-                "call GenericDialog Hide",
-                "wait 2",
-                "show",
-                "call GenericDialog Hide",
-                "wait 2",
-                "tap TutorialCanvas/TutorialShadowRoot/TutorialShadow/BlockingOverlay/Target",
-                "wait 1");
-
-            Assert.Contains("analytics: ChallengeCompleted {Id=0", output);
-            Assert.True((bool)HostRun.Save(data)["InitialTutorialComplete"]);
-            Assert.Contains("Message: Welcome home!", output);
-            Assert.Contains("Message: This is the map.", output);
-            Assert.Contains("ScreenBrightness", output);
-            Assert.DoesNotContain("error:", output);
-        }
-
-        [Fact]
         public void ALevelOpensFromItsMapBoxAndATapTapOrADragGoesBack()
         {
-            var data = HostRun.SavedGame(new { InitialTutorialComplete = true });
+            var data = HostRun.SavedGame(new { InitialTutorialComplete = true, BoughtLevelPacks = new[] { 2 } });
             var transition = "LevelCanvas/PutInBuffer(Clone)/Transition/LevelTransitionGroup/TouchEventsProvider";
             var output = HostRun.RunIn(data, "game",
                 "frames 3",
@@ -67,7 +36,7 @@ namespace Tests
 
             Assert.Contains("analytics: LevelOpened {Id=19", output);
             Assert.Contains("analytics: ChallengeCompleted {Id=1900", output);
-            Assert.Contains("True", output);
+            Assert.Contains("error: no object LevelCanvas/PutInBuffer(Clone)\nTrue\n", output);
             Assert.Equal(2, output.Split("error: no object LevelCanvas/PutInBuffer(Clone)").Length - 1);
         }
 

@@ -30,7 +30,7 @@ namespace Tests
         [Fact]
         public void HintsRevealForARisingCostTypeOutAndStayRevealed()
         {
-            var data = HostRun.SavedGame(new { InitialTutorialComplete = true, Credits = new { _count = 10 } });
+            var data = HostRun.SavedGame(new { InitialTutorialComplete = true, BoughtLevelPacks = new[] { 2 }, Credits = new { _count = 10 } });
             var output = Run(data,
                 "call " + Screen + "Cards GetCurrentElementIndex",
                 "tap " + Screen + "RevealButton", "frames 4", "show", "wait 4",
@@ -53,7 +53,7 @@ namespace Tests
         [Fact]
         public void WithTooFewCreditsNothingIsTakenAndAShareWithoutFacebookEarnsNothing()
         {
-            var data = HostRun.SavedGame(new { InitialTutorialComplete = true, Credits = new { _count = 0 } });
+            var data = HostRun.SavedGame(new { InitialTutorialComplete = true, BoughtLevelPacks = new[] { 2 }, Credits = new { _count = 0 } });
             var output = Run(data,
                 "tap " + Screen + "RevealButton", "wait 1", "show", "tap " + Dialog + "GeneralButton", "wait 1",
                 "tap " + Screen + "ShareButton", "wait 1", "tap " + Dialog + "LeftButton", "wait 2",
@@ -73,6 +73,7 @@ namespace Tests
             var data = HostRun.SavedGame(new
             {
                 InitialTutorialComplete = true,
+                BoughtLevelPacks = new[] { 2 },
                 Challenges = new[] { new { Id = 1900, Hint1Revealed = true, Hint2Revealed = true, Hint3Revealed = true } },
             });
             var output = Run(data,

@@ -131,7 +131,7 @@ namespace Tests
         [Fact]
         public void LightCaptureCompletesOnLightInTheBackCameraThenTheFrontOne()
         {
-            var run = Play(1200, new[] { 3 }, new[] { "device com.fenvito.systemutils.PermissionsManager isPermissionGranted android.permission.CAMERA true" },
+            var run = Play(1200, new[] { 3 }, new[] { SensorLevelsTests.Grant("CAMERA") },
                 "device com.fenvito.systemutils.CameraMonitor getBrightness 0.8", "frames 2",
                 "device com.fenvito.systemutils.CameraMonitor getBrightness 0", "wait 7",
                 "device com.fenvito.systemutils.CameraMonitor getBrightness 0.8", "frames 2");

@@ -10,28 +10,25 @@ namespace Tests
     [Collection("In process")]
     public class PlatformToolkitTests
     {
-        [Theory]
-        [InlineData(typeof(IVolumeManager), typeof(AndroidVolumeManager))]
-        [InlineData(typeof(IKeyInputMonitor), typeof(AndroidKeyInputMonitor))]
-        [InlineData(typeof(IEnvironmentMonitor), typeof(AndroidEnvironmentMonitor))]
-        [InlineData(typeof(ISettingsMonitor), typeof(AndroidSettingsMonitor))]
-        [InlineData(typeof(IScreenshotMonitor), typeof(AndroidScreenshotMonitor))]
-        [InlineData(typeof(ISoundMeter), typeof(AndroidSoundMeter))]
-        [InlineData(typeof(ICameraMonitor), typeof(AndroidCameraMonitor))]
-        [InlineData(typeof(ITelephonyMonitor), typeof(AndroidTelephonyMonitor))]
-        [InlineData(typeof(IBatteryMonitor), typeof(AndroidBatteryMonitor))]
-        [InlineData(typeof(IPermissionsManager), typeof(AndroidPermissionsManager))]
-        [InlineData(typeof(ILaunchMonitor), typeof(AndroidLaunchMonitor))]
-        [InlineData(typeof(ISpeechRecognizer), typeof(AndroidSpeechRecognizer))]
-        [InlineData(typeof(IShutdownMonitor), typeof(AndroidShutdownMonitor))]
-        [InlineData(typeof(IClipboardManager), typeof(AndroidClipboardManager))]
-        [InlineData(typeof(IContactsMonitor), typeof(AndroidContactsMonitor))]
-        [InlineData(typeof(ICallsMonitor), typeof(AndroidCallsMonitor))]
-        public void PlatformToolsHandsTheAndroidToolOfEachInterface(Type tool, Type android)
+        [Fact]
+        public void PlatformToolsHandsTheAndroidToolOfEachInterface()
         {
-            var created = typeof(PlatformTools).GetMethod("Create").MakeGenericMethod(tool).Invoke(null, null);
+            var tools = new[]
+            {
+                (typeof(IVolumeManager), typeof(AndroidVolumeManager)), (typeof(IKeyInputMonitor), typeof(AndroidKeyInputMonitor)),
+                (typeof(IEnvironmentMonitor), typeof(AndroidEnvironmentMonitor)), (typeof(ISettingsMonitor), typeof(AndroidSettingsMonitor)),
+                (typeof(IScreenshotMonitor), typeof(AndroidScreenshotMonitor)), (typeof(ISoundMeter), typeof(AndroidSoundMeter)),
+                (typeof(ICameraMonitor), typeof(AndroidCameraMonitor)), (typeof(ITelephonyMonitor), typeof(AndroidTelephonyMonitor)),
+                (typeof(IBatteryMonitor), typeof(AndroidBatteryMonitor)), (typeof(IPermissionsManager), typeof(AndroidPermissionsManager)),
+                (typeof(ILaunchMonitor), typeof(AndroidLaunchMonitor)), (typeof(ISpeechRecognizer), typeof(AndroidSpeechRecognizer)),
+                (typeof(IShutdownMonitor), typeof(AndroidShutdownMonitor)), (typeof(IClipboardManager), typeof(AndroidClipboardManager)),
+                (typeof(IContactsMonitor), typeof(AndroidContactsMonitor)), (typeof(ICallsMonitor), typeof(AndroidCallsMonitor)),
+            };
 
-            Assert.IsType(android, created);
+            foreach (var (tool, android) in tools)
+            {
+                Assert.IsType(android, typeof(PlatformTools).GetMethod("Create").MakeGenericMethod(tool).Invoke(null, null));
+            }
         }
 
         [Fact]

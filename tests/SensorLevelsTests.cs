@@ -13,7 +13,7 @@ namespace Tests
         private const string Screenshot = "fire com.fenvito.systemutils.ScreenshotMonitor setCallback";
         private const string Scan = "set BarcodeScanner.Scanner.Scanner.SeenText ";
 
-        private static string Grant(string permission) =>
+        internal static string Grant(string permission) =>
             "fire com.fenvito.systemutils.PermissionRequestListener onPermissionGranted android.permission." + permission;
 
         private static string Amplitude(double value) => "device com.fenvito.systemutils.SoundMeter getAmplitude " + value;

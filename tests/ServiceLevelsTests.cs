@@ -22,10 +22,16 @@ namespace Tests
         private static (string data, string output) Play(string[] before, string box, params string[] after)
         {
             var data = NewGame();
-            return (data, HostRun.RunIn(data, "game", before.Concat(new[] { "frames 3", "tap " + Boxes + box, "wait 2" }).Concat(after).ToArray()));
+            return (data, HostRun.RunIn(data, "game", before.Concat(new[] { SensorLevelsTests.Grant("READ_CONTACTS"), SensorLevelsTests.Grant("READ_PHONE_STATE"), "frames 3", "tap " + Boxes + box, "wait 2" }).Concat(after).ToArray()));
         }
 
-        private static string NewGame() => HostRun.SavedGame(new { InitialTutorialComplete = true });
+        /// <summary>A save past the tutorial with every pack bought and the share achievement unlocked.</summary>
+        private static string NewGame()
+        {
+            var data = HostRun.SavedGame(new { InitialTutorialComplete = true, BoughtLevelPacks = new[] { 1, 2, 3 } });
+            File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"ACHIEV_ST_4\": 1}");
+            return data;
+        }
 
         private static (string data, string output) Play(string box, params string[] after) => Play(new string[0], box, after);
 

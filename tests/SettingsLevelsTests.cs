@@ -14,15 +14,15 @@ namespace Tests
         private const string Volume = "device com.fenvito.systemutils.VolumeManager ";
         private const string Target = "tap TutorialCanvas/TutorialShadowRoot/TutorialShadow/BlockingOverlay/Target";
 
-        /// <summary>A run on a save past the tutorial with the Discovery pack bought: the phone's start value, then the level opened from its box.</summary>
-        private static (string output, JObject save) Play(int box, string start, params string[] commands)
+        /// <summary>A run on a save past the tutorial with the Discovery pack bought and the Wi-Fi state permission granted: the phone's start value, then the level opened from its box.</summary>
+        private static (string output, JObject save, string data) Play(int box, string start, params string[] commands)
         {
             var data = HostRun.SavedGame(new { InitialTutorialComplete = true, BoughtLevelPacks = new[] { 1 } });
-            var output = HostRun.RunIn(data, "game", new[] { start, "frames 3", "tap MapCanvas/Map/MapContent/Boxes/Box_" + box, "wait 1" }.Concat(commands).ToArray());
-            return (output, HostRun.Save(data));
+            var output = HostRun.RunIn(data, "game", new[] { start, SensorLevelsTests.Grant("ACCESS_WIFI_STATE"), "frames 3", "tap MapCanvas/Map/MapContent/Boxes/Box_" + box, "wait 1" }.Concat(commands).ToArray());
+            return (output, HostRun.Save(data), data);
         }
 
-        private static void AssertCompleted((string output, JObject save) run, int level, params int[] challenges)
+        private static void AssertCompleted((string output, JObject save, string data) run, int level, params int[] challenges)
         {
             var positions = challenges.Select(c => run.output.IndexOf("analytics: ChallengeCompleted {Id=" + c + ",")).ToArray();
             Assert.DoesNotContain(-1, positions);
@@ -67,8 +67,8 @@ namespace Tests
             var output = HostRun.RunIn(data, "game",
                 Settings + "GetScreenBrightness 0.5", "frames 5",
                 "input acceleration 2.5 1.5 -1", "frames 1", "input acceleration 0 0 -1", "wait 7",
-                "tap LevelCanvas/Tutorial(Clone)", "wait 2", "call GenericDialog Hide", "wait 1", "call GenericDialog Hide", "wait 2",
-                "call GenericDialog Hide", "wait 2", Target, "wait 2",
+                "tap LevelCanvas/Tutorial(Clone)", "wait 2", "show", "call GenericDialog Hide", "wait 1", "call GenericDialog Hide", "wait 2",
+                "show", "call GenericDialog Hide", "wait 2", Target, "wait 2",
                 "show", Target, "wait 2", "show", Target, "wait 6", "show",
                 "focus false", Settings + "GetScreenBrightness 0.01", "frames 2", "focus true", "frames 2",
                 Settings + "GetScreenBrightness 0.99", "wait 6",
@@ -76,15 +76,16 @@ namespace Tests
                 "tap LevelCanvas/ScreenBrightness(Clone)/Transition/LevelTransitionGroup/TouchEventsProvider", "wait 2",
                 "show", "call FueTutorialController get_InProgress");
 
-            var dialogs = Enumerable.Range(3, 5).Select(i => output.IndexOf(new[]
+            var dialogs = Enumerable.Range(1, 7).Select(i => output.IndexOf(new[]
             {
-                "Stuck? Tap a box", "Close the hints", "Your phone itself", "Come back to the game", "Well done!",
-            }[i - 3])).ToArray();
+                "Welcome home!", "This is the map.", "Stuck? Tap a box", "Close the hints", "Your phone itself", "Come back to the game", "Well done!",
+            }[i - 1])).ToArray();
             Assert.DoesNotContain(-1, dialogs);
             Assert.Equal(dialogs.OrderBy(p => p), dialogs);
             Assert.Contains("analytics: HintsOpened {ChallegenId=100", output);
             Assert.EndsWith("False\n", output);
-            AssertCompleted((output, HostRun.Save(data)), 1, 100, 101);
+            Assert.True((bool)HostRun.Save(data)["InitialTutorialComplete"]);
+            AssertCompleted((output, HostRun.Save(data), data), 1, 0, 100, 101);
         }
 
         [Fact]
@@ -112,6 +113,7 @@ namespace Tests
                 Key + "false", "frames 2", Key + "true", "frames 2");
             Assert.Contains("False\n", run.output);
             AssertCompleted(run, 33, 3300, 3301, 3302, 3303);
+            Assert.Contains("\"ACHIEV_ST_0\": 1", File.ReadAllText(Path.Combine(run.data, "PlayerPrefs.json")));
         }
     }
 }

@@ -12,7 +12,7 @@ namespace Tests
 
         private static string Run(out string data, params string[] commands)
         {
-            data = HostRun.SavedGame(new { InitialTutorialComplete = true });
+            data = HostRun.SavedGame(new { InitialTutorialComplete = true, BoughtLevelPacks = new[] { 2 } });
             return HostRun.RunIn(data, "game", commands);
         }
 

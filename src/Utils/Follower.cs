@@ -1,6 +1,6 @@
 using com.fenvito.blackbox.PlatformToolkit.Tests;
 using UnityEngine;
-using com.fenvito.blackbox.Framework.Enums;
+using Framework.Enums;
 using com.fenvito.blackbox.Framework.Extensions;
 
 namespace com.fenvito.blackbox.Utils

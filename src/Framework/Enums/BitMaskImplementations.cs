@@ -2,7 +2,7 @@ using System;
 using JetBrains.Annotations;
 using UnityEngine;
 
-namespace com.fenvito.blackbox.Framework.Enums
+namespace Framework.Enums
 {
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, AllowMultiple = false)]
     public class BitMaskAttribute : PropertyAttribute

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System.Collections;
 using System.IO;
 using DG.Tweening;
-using com.fenvito.blackbox.Framework.Enums;
+using Framework.Enums;
 using com.fenvito.blackbox.Framework.Events;
 using com.fenvito.blackbox.Framework.Extensions;
 using com.fenvito.blackbox.Gameplay.Boxes;

@@ -1,4 +1,4 @@
-using com.fenvito.blackbox.Framework.Enums;
+using Framework.Enums;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,5 @@
 using com.fenvito.blackbox.Gameplay.UI.Dialogs;
+using Facebook.Unity;
 using UnityEngine;
 
 namespace com.fenvito.blackbox.Gameplay.Levels.Implementations

@@ -4,6 +4,7 @@ using com.fenvito.blackbox.Framework.Utils;
 using com.fenvito.blackbox.PlatformToolkit;
 using com.fenvito.blackbox.Utils;
 using DG.Tweening;
+using Facebook.Unity;
 using UnityEngine;
 using Object = System.Object;
 
