@@ -85,7 +85,6 @@ namespace UnityEngine
         private static void Write(LogType type, string message)
         {
             Console.WriteLine(type == LogType.Log ? message : "[" + type + "] " + message);
-            Application.Log(message, type);
         }
 
         public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null");
@@ -108,11 +107,6 @@ namespace UnityEngine
     public static class Application
     {
         private static string _dataPath;
-
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceived;
-
-        internal static void Log(string message, LogType type) => logMessageReceived?.Invoke(message, string.Empty, type);
 
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isEditor => false;
