@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
-using UnityEngine.StandIn;
 using Object = UnityEngine.Object;
 
 namespace DG.Tweening
@@ -72,7 +71,6 @@ namespace DG.Tweening
                 }
                 catch (Exception e)
                 {
-                    Runtime.Errors.Add(e);
                     Debug.LogException(e);
                 }
             }

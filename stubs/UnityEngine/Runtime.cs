@@ -22,9 +22,6 @@ namespace UnityEngine.StandIn
         private static readonly Dictionary<(Type, string, int), MethodInfo> Messages = new Dictionary<(Type, string, int), MethodInfo>();
         private static bool _started;
 
-        /// <summary>Exceptions thrown by the game's messages and coroutines, as the engine logs them.</summary>
-        public static readonly List<Exception> Errors = new List<Exception>();
-
         internal static void RegisterRoot(GameObject gameObject) => Objects.Add(gameObject);
 
         /// <summary>Runs the [RuntimeInitializeOnLoadMethod] methods of the loaded assemblies, once.</summary>
@@ -70,7 +67,6 @@ namespace UnityEngine.StandIn
                 {
                     e = e.InnerException;
                 }
-                Errors.Add(e);
                 Debug.LogException(e);
             }
         }
@@ -317,7 +313,6 @@ namespace UnityEngine.StandIn
                 }
                 catch (Exception e)
                 {
-                    Errors.Add(e);
                     Debug.LogException(e);
                     coroutine.Finish();
                     return;

@@ -59,7 +59,6 @@ namespace UnityEngine.StandIn
                         }
                         catch (Exception e)
                         {
-                            Runtime.Errors.Add(e);
                             Debug.LogException(e);
                         }
                     }
