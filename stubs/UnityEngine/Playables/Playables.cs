@@ -1,7 +1,7 @@
 // Stand-in for the engine's Playables: Playable, PlayableGraph, FrameData, the behaviour and asset
 // interfaces, ExposedReference and PlayableDirector. A director plays its asset's playable graph: its
-// time advances by Time.deltaTime each Update, and the root behaviour hears PrepareFrame and
-// ProcessFrame (a timeline's root passes them on to its clips, see Timeline.cs).
+// time advances by Time.deltaTime each Update, and the root behaviour hears PrepareFrame (a
+// timeline's root passes it on to its clips, see Timeline.cs).
 using System;
 using System.Collections.Generic;
 
@@ -58,12 +58,10 @@ namespace UnityEngine.Playables
     {
         void OnGraphStart(Playable playable);
         void OnGraphStop(Playable playable);
-        void OnPlayableCreate(Playable playable);
         void OnPlayableDestroy(Playable playable);
         void OnBehaviourPlay(Playable playable, FrameData info);
         void OnBehaviourPause(Playable playable, FrameData info);
         void PrepareFrame(Playable playable, FrameData info);
-        void ProcessFrame(Playable playable, FrameData info, object playerData);
     }
 
     public interface IPlayableAsset
@@ -91,12 +89,11 @@ namespace UnityEngine.Playables
     {
         internal readonly PlayableData data;
 
-        /// <summary>A playable in the graph, driven by behaviour (which hears OnPlayableCreate).</summary>
+        /// <summary>A playable in the graph, driven by behaviour.</summary>
         internal Playable(PlayableGraph graph, IPlayableBehaviour behaviour)
         {
             data = new PlayableData { graph = graph, behaviour = behaviour };
             graph.data?.playables.Add(this);
-            behaviour?.OnPlayableCreate(this);
         }
 
         internal IPlayableBehaviour behaviour => data?.behaviour;
@@ -239,10 +236,6 @@ namespace UnityEngine.Playables
             var info = new FrameData(deltaTime);
             root.SetTime(_time);
             root.behaviour?.PrepareFrame(root, info);
-            if (root.IsValid())
-            {
-                root.behaviour?.ProcessFrame(root, info, null);
-            }
             if (root.IsValid() && _state == PlayState.Playing && _time >= duration)
             {
                 Stop();

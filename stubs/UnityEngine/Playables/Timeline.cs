@@ -14,12 +14,10 @@ namespace UnityEngine.Timeline
 
         public virtual void OnGraphStart(Playable playable) { }
         public virtual void OnGraphStop(Playable playable) { }
-        public virtual void OnPlayableCreate(Playable playable) { }
         public virtual void OnPlayableDestroy(Playable playable) { }
         public virtual void OnBehaviourPlay(Playable playable, FrameData info) { }
         public virtual void OnBehaviourPause(Playable playable, FrameData info) { }
         public virtual void PrepareFrame(Playable playable, FrameData info) { }
-        public virtual void ProcessFrame(Playable playable, FrameData info, object playerData) { }
     }
 
     [Serializable]
@@ -60,7 +58,7 @@ namespace UnityEngine.Timeline
     /// <summary>
     /// The timeline's root: at graph start each clip hears OnGraphStart and then, as the engine does,
     /// OnBehaviourPause; each frame a clip whose span holds the time hears OnBehaviourPlay on entry,
-    /// then PrepareFrame and ProcessFrame, and OnBehaviourPause on leaving (its time clamped to its span).
+    /// then PrepareFrame, and OnBehaviourPause on leaving (its time clamped to its span).
     /// </summary>
     internal sealed class TimelinePlayable : IPlayableBehaviour
     {
@@ -122,18 +120,6 @@ namespace UnityEngine.Timeline
             }
         }
 
-        public void ProcessFrame(Playable root, FrameData info, object playerData)
-        {
-            foreach (var (_, playable) in clips)
-            {
-                if (root.IsValid() && playable.GetPlayState() == PlayState.Playing)
-                {
-                    playable.behaviour?.ProcessFrame(playable, info, playerData);
-                }
-            }
-        }
-
-        public void OnPlayableCreate(Playable playable) { }
         public void OnPlayableDestroy(Playable playable) { }
         public void OnBehaviourPlay(Playable playable, FrameData info) { }
         public void OnBehaviourPause(Playable playable, FrameData info) { }
