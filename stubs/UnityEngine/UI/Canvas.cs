@@ -17,11 +17,9 @@ namespace UnityEngine
     {
         [SerializeField] private float _alpha = 1f;
         [SerializeField] private bool _interactable = true;
-        [SerializeField] private bool _ignoreParentGroups;
 
         public float alpha { get => _alpha; set => _alpha = Mathf.Clamp01(value); }
         public bool interactable { get => _interactable; set => _interactable = value; }
-        public bool ignoreParentGroups { get => _ignoreParentGroups; set => _ignoreParentGroups = value; }
     }
 
     public sealed class CanvasRenderer : Component

@@ -27,7 +27,7 @@ namespace UnityEngine.UI
             set => _targetGraphic = value;
         }
 
-        /// <summary>Interactable, and no CanvasGroup above it (up to one that ignores its parents) says otherwise.</summary>
+        /// <summary>Interactable, and no CanvasGroup above it says otherwise.</summary>
         public virtual bool IsInteractable()
         {
             if (!_interactable)
@@ -41,10 +41,6 @@ namespace UnityEngine.UI
                     if (group.enabled && !group.interactable)
                     {
                         return false;
-                    }
-                    if (group.enabled && group.ignoreParentGroups)
-                    {
-                        return true;
                     }
                 }
             }
