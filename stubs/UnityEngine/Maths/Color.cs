@@ -1,6 +1,5 @@
 // Stands in for the engine's maths types: Color (floats 0..1) and Color32 (bytes 0..255).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -63,15 +62,10 @@ namespace UnityEngine
         {
             return HashCode.Combine(r, g, b, a);
         }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-        }
     }
 
     [Serializable]
-    public struct Color32 : IEquatable<Color32>
+    public struct Color32
     {
         public byte r;
         public byte g;
@@ -99,26 +93,6 @@ namespace UnityEngine
         private static byte ToByte(float value)
         {
             return (byte)Math.Round(Math.Clamp(value, 0f, 1f) * 255f);
-        }
-
-        public bool Equals(Color32 other)
-        {
-            return r == other.r && g == other.g && b == other.b && a == other.a;
-        }
-
-        public override bool Equals(object other)
-        {
-            return other is Color32 c && Equals(c);
-        }
-
-        public override int GetHashCode()
-        {
-            return HashCode.Combine(r, g, b, a);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a);
         }
     }
 }
