@@ -15,7 +15,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
         public static float fixedTime { get; internal set; }
         public static int frameCount { get; private set; }
 
@@ -155,15 +155,15 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1080;
-        public static int height { get; set; } = 1920;
-        public static float dpi { get; set; } = 420f;
+        public static int width { get; } = 1080;
+        public static int height { get; } = 1920;
+        public static float dpi { get; } = 420f;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
     public static class SystemInfo
     {
-        public static bool supportsGyroscope { get; set; } = true;
+        public static bool supportsGyroscope { get; } = true;
     }
 
     public static class Handheld

@@ -32,7 +32,7 @@ namespace UnityEngine
             }
         }
 
-        public Transform parent { get => parentValue; set => SetParent(value, true); }
+        public Transform parent { get => parentValue; }
         public Transform root => parentValue == null ? this : parentValue.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
@@ -104,7 +104,7 @@ namespace UnityEngine
             set => _localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value;
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles { get => rotation.eulerAngles; }
 
         public Vector3 lossyScale
         {

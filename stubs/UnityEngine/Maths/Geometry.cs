@@ -30,32 +30,26 @@ namespace UnityEngine
         public Vector2 size
         {
             get { return new Vector2(width, height); }
-            set { width = value.x; height = value.y; }
         }
 
-        // Setting one edge keeps the opposite edge where it was.
         public float xMin
         {
             get { return x; }
-            set { var oldMax = xMax; x = value; width = oldMax - x; }
         }
 
         public float yMin
         {
             get { return y; }
-            set { var oldMax = yMax; y = value; height = oldMax - y; }
         }
 
         public float xMax
         {
             get { return x + width; }
-            set { width = value - x; }
         }
 
         public float yMax
         {
             get { return y + height; }
-            set { height = value - y; }
         }
 
         public bool Contains(Vector2 point)
@@ -84,19 +78,16 @@ namespace UnityEngine
         public Vector3 size
         {
             get { return extents * 2f; }
-            set { extents = value * 0.5f; }
         }
 
         public Vector3 min
         {
             get { return center - extents; }
-            set { SetMinMax(value, max); }
         }
 
         public Vector3 max
         {
             get { return center + extents; }
-            set { SetMinMax(min, value); }
         }
 
         public void SetMinMax(Vector3 min, Vector3 max)

@@ -103,10 +103,6 @@ namespace UnityEngine
                 }
                 return new Vector3(NormalizeAngle(ex), NormalizeAngle(ey), NormalizeAngle(ez));
             }
-            set
-            {
-                this = Euler(value);
-            }
         }
 
         private static float NormalizeAngle(double radians)

@@ -6,7 +6,7 @@ namespace UnityEngine
     {
         [SerializeField] private bool _isTrigger;
 
-        public bool isTrigger { get => _isTrigger; set => _isTrigger = value; }
+        public bool isTrigger { get => _isTrigger; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 
         /// <summary>The world-space box around the collider.</summary>
@@ -62,7 +62,7 @@ namespace UnityEngine
     {
         [SerializeField] private bool _isTrigger;
 
-        public bool isTrigger { get => _isTrigger; set => _isTrigger = value; }
+        public bool isTrigger { get => _isTrigger; }
     }
 
     public class BoxCollider2D : Collider2D

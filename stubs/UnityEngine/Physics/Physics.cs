@@ -14,12 +14,12 @@ namespace UnityEngine
         }
 
         public Vector3 origin { get; set; }
-        public Vector3 direction { get => _direction; set => _direction = value.normalized; }
+        public Vector3 direction { get => _direction; }
     }
 
     public struct RaycastHit
     {
-        public Vector3 point { get; set; }
+        public Vector3 point { get; }
     }
 
     public static class Physics

@@ -18,7 +18,7 @@ namespace UnityEngine
         public Vector3 angularVelocity { get => _angularVelocity; set => _angularVelocity = value; }
         public float mass { get => _mass; set => _mass = value; }
         public bool isKinematic { get => _isKinematic; set => _isKinematic = value; }
-        public Vector3 position { get => transform.position; set => transform.position = value; }
+        public Vector3 position { get => transform.position; }
 
         public void MovePosition(Vector3 position) => transform.position = position;
 

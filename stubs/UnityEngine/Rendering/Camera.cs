@@ -14,15 +14,14 @@ namespace UnityEngine
         [SerializeField] private float _farClipPlane = 1000f;
         [SerializeField] private Rect _rect = new Rect(0f, 0f, 1f, 1f);
         [SerializeField] private RenderTexture _targetTexture;
-        [SerializeField] private float _aspect;
 
         /// <summary>The first live, enabled camera tagged "MainCamera".</summary>
         public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
 
         public bool orthographic { get => _orthographic; set => _orthographic = value; }
         public float orthographicSize { get => _orthographicSize; set => _orthographicSize = value; }
-        public float nearClipPlane { get => _nearClipPlane; set => _nearClipPlane = value; }
-        public float farClipPlane { get => _farClipPlane; set => _farClipPlane = value; }
+        public float nearClipPlane { get => _nearClipPlane; }
+        public float farClipPlane { get => _farClipPlane; }
         public RenderTexture targetTexture { get => _targetTexture; set => _targetTexture = value; }
         public RenderTexture activeTexture => _targetTexture;
 
@@ -38,7 +37,7 @@ namespace UnityEngine
 
         public int pixelWidth => (int)pixelRect.width;
         public int pixelHeight => (int)pixelRect.height;
-        public float aspect { get => _aspect > 0f ? _aspect : pixelRect.height > 0f ? pixelRect.width / pixelRect.height : 1f; set => _aspect = value; }
+        public float aspect { get => pixelRect.height > 0f ? pixelRect.width / pixelRect.height : 1f; }
 
         // Half the view's height at a distance in front of the camera.
         private float HalfHeight(float distance) => _orthographic ? _orthographicSize : distance * (float)Math.Tan(_fieldOfView * 0.5f * Mathf.Deg2Rad);

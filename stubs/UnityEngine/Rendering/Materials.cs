@@ -56,7 +56,7 @@ namespace UnityEngine
             name = source.name;
         }
 
-        public Shader shader { get => _shader; set => _shader = value; }
+        public Shader shader { get => _shader; }
 
         private void Set(string name, object value) => _values[Shader.PropertyToID(name)] = value;
 

@@ -24,7 +24,6 @@ namespace UnityEngine.UI
                 }
                 return _targetGraphic as Image;
             }
-            set => _targetGraphic = value;
         }
 
         /// <summary>Interactable, and no CanvasGroup above it says otherwise.</summary>
@@ -55,7 +54,7 @@ namespace UnityEngine.UI
 
         [SerializeField] private ButtonClickedEvent _onClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick { get => _onClick; set => _onClick = value; }
+        public ButtonClickedEvent onClick { get => _onClick; }
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
@@ -75,7 +74,7 @@ namespace UnityEngine.UI
 
             public OptionData() { }
             public OptionData(string text) => _text = text;
-            public string text { get => _text; set => _text = value; }
+            public string text { get => _text; }
         }
 
         [Serializable]
@@ -85,8 +84,8 @@ namespace UnityEngine.UI
         [SerializeField] private int _value;
         [SerializeField] private DropdownEvent _onValueChanged = new DropdownEvent();
 
-        public List<OptionData> options { get => _options; set => _options = value; }
-        public DropdownEvent onValueChanged { get => _onValueChanged; set => _onValueChanged = value; }
+        public List<OptionData> options { get => _options; }
+        public DropdownEvent onValueChanged { get => _onValueChanged; }
 
         public int value
         {
