@@ -30,7 +30,7 @@ namespace DG.Tweening
         {
             if (_updater == null)
             {
-                var gameObject = new GameObject("[DOTween]") { hideFlags = HideFlags.HideAndDontSave };
+                var gameObject = new GameObject("[DOTween]");
                 Object.DontDestroyOnLoad(gameObject);
                 _updater = gameObject.AddComponent<Updater>();
             }

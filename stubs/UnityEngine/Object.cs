@@ -8,8 +8,6 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public enum HideFlags { HideAndDontSave = 61 }
-
     public class Object
     {
         private static int _nextId;
@@ -18,7 +16,6 @@ namespace UnityEngine
         [NonSerialized] private string _name;
 
         public virtual string name { get => _name ?? string.Empty; set => _name = value; }
-        [NonSerialized] public HideFlags hideFlags;
 
         private static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 

@@ -9,17 +9,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public struct AnimatorStateInfo
-    {
-        internal AnimatorStateInfo(float normalizedTime, float length)
-        {
-            this.normalizedTime = normalizedTime;
-            this.length = length;
-        }
-
-        public float normalizedTime { get; }
-        public float length { get; }
-    }
+    public struct AnimatorStateInfo { }
 
     public abstract class StateMachineBehaviour : ScriptableObject
     {
@@ -57,13 +47,6 @@ namespace UnityEngine
 
         public void Play(string stateName) => Enter(stateName);
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            var state = Find(_state);
-            float length = state?.length ?? 0f;
-            return new AnimatorStateInfo(length > 0f ? _stateTime / length : 0f, length);
-        }
-
         /// <summary>This animator's own copies of its states' behaviours of type T.</summary>
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour => Behaviours.SelectMany(b => b).OfType<T>().ToArray();
 
@@ -75,23 +58,21 @@ namespace UnityEngine
         private void Enter(string name)
         {
             var previous = Find(_state);
-            var info = GetCurrentAnimatorStateInfo(0);
             _state = name;
             _stateTime = 0f;
             if (previous != null)
             {
                 foreach (var behaviour in Behaviours[_states.IndexOf(previous)])
                 {
-                    behaviour.OnStateExit(this, info, 0);
+                    behaviour.OnStateExit(this, new AnimatorStateInfo(), 0);
                 }
             }
             var next = Find(name);
             if (next != null && _state == name)
             {
-                info = GetCurrentAnimatorStateInfo(0);
                 foreach (var behaviour in Behaviours[_states.IndexOf(next)])
                 {
-                    behaviour.OnStateEnter(this, info, 0);
+                    behaviour.OnStateEnter(this, new AnimatorStateInfo(), 0);
                 }
             }
         }

@@ -17,10 +17,6 @@ namespace UnityEngine
     {
         public Keyframe[] keys = new Keyframe[0];
 
-        public AnimationCurve()
-        {
-        }
-
         // Outside the keys the curve holds the first or last value (the engine's default clamp mode).
         public float Evaluate(float time)
         {

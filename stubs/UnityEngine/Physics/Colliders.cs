@@ -8,9 +8,6 @@ namespace UnityEngine
 
         public bool isTrigger { get => _isTrigger; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
-
-        /// <summary>The world-space box around the collider.</summary>
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
     public class BoxCollider : Collider
@@ -20,7 +17,8 @@ namespace UnityEngine
 
         public Vector3 size { get => _size; set => _size = value; }
 
-        public override Bounds bounds
+        /// <summary>The world-space box around the collider.</summary>
+        public Bounds bounds
         {
             get
             {
@@ -35,21 +33,7 @@ namespace UnityEngine
         }
     }
 
-    public class SphereCollider : Collider
-    {
-        [SerializeField] private Vector3 _center;
-        [SerializeField] private float _radius = 0.5f;
-
-        public override Bounds bounds
-        {
-            get
-            {
-                var scale = transform.lossyScale;
-                float size = 2f * _radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Abs(scale.y), Mathf.Abs(scale.z));
-                return new Bounds(transform.TransformPoint(_center), new Vector3(size, size, size));
-            }
-        }
-    }
+    public class SphereCollider : Collider { }
 
     public class MeshCollider : Collider
     {

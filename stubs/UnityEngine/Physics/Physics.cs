@@ -32,25 +32,9 @@ namespace UnityEngine
         }
     }
 
-    public class Collision
-    {
-        internal Collision(GameObject other)
-        {
-            gameObject = other;
-        }
+    public class Collision { }
 
-        public GameObject gameObject { get; }
-    }
-
-    public class Collision2D
-    {
-        internal Collision2D(GameObject other)
-        {
-            gameObject = other;
-        }
-
-        public GameObject gameObject { get; }
-    }
+    public class Collision2D { }
 }
 
 namespace UnityEngine.StandIn
@@ -66,15 +50,15 @@ namespace UnityEngine.StandIn
         private static void Send2D(GameObject a, GameObject b, bool trigger, string phase)
         {
             var message = (trigger ? "OnTrigger" : "OnCollision") + phase + "2D";
-            Deliver(a, message, trigger ? (object)b.GetComponent<Collider2D>() : new Collision2D(b));
-            Deliver(b, message, trigger ? (object)a.GetComponent<Collider2D>() : new Collision2D(a));
+            Deliver(a, message, trigger ? (object)b.GetComponent<Collider2D>() : new Collision2D());
+            Deliver(b, message, trigger ? (object)a.GetComponent<Collider2D>() : new Collision2D());
         }
 
         private static void Send3D(GameObject a, GameObject b, bool trigger, string phase)
         {
             var message = (trigger ? "OnTrigger" : "OnCollision") + phase;
-            Deliver(a, message, trigger ? (object)b.GetComponent<Collider>() : new Collision(b));
-            Deliver(b, message, trigger ? (object)a.GetComponent<Collider>() : new Collision(a));
+            Deliver(a, message, trigger ? (object)b.GetComponent<Collider>() : new Collision());
+            Deliver(b, message, trigger ? (object)a.GetComponent<Collider>() : new Collision());
         }
 
         private static void Deliver(GameObject target, string message, object argument)

@@ -42,17 +42,7 @@ namespace UnityEngine.Playables
 {
     public enum PlayState { Paused, Playing }
 
-    public struct FrameData
-    {
-        internal FrameData(float deltaTime)
-        {
-            this.deltaTime = deltaTime;
-            weight = 1f;
-        }
-
-        public float deltaTime { get; }
-        public float weight { get; }
-    }
+    public struct FrameData { }
 
     public interface IPlayableBehaviour
     {
@@ -226,14 +216,14 @@ namespace UnityEngine.Playables
             _root.behaviour?.OnGraphStart(_root);
         }
 
-        private void Step(float deltaTime)
+        private void Step()
         {
             var root = _root;
             if (!root.IsValid())
             {
                 return;
             }
-            var info = new FrameData(deltaTime);
+            var info = new FrameData();
             root.SetTime(_time);
             root.behaviour?.PrepareFrame(root, info);
             if (root.IsValid() && _state == PlayState.Playing && _time >= duration)
@@ -255,7 +245,7 @@ namespace UnityEngine.Playables
             if (_state == PlayState.Playing)
             {
                 _time += Time.deltaTime;
-                Step(Time.deltaTime);
+                Step();
             }
         }
 

@@ -72,7 +72,7 @@ namespace UnityEngine.Timeline
             }
             foreach (var (_, playable) in clips)
             {
-                playable.behaviour?.OnBehaviourPause(playable, new FrameData(0f));
+                playable.behaviour?.OnBehaviourPause(playable, new FrameData());
             }
         }
 
@@ -83,7 +83,7 @@ namespace UnityEngine.Timeline
                 if (playable.GetPlayState() == PlayState.Playing)
                 {
                     playable.SetPlayState(PlayState.Paused);
-                    playable.behaviour?.OnBehaviourPause(playable, new FrameData(0f));
+                    playable.behaviour?.OnBehaviourPause(playable, new FrameData());
                 }
             }
             foreach (var (_, playable) in clips)

@@ -16,10 +16,8 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         [SerializeField] private float _alpha = 1f;
-        [SerializeField] private bool _interactable = true;
 
         public float alpha { get => _alpha; set => _alpha = Mathf.Clamp01(value); }
-        public bool interactable { get => _interactable; set => _interactable = value; }
     }
 
     public sealed class CanvasRenderer : Component

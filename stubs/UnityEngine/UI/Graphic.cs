@@ -20,7 +20,6 @@ namespace UnityEngine.UI
         public virtual Material material { get => _material != null ? _material : DefaultMaterial; set => _material = value; }
         private static Material DefaultMaterial => s_DefaultUI ??= new Material(Shader.Find("UI/Default"));
         public virtual bool raycastTarget { get => _raycastTarget; set => _raycastTarget = value; }
-        public virtual Texture mainTexture => null;
         public RectTransform rectTransform => transform as RectTransform;
 
         public virtual void SetMaterialDirty() { }
@@ -61,7 +60,7 @@ namespace UnityEngine.UI
 
         public Sprite sprite { get => _sprite; set => _sprite = value; }
         public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
-        public override Texture mainTexture => _sprite == null ? null : _sprite.texture;
+        public Texture mainTexture => _sprite == null ? null : _sprite.texture;
     }
 
     public class RawImage : Graphic
@@ -69,7 +68,7 @@ namespace UnityEngine.UI
         [SerializeField] private Texture _texture;
 
         public Texture texture { get => _texture; set => _texture = value; }
-        public override Texture mainTexture => _texture;
+        public Texture mainTexture => _texture;
     }
 
     public class Text : Graphic

@@ -26,24 +26,9 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>Interactable, and no CanvasGroup above it says otherwise.</summary>
         public virtual bool IsInteractable()
         {
-            if (!_interactable)
-            {
-                return false;
-            }
-            for (var t = transform; t != null; t = t.parent)
-            {
-                foreach (var group in t.GetComponents<CanvasGroup>())
-                {
-                    if (group.enabled && !group.interactable)
-                    {
-                        return false;
-                    }
-                }
-            }
-            return true;
+            return _interactable;
         }
     }
 
