@@ -1,5 +1,5 @@
-// Stand-in for the Google Analytics v4 plug-in: the tracker records the hits it is sent (events,
-// screens, items) and prints one line for each.
+// Stand-in for the Google Analytics v4 plug-in: the tracker prints one line for each hit it is sent
+// (events, screens, items).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -8,22 +8,12 @@ using UnityEngine;
 
 public class GoogleAnalyticsV4 : MonoBehaviour
 {
-    public sealed class Hit
-    {
-        public string Name;
-        public Dictionary<string, object> Fields;
-    }
-
-    /// <summary>The hits sent, in order: Name is "event", "screen" or "item".</summary>
-    public static readonly List<Hit> Sent = new List<Hit>();
-
     public void LogEvent(EventHitBuilder builder) => Record("event", builder.Fields);
     public void LogScreen(string title) => Record("screen", new Dictionary<string, object> { { "screen", title } });
     public void LogItem(ItemHitBuilder builder) => Record("item", builder.Fields);
 
     private static void Record(string name, Dictionary<string, object> fields)
     {
-        Sent.Add(new Hit { Name = name, Fields = new Dictionary<string, object>(fields) });
         Console.WriteLine("google analytics: " + name + " {" +
             string.Join(", ", fields.Select(f => f.Key + "=" + Convert.ToString(f.Value, CultureInfo.InvariantCulture))) + "}");
     }

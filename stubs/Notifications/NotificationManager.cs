@@ -1,6 +1,5 @@
-// Stand-in for the Simple Android Notifications plug-in: keeps the scheduled notifications and prints them.
+// Stand-in for the Simple Android Notifications plug-in: counts the scheduled notifications and prints them.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace com.fenvito.blackbox.SimpleAndroidNotifications
@@ -9,28 +8,19 @@ namespace com.fenvito.blackbox.SimpleAndroidNotifications
 
     public static class NotificationManager
     {
-        public sealed class Notification
-        {
-            public TimeSpan Delay;
-            public string Title;
-            public string Message;
-            public Color Color;
-            public NotificationIcon Icon;
-        }
-
-        /// <summary>The notifications scheduled and not cancelled, in order.</summary>
-        public static readonly List<Notification> Scheduled = new List<Notification>();
+        /// <summary>How many notifications are scheduled and not cancelled.</summary>
+        private static int _scheduled;
 
         public static void SendWithAppIcon(TimeSpan delay, string title, string message, Color smallIconColor, NotificationIcon smallIcon)
         {
-            Scheduled.Add(new Notification { Delay = delay, Title = title, Message = message, Color = smallIconColor, Icon = smallIcon });
+            _scheduled++;
             Console.WriteLine("notification: in " + delay + ": " + title + ": " + message);
         }
 
         public static void CancelAll()
         {
-            Console.WriteLine("notifications: cancelled " + Scheduled.Count);
-            Scheduled.Clear();
+            Console.WriteLine("notifications: cancelled " + _scheduled);
+            _scheduled = 0;
         }
     }
 }

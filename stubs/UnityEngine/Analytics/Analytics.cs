@@ -1,4 +1,4 @@
-// Stand-in for Unity Analytics: records the custom events it is sent and prints one line for each.
+// Stand-in for Unity Analytics: prints one line for each custom event it is sent.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -8,19 +8,9 @@ namespace UnityEngine.Analytics
 {
     public static class Analytics
     {
-        public sealed class Event
-        {
-            public string Name;
-            public Dictionary<string, object> Fields;
-        }
-
-        /// <summary>The events sent, in order.</summary>
-        public static readonly List<Event> Sent = new List<Event>();
-
         public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
             var fields = new Dictionary<string, object>(eventData ?? new Dictionary<string, object>());
-            Sent.Add(new Event { Name = customEventName, Fields = fields });
             Console.WriteLine("analytics: " + customEventName + " {" +
                 string.Join(", ", fields.Select(f => f.Key + "=" + Convert.ToString(f.Value, CultureInfo.InvariantCulture))) + "}");
         }
