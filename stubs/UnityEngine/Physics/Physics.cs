@@ -13,7 +13,7 @@ namespace UnityEngine
             _direction = direction.normalized;
         }
 
-        public Vector3 origin { get; set; }
+        public Vector3 origin { get; }
         public Vector3 direction { get => _direction; }
     }
 
