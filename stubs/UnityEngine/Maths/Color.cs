@@ -1,5 +1,6 @@
 // Stands in for the engine's maths types: Color (floats 0..1) and Color32 (bytes 0..255).
 using System;
+using System.Globalization;
 
 namespace UnityEngine
 {
@@ -61,6 +62,11 @@ namespace UnityEngine
         public override int GetHashCode()
         {
             return HashCode.Combine(r, g, b, a);
+        }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
         }
     }
 
