@@ -15,7 +15,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
         public static float fixedTime { get; internal set; }
         public static int frameCount { get; private set; }
 
@@ -85,7 +85,6 @@ namespace UnityEngine
         private static void Write(LogType type, string message)
         {
             Console.WriteLine(type == LogType.Log ? message : "[" + type + "] " + message);
-            Application.Log(message, type);
         }
 
         public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null");
@@ -108,11 +107,6 @@ namespace UnityEngine
     public static class Application
     {
         private static string _dataPath;
-
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceived;
-
-        internal static void Log(string message, LogType type) => logMessageReceived?.Invoke(message, string.Empty, type);
 
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isEditor => false;
@@ -161,15 +155,15 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1080;
-        public static int height { get; set; } = 1920;
-        public static float dpi { get; set; } = 420f;
+        public static int width { get; } = 1080;
+        public static int height { get; } = 1920;
+        public static float dpi { get; } = 420f;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
     public static class SystemInfo
     {
-        public static bool supportsGyroscope { get; set; } = true;
+        public static bool supportsGyroscope { get; } = true;
     }
 
     public static class Handheld
@@ -213,12 +207,7 @@ namespace UnityEngine
 
     public sealed class RangeAttribute : PropertyAttribute
     {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max)
-        {
-            this.min = min;
-            this.max = max;
-        }
+        public RangeAttribute(float min, float max) { }
     }
 
     public sealed class TooltipAttribute : PropertyAttribute

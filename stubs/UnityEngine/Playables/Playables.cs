@@ -1,7 +1,7 @@
 // Stand-in for the engine's Playables: Playable, PlayableGraph, FrameData, the behaviour and asset
 // interfaces, ExposedReference and PlayableDirector. A director plays its asset's playable graph: its
-// time advances by Time.deltaTime each Update, and the root behaviour hears PrepareFrame and
-// ProcessFrame (a timeline's root passes them on to its clips, see Timeline.cs).
+// time advances by Time.deltaTime each Update, and the root behaviour hears PrepareFrame (a
+// timeline's root passes it on to its clips, see Timeline.cs).
 using System;
 using System.Collections.Generic;
 
@@ -42,28 +42,16 @@ namespace UnityEngine.Playables
 {
     public enum PlayState { Paused, Playing }
 
-    public struct FrameData
-    {
-        internal FrameData(float deltaTime)
-        {
-            this.deltaTime = deltaTime;
-            weight = 1f;
-        }
-
-        public float deltaTime { get; }
-        public float weight { get; }
-    }
+    public struct FrameData { }
 
     public interface IPlayableBehaviour
     {
         void OnGraphStart(Playable playable);
         void OnGraphStop(Playable playable);
-        void OnPlayableCreate(Playable playable);
         void OnPlayableDestroy(Playable playable);
         void OnBehaviourPlay(Playable playable, FrameData info);
         void OnBehaviourPause(Playable playable, FrameData info);
         void PrepareFrame(Playable playable, FrameData info);
-        void ProcessFrame(Playable playable, FrameData info, object playerData);
     }
 
     public interface IPlayableAsset
@@ -91,12 +79,11 @@ namespace UnityEngine.Playables
     {
         internal readonly PlayableData data;
 
-        /// <summary>A playable in the graph, driven by behaviour (which hears OnPlayableCreate).</summary>
+        /// <summary>A playable in the graph, driven by behaviour.</summary>
         internal Playable(PlayableGraph graph, IPlayableBehaviour behaviour)
         {
             data = new PlayableData { graph = graph, behaviour = behaviour };
             graph.data?.playables.Add(this);
-            behaviour?.OnPlayableCreate(this);
         }
 
         internal IPlayableBehaviour behaviour => data?.behaviour;
@@ -229,20 +216,16 @@ namespace UnityEngine.Playables
             _root.behaviour?.OnGraphStart(_root);
         }
 
-        private void Step(float deltaTime)
+        private void Step()
         {
             var root = _root;
             if (!root.IsValid())
             {
                 return;
             }
-            var info = new FrameData(deltaTime);
+            var info = new FrameData();
             root.SetTime(_time);
             root.behaviour?.PrepareFrame(root, info);
-            if (root.IsValid())
-            {
-                root.behaviour?.ProcessFrame(root, info, null);
-            }
             if (root.IsValid() && _state == PlayState.Playing && _time >= duration)
             {
                 Stop();
@@ -262,7 +245,7 @@ namespace UnityEngine.Playables
             if (_state == PlayState.Playing)
             {
                 _time += Time.deltaTime;
-                Step(Time.deltaTime);
+                Step();
             }
         }
 

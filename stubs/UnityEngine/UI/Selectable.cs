@@ -24,31 +24,11 @@ namespace UnityEngine.UI
                 }
                 return _targetGraphic as Image;
             }
-            set => _targetGraphic = value;
         }
 
-        /// <summary>Interactable, and no CanvasGroup above it (up to one that ignores its parents) says otherwise.</summary>
         public virtual bool IsInteractable()
         {
-            if (!_interactable)
-            {
-                return false;
-            }
-            for (var t = transform; t != null; t = t.parent)
-            {
-                foreach (var group in t.GetComponents<CanvasGroup>())
-                {
-                    if (group.enabled && !group.interactable)
-                    {
-                        return false;
-                    }
-                    if (group.enabled && group.ignoreParentGroups)
-                    {
-                        return true;
-                    }
-                }
-            }
-            return true;
+            return _interactable;
         }
     }
 
@@ -59,7 +39,7 @@ namespace UnityEngine.UI
 
         [SerializeField] private ButtonClickedEvent _onClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick { get => _onClick; set => _onClick = value; }
+        public ButtonClickedEvent onClick { get => _onClick; }
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
@@ -79,7 +59,7 @@ namespace UnityEngine.UI
 
             public OptionData() { }
             public OptionData(string text) => _text = text;
-            public string text { get => _text; set => _text = value; }
+            public string text { get => _text; }
         }
 
         [Serializable]
@@ -89,8 +69,8 @@ namespace UnityEngine.UI
         [SerializeField] private int _value;
         [SerializeField] private DropdownEvent _onValueChanged = new DropdownEvent();
 
-        public List<OptionData> options { get => _options; set => _options = value; }
-        public DropdownEvent onValueChanged { get => _onValueChanged; set => _onValueChanged = value; }
+        public List<OptionData> options { get => _options; }
+        public DropdownEvent onValueChanged { get => _onValueChanged; }
 
         public int value
         {
