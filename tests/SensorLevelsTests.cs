@@ -81,7 +81,7 @@ namespace Tests
                 "set Application.internetReachability NotReachable",
             }.Concat(open).Concat(new[]
             {
-                "set Application.internetReachability ReachableViaWiFi", "wait 1.2",
+                "set Application.internetReachability ReachableViaLocalAreaNetwork", "wait 1.2",
                 "device words size 2", "device words get 0 hello", "device words get 1 \"say orbita\"",
                 "fire com.fenvito.systemutils.speech.RecognizerListener onResult words", "frames 2",
             }).ToArray());
