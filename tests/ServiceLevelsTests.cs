@@ -18,7 +18,7 @@ namespace Tests
 
         private const string Device = "device com.fenvito.systemutils.";
 
-        /// <summary>A run on a save past the tutorial: the commands before, the level opened from its box, the commands after.</summary>
+        /// <summary>A run on NewGame's save with the contacts and phone-state permissions granted: the commands before, the level opened from its box, the commands after.</summary>
         private static (string data, string output) Play(string[] before, string box, params string[] after)
         {
             var data = NewGame();
