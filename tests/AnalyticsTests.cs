@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using com.fenvito.blackbox.Framework.Events;
 using Xunit;
 
 namespace Tests
@@ -56,6 +58,31 @@ namespace Tests
             Assert.Contains("Title: DÉCOUVERTE\n      Message: Débloquez les niveaux Découverte dès maintenant.", french);
             Assert.Contains("analytics: LevelPackOfferShown {PackId=1, PackName=Discovery, PurchaseCanceled=False", french);
             Assert.Contains("Line1: This is a black box.\n      Line2: Find a way to open it.", portuguese);
+        }
+    }
+
+    /// <summary>The event bus that the analytics dispatchers listen on, called in this process.</summary>
+    [Collection("In process")]
+    public class EventSystemTests
+    {
+        private class Pinged : EventSingleton<Pinged> { }
+        private class Opened : IEvent { }
+        private class BoxOpened : Opened { }
+
+        [Fact]
+        public void TheBusKeepsOneSingletonTakesListenersAddedInADispatchAndEventsThroughABaseType()
+        {
+            var heard = new List<object>();
+            EventSystem.Subscribe<Pinged>(heard.Add);
+            EventSystem.Dispatch<Pinged>();
+            Assert.Same(Pinged.Instance, heard[0]);
+
+            EventSystem.Subscribe<BoxOpened>(e => EventSystem.Subscribe<BoxOpened>(heard.Add));
+            EventSystem.Dispatch(new BoxOpened());
+            Opened opened = new BoxOpened();
+            EventSystem.Dispatch(opened);
+
+            Assert.Equal(new[] { heard[0], opened }, heard);
         }
     }
 }

@@ -9,8 +9,7 @@ namespace com.fenvito.blackbox.Framework.Events
             {
                 if (_instance == null)
                 {
-                    _instance = new T();
-                    EventSystem.AddEventSingleton(_instance);
+                    _instance = (T)EventSystem.AddEventSingleton(new T());
                 }
 
                 return _instance;

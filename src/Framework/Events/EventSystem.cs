@@ -5,7 +5,7 @@ namespace com.fenvito.blackbox.Framework.Events
 {
 	/// <summary>
 	/// Typed event bus keyed by the runtime event type; listeners are stored as objects and cast
-	/// back to Action&lt;T&gt; on dispatch.
+	/// back to Action&lt;T&gt; on dispatch, or invoked as delegates when T is a base of that type.
 	/// </summary>
 	public static class EventSystem
 	{
@@ -13,9 +13,13 @@ namespace com.fenvito.blackbox.Framework.Events
 		private static readonly Dictionary<Type, IEvent> SingletonEvents = new Dictionary<Type, IEvent>();
 		private static readonly List<SubscriptionData> OutdatedSubscriptions = new List<SubscriptionData>();
 
-		public static void AddEventSingleton( IEventSingleton e )
+		public static IEvent AddEventSingleton( IEventSingleton e )
 		{
-			SingletonEvents.Add( e.GetType(), e );
+			// An instance that a dispatch created first stays the singleton.
+			IEvent singleton;
+			if ( !SingletonEvents.TryGetValue( e.GetType(), out singleton ) )
+				SingletonEvents.Add( e.GetType(), singleton = e );
+			return singleton;
 		}
 
 		public static void Dispatch<T>() where T : IEventSingleton
@@ -44,12 +48,15 @@ namespace com.fenvito.blackbox.Framework.Events
 			HashSet<object> eventListeners;
 			if ( Subscribtions.TryGetValue( type, out eventListeners ) )
 			{
-				foreach ( var eventListener in eventListeners )
+				foreach ( var eventListener in new List<object>( eventListeners ) )
 				{
 					if ( eventListener == null )
 						continue;
-					var callback = (Action<T>)eventListener;
-					callback( e );
+					var callback = eventListener as Action<T>;
+					if ( callback != null )
+						callback( e );
+					else
+						( (Delegate)eventListener ).DynamicInvoke( e );
 				}
 			}
 		}
