@@ -12,6 +12,7 @@ namespace com.fenvito.blackbox.Framework.Animations
     {
         private CanvasGroup _target;
         private float _originalValue;
+        private bool _isPlaying;
 
         public ExposedReference<CanvasGroup> Target;
         public float StartValue;
@@ -30,11 +31,21 @@ namespace com.fenvito.blackbox.Framework.Animations
             _target.alpha = _originalValue;
         }
 
+        public override void OnBehaviourPlay(Playable playable, FrameData info)
+        {
+            base.OnBehaviourPlay(playable, info);
+            _isPlaying = true;
+        }
+
         public override void OnBehaviourPause(Playable playable, FrameData info)
         {
             base.OnBehaviourPause(playable, info);
-            var playbackValue = (float)(playable.GetTime() / playable.GetDuration());
-            _target.alpha = playbackValue < 0.5f ? StartValue : EndValue;
+            if (_isPlaying)
+            {
+                var playbackValue = (float)(playable.GetTime() / playable.GetDuration());
+                _target.alpha = playbackValue < 0.5f ? StartValue : EndValue;
+                _isPlaying = false;
+            }
         }
 
         public override void PrepareFrame(Playable playable, FrameData info)

@@ -11,6 +11,8 @@ namespace com.fenvito.blackbox.Framework.Animations
     {
         [SerializeField, HideInInspector] private PlayableDirector _playableDirector;
 
+        private bool _executed;
+
         public string EventName;
 
         public override Playable CreatePlayable(PlayableGraph graph, GameObject owner)
@@ -22,8 +24,13 @@ namespace com.fenvito.blackbox.Framework.Animations
         public override void OnBehaviourPlay(Playable playable, FrameData info)
         {
             base.OnBehaviourPlay(playable, info);
-            _playableDirector.Pause();
-            TimelineEvents.Subscribe(EventName, ContinuePlayback);
+            if (!_executed)
+            {
+                _playableDirector.Pause();
+                TimelineEvents.Subscribe(EventName, ContinuePlayback);
+            }
+
+            _executed = true;
         }
 
         private void ContinuePlayback()
