@@ -58,13 +58,14 @@ namespace com.fenvito.blackbox.Framework.UI
 				var isLast = i + 6 == verts.Count;
 				if( isWordEnd || isLast )
 				{
-					// Runs of consecutive breaks produce no empty words.
-					if( wordLength == 0 )
+					// Runs of consecutive breaks produce no empty words; a last glyph that is no break
+					// ends its word, even a word of that glyph alone.
+					if( wordLength == 0 && isWordEnd )
 						continue;
 
 					words.Add( new WordVertexData()
 					{
-						LastVertIndex = isLast ? i + 5 : i - 1,
+						LastVertIndex = isWordEnd ? i - 1 : i + 5,
 						FirstVertIndex = i - wordLength * 6,
 					} );
 					wordLength = 0;
