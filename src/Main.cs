@@ -170,7 +170,8 @@ namespace com.fenvito.blackbox
         }
 
         /// <summary>
-        /// Stops the microphone sampling and the screenshot listener that Start began.
+        /// Stops the microphone sampling and the screenshot listener that Start began, and releases
+        /// the tools (the camera is switched off).
         /// </summary>
         private void OnDestroy()
         {
@@ -183,6 +184,14 @@ namespace com.fenvito.blackbox
             {
                 _screenshotMonitor.StopListening();
             }
+
+            _batteryMonitor?.Dispose();
+            _volumeManager?.Dispose();
+            _environmentMonitor?.Dispose();
+            _settingsMonitor?.Dispose();
+            _clipboardManager?.Dispose();
+            _screenshotMonitor?.Dispose();
+            _cameraMonitor?.Dispose();
         }
     }
 }

@@ -42,13 +42,13 @@ namespace com.fenvito.blackbox.Utils
 
             _rectTransform = GetComponent<RectTransform>();
             // Runs on GameApplication.Instance, so the loop survives SetActive(false) and can
-            // reactivate this object.
+            // reactivate this object; it ends once this object is destroyed.
             GameApplication.Instance.StartCoroutine(UpdateState());
         }
 
         private IEnumerator UpdateState()
         {
-            while (true)
+            while (this)
             {
                 _rectTransform.GetWorldCorners(_corners);
                 bool active = false;

@@ -54,6 +54,7 @@ namespace com.fenvito.blackbox.Framework.Cameras
         private void OnDestroy()
         {
             _renderTexture.Release();
+            Destroy(_renderTexture);
         }
     }
 }

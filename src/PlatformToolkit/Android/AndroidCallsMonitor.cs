@@ -6,7 +6,7 @@ namespace com.fenvito.blackbox.PlatformToolkit.Android
 {
     /// <summary>
     /// Uses only static Java methods, so it holds no instance. Every call creates a new
-    /// AndroidJavaClass and never disposes it.
+    /// AndroidJavaClass and disposes it after the call.
     /// </summary>
     public class AndroidCallsMonitor : ICallsMonitor
     {
@@ -18,17 +18,20 @@ namespace com.fenvito.blackbox.PlatformToolkit.Android
         public void Initialize()
         {
             // Must run before the call state queries.
-            GetClass().CallStatic("initialize");
+            using (var javaClass = GetClass())
+                javaClass.CallStatic("initialize");
         }
 
         public bool IsAcceptedIncomingCall()
         {
-            return GetClass().CallStatic<bool>("isAcceptedIncomingCall");
+            using (var javaClass = GetClass())
+                return javaClass.CallStatic<bool>("isAcceptedIncomingCall");
         }
 
         public bool IsRejectedIncomingCall()
         {
-            return GetClass().CallStatic<bool>("isRejectedIncomingCall");
+            using (var javaClass = GetClass())
+                return javaClass.CallStatic<bool>("isRejectedIncomingCall");
         }
 
         public virtual void Dispose()

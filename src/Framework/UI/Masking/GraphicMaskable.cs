@@ -66,10 +66,10 @@ namespace com.fenvito.blackbox.Framework.UI.Masking
 			base.OnMaskChanged( prevMask, newMask );
 
 			// The Enabled handler is moved to the new mask so toggling that mask re-dirties this
-			// graphic's material.
+			// graphic's material; while this is disabled, OnEnable subscribes it instead.
 			if( prevMask != null )
 				prevMask.Enabled -= OnMaskEnabledStateChanged;
-			if( newMask != null )
+			if( newMask != null && isActiveAndEnabled )
 				newMask.Enabled += OnMaskEnabledStateChanged;
 
 			SetDirty();
