@@ -35,10 +35,12 @@ namespace Tests
                 "call " + Screen + "Cards GetCurrentElementIndex",
                 "tap " + Screen + "RevealButton", "frames 4", "show", "wait 4",
                 "drag " + Screen + "Cards -600 0", "wait 1", "tap " + Screen + "RevealButton", "wait 4",
-                "drag " + Screen + "Cards -600 0", "wait 1", "tap " + Screen + "RevealButton", "wait 4");
+                "drag " + Screen + "Cards -600 0", "wait 1", "tap " + Screen + "RevealButton", "wait 4",
+                "tap " + Screen + "CloseButton", "wait 2", "call " + Cards + "HintCard1/HintText get_text");
 
             Assert.Contains("ScreenshotMonitor.start()\n1\n", output);
             Assert.Contains("HintText: Y▌", output);
+            Assert.EndsWith("ScreenshotMonitor.stop()\nYour phone remembers what you copy.\n", output);
             for (int i = 1; i <= 3; i++)
             {
                 Assert.Contains("HintIndex=" + i + ", HintCost=" + i + ", IsHintAffordable=True", output);

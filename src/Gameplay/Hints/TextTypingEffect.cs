@@ -56,6 +56,7 @@ namespace com.fenvito.blackbox.Gameplay.Hints
 			if (!string.IsNullOrEmpty(text))
 			{
 				_textComponent.text = text;
+				_cashedString = text;
 			}
 			Apply();
 		}
@@ -65,9 +66,9 @@ namespace com.fenvito.blackbox.Gameplay.Hints
 			if (_typingCoroutine != null)
 			{
 				StopCoroutine(_typingCoroutine);
+				// Puts the full text back, because TypeText reads whatever the component holds.
+				_textComponent.text = _cashedString;
 			}
-			// Restarting while typing is underway would capture the partial text, because TypeText
-			// reads whatever the component holds at that moment.
 			_typingCoroutine = StartCoroutine(TypeText());
 		}
 
@@ -106,7 +107,7 @@ namespace com.fenvito.blackbox.Gameplay.Hints
 
 		/// <summary>
 		/// Restores the full string if typing is interrupted. If typing finished or never started,
-		/// _cashedString is empty or null and the text is cleared.
+		/// the text is left as it is.
 		/// </summary>
 		private void OnDisable()
 		{
@@ -114,8 +115,8 @@ namespace com.fenvito.blackbox.Gameplay.Hints
 			{
 				StopCoroutine(_typingCoroutine);
 				_typingCoroutine = null;
+				_textComponent.text = _cashedString;
 			}
-			_textComponent.text = _cashedString;
 			_cashedString = string.Empty;
 		}
 	}
