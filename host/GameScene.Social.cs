@@ -52,6 +52,7 @@ namespace Host
             content.sizeDelta = ScreenSize;
             var scrollRect = view.GetComponent<CustomScrollRect>();
             scrollRect.content = content;
+            scrollRect.viewport = view.GetComponent<RectTransform>();
             scrollRect.horizontal = false;
             return scrollRect;
         }

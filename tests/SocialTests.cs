@@ -9,6 +9,7 @@ namespace Tests
     {
         private const string Blockers = "MapCanvas/Map/MapContent/Blockers/";
         private const string DialogButton = "tap DialogCanvas/GenericDialog(Clone)/Content/GeneralButton";
+        private const string LeaderboardPull = "drag ScreensCanvas/LeaderboardScreen/ScrollView 0 -400";
 
         private static string Run(out string data, params string[] commands)
         {
@@ -30,6 +31,26 @@ namespace Tests
             Assert.Contains("Message: Log in with Facebook to compare your progress with your friends.", output);
             Assert.Contains("facebook: LogInWithReadPermissions -> cancelled\nTrue\nFalse\n0\nFalse\n", output);
             Assert.Equal(5, Credits(data));
+        }
+
+        [Fact]
+        public void ALoginThatFailsOnlyOnceTheLeaderboardIsPulledClosedLeavesInputFree()
+        {
+            var output = Run(out _,
+                "frames 3", "set FB.AnswerDelay 3", "tap MapCanvas/MapLeaderboardButton", "wait 2", DialogButton, "wait 1", LeaderboardPull, "wait 4",
+                "call InputBlock get_IsActive");
+
+            Assert.EndsWith("facebook: LogInWithReadPermissions -> cancelled\nFalse\n", output);
+        }
+
+        [Fact]
+        public void ScoresThatComeOnlyOnceTheLeaderboardIsPulledClosedAreNotShownTwiceWhenItOpensAgain()
+        {
+            var output = Run(out _,
+                "frames 3", "set FB.LoggedIn true", "set FB.AnswerDelay 3", "tap MapCanvas/MapLeaderboardButton", "wait 1", LeaderboardPull, "wait 4",
+                "tap MapCanvas/MapLeaderboardButton", "wait 4", "call ScreensCanvas/LeaderboardScreen/ScrollView/Content get_childCount");
+
+            Assert.EndsWith("\n1\n", output);
         }
 
         [Fact]

@@ -1,6 +1,8 @@
-// Stand-in for the Facebook SDK (Facebook.Unity): it initialises, but nobody is logged in; logins,
-// shares and app requests come back cancelled and Graph API calls with an error.
+// Stand-in for the Facebook SDK (Facebook.Unity): it initialises, but nobody is logged in unless the
+// host says so; logins, shares and app requests come back cancelled and Graph API calls with an error,
+// at once or after the delay that the host sets.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -37,13 +39,17 @@ namespace Facebook.Unity
 
     public class AccessToken
     {
-        /// <summary>Always null: nobody is logged in.</summary>
-        public static AccessToken CurrentAccessToken => null;
-        public IEnumerable<string> Permissions { get; }
+        /// <summary>Null while nobody is logged in; with FB.LoggedIn, a player who granted publishing.</summary>
+        public static AccessToken CurrentAccessToken => FB.LoggedIn ? new AccessToken { Permissions = new[] { "publish_actions" } } : null;
+        public IEnumerable<string> Permissions { get; private set; }
     }
 
     public static class FB
     {
+        /// <summary>Device state that the host sets: a player is logged in; seconds until each answer comes back.</summary>
+        public static bool LoggedIn;
+        public static float AnswerDelay;
+
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
 
@@ -73,9 +79,26 @@ namespace Facebook.Unity
 
         private static void Answer<T>(string call, Action<T> callback, StandInResult result) where T : IResult
         {
-            Console.WriteLine("facebook: " + call + " -> " + (result.Cancelled ? "cancelled" : result.Error));
-            callback?.Invoke((T)(IResult)result);
+            Action answer = () =>
+            {
+                Console.WriteLine("facebook: " + call + " -> " + (result.Cancelled ? "cancelled" : result.Error));
+                callback?.Invoke((T)(IResult)result);
+            };
+            if (AnswerDelay > 0f)
+            {
+                new GameObject("[Facebook]").AddComponent<Runner>().StartCoroutine(After(AnswerDelay, answer));
+                return;
+            }
+            answer();
         }
+
+        private static IEnumerator After(float delay, Action answer)
+        {
+            yield return new WaitForSeconds(delay);
+            answer();
+        }
+
+        private sealed class Runner : MonoBehaviour { }
     }
 
     internal sealed class StandInResult : ILoginResult, IAppRequestResult, IShareResult, IGraphResult

@@ -278,6 +278,11 @@ namespace UnityEngine.StandIn
             {
                 return null;
             }
+            if (!owner.gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                return null;
+            }
             var coroutine = new Coroutine(owner, routine);
             Coroutines.Add(coroutine);
             Step(coroutine);

@@ -128,7 +128,7 @@ namespace com.fenvito.blackbox.Gameplay.Leaderboard
         {
             if (_isSoftCloseTriggered)
             {
-                Close(false);
+                Close(_scrollRect.verticalNormalizedPosition <= 0);
             }
         }
         private void Update()
@@ -214,6 +214,12 @@ namespace com.fenvito.blackbox.Gameplay.Leaderboard
         {
             FacebookConnector.LoadLeaderboard(Game.DataKeeper.Data.GetCompletedChallengesCount().ToString(), (items) =>
             {
+                // An answer that comes once the screen is closed is dropped; the next Open loads again.
+                if (!gameObject.activeInHierarchy)
+                {
+                    return;
+                }
+
                 // A null result means loading failed, and the screen closes itself.
                 if (items == null)
                 {
