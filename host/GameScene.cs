@@ -44,6 +44,7 @@ namespace Host
             // The map lies in the world, seen by the main camera that scrolls over it.
             var mapCanvas = Canvas("MapCanvas");
             mapCanvas.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
+            mapCanvas.transform.position = Vector3.zero;
             mapCanvas.GetComponent<Canvas>().worldCamera = camera.GetComponent<Camera>();
             var map = Add(mapCanvas, "Map", typeof(RectTransform), typeof(Map), typeof(MapTouchResponse), typeof(MapScrollView), typeof(MapControlsBehaviour));
             Stretch(map);
@@ -137,10 +138,12 @@ namespace Host
             return label;
         }
 
+        /// <summary>A screen-space overlay canvas, which the engine sizes to the screen and centres on it.</summary>
         private static GameObject Canvas(string name)
         {
             var canvas = Add(null, name, typeof(RectTransform), typeof(Canvas));
             canvas.GetComponent<RectTransform>().sizeDelta = ScreenSize;
+            canvas.transform.position = ScreenSize / 2f;
             return canvas;
         }
 

@@ -12,12 +12,14 @@ namespace Tests
         private const string Dialog = "DialogCanvas/GenericDialog(Clone)/Content/";
 
         [Fact]
-        public void ALevelOpensFromItsMapBoxAndATapTapOrADragGoesBack()
+        public void ALevelOpensFromItsMapBoxAndATapTapOrADragGoesBackAlsoWhenTheMapIsScrolled()
         {
             var data = HostRun.SavedGame(new { InitialTutorialComplete = true, BoughtLevelPacks = new[] { 2 } });
             var transition = "LevelCanvas/PutInBuffer(Clone)/Transition/LevelTransitionGroup/TouchEventsProvider";
             var output = HostRun.RunIn(data, "game",
                 "frames 3",
+                "drag MapCanvas/Map 0 1500",
+                "wait 3",
                 "tap " + Boxes + "Box_1900",
                 "wait 1",
                 "device com.fenvito.systemutils.ClipboardManager GetClippedText Orbita",

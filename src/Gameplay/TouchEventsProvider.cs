@@ -31,8 +31,11 @@ namespace com.fenvito.blackbox.Gameplay
 
         private void Awake()
         {
-            // A screen-space overlay canvas has no camera; fall back to the main camera then.
-            var canvas = _coordinateSpace.GetComponentInParent<Canvas>();
+            // A screen-space overlay canvas maps screen points without a camera; any other canvas
+            // without one falls back to the main camera.
+            var canvas = _coordinateSpace != null ? _coordinateSpace.GetComponentInParent<Canvas>() : null;
+            if (canvas != null && canvas.renderMode == RenderMode.ScreenSpaceOverlay)
+                return;
             if (canvas != null)
                 _camera = canvas.worldCamera;
             if (_camera == null)
