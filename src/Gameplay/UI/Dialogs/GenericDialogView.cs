@@ -27,6 +27,7 @@ namespace com.fenvito.blackbox.Gameplay.UI.Dialogs
 				}
 				else
 				{
+					Header.gameObject.SetActive(true);
 					Header.Icon.sprite = configuration.Icon;
 				}
 			}
@@ -38,6 +39,7 @@ namespace com.fenvito.blackbox.Gameplay.UI.Dialogs
 			}
 			else
 			{
+				Title.gameObject.SetActive(true);
 				Title.text = configuration.Title.ToUpper();
 			}
 
@@ -49,6 +51,7 @@ namespace com.fenvito.blackbox.Gameplay.UI.Dialogs
 			}
 			else
 			{
+				Note.gameObject.SetActive(true);
 				Note.text = configuration.Note;
 			}
 
@@ -66,6 +69,7 @@ namespace com.fenvito.blackbox.Gameplay.UI.Dialogs
 					// Copies the loop index so each listener reads its own entry, not the final
 					// value of i.
 					int index = i;
+					buttons[i].gameObject.SetActive(true);
 					buttons[i].Label.text = configuration.Buttons[i].Label;
 
 					if (configuration.Buttons[i].IsColorized())
