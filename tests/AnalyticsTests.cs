@@ -28,7 +28,7 @@ namespace Tests
             var output = LevelRun.Value;
 
             Assert.Matches(@"analytics: LevelOpened \{Id=19, Name=PutInBuffer, TimeSpentInGame=[\d.]+\}", output);
-            Assert.Matches(@"analytics: ChallengeCompleted \{Id=1900, Name=CopyWord, TimeSpentInLevel=[\d.]+, InitialCompletion=True\}", output);
+            Assert.Matches(@"analytics: ChallengeCompleted \{Id=1900, Name=CopyWord, TimeSpentInLevel=[\d.]+, TimeSpentInGame=[\d.]+, InitialCompletion=True\}", output);
             Assert.Matches(@"analytics: LevelCompleted \{Id=19, Name=PutInBuffer, TimeSpentInLevel=[\d.]+, TimeSpentInGame=[\d.]+\}", output);
             Assert.Equal(2, Count(output, "analytics: CreditsOpened {TimeSpentInGame="));
         }

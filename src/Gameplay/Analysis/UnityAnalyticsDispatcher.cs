@@ -69,6 +69,7 @@ namespace com.fenvito.blackbox.Gameplay.Analysis {
 				{ "Id", challenge.Id },
 				{ "Name", challenge.Name },
 				{ "TimeSpentInLevel", levelData.TimeSpent },
+				{ "TimeSpentInGame", Game.DataKeeper.Data.OverallIngameTime },
 				{ "InitialCompletion", data.InitialCompletion }
 			});
 		}

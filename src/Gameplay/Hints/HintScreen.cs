@@ -380,7 +380,7 @@ namespace com.fenvito.blackbox.Gameplay.Hints
         }
 
         /// <summary>
-        /// Deletes the capture so the next opening cannot load a stale file. The texture is cleared
+        /// Deletes the capture so the next opening cannot load a stale file. The texture is destroyed
         /// and the object hidden only after the closing tween completes.
         /// </summary>
         private void OnCloseBtnClick()
@@ -407,6 +407,7 @@ namespace com.fenvito.blackbox.Gameplay.Hints
             
             _mask.rectTransform.DOSizeDelta(InitialMaskSize, _transitionDuration).OnComplete(() =>
             {
+                Destroy(_levelScreenshot.texture);
                 _levelScreenshot.texture = null;
                 InputBlock.Instance.Activate(false);
                 gameObject.SetActive(false);
@@ -429,14 +430,13 @@ namespace com.fenvito.blackbox.Gameplay.Hints
 
             if (_box != null && Game.HintsManager.IsAllHintsForChallengeRevealed(_box.AssignedChallengeId) && !OverboardBonusResultKeeper.OverboardBonusRecieved())
             {
-                // The flag is set before the player confirms, so closing the dialog without
-                // pressing its button forfeits the bonus.
-                OverboardBonusResultKeeper.SetOverboardBonusRecieved(true);
-
+                // The flag is set only when the player claims, so a dialog closed without its button
+                // is offered again on a later close.
                 GenericDialogConfiguration wentOverboardDialog = DialogConfigurations.WentOverboardDialog;
                 GenericDialog dialog = DialogSystem.ShowGenericDialog(wentOverboardDialog, dimAmount: 0f, closeOnClickOutside: true);
                 wentOverboardDialog.Buttons[0].Action = () =>
                 {
+                    OverboardBonusResultKeeper.SetOverboardBonusRecieved(true);
                     Game.DataKeeper.Data.Credits.Count += _overboardBonus;
                     Game.DataKeeper.Save();
                     dialog.Hide();
@@ -464,7 +464,7 @@ namespace com.fenvito.blackbox.Gameplay.Hints
             _shareButton.interactable = false;
             
             GenericDialogConfiguration detailsDialog = DialogConfigurations.ShareScreenShotDetailsDialog;
-            GenericDialog infoDialog = DialogSystem.ShowGenericDialog(detailsDialog, dimAmount: 0f, closeOnClickOutside: true);
+            GenericDialog infoDialog = DialogSystem.ShowGenericDialog(detailsDialog, dimAmount: 0f, closeOnClickOutside: false);
             detailsDialog.Buttons[0].Action = () =>
             {
                 FacebookConnector.ShareScreenshot(screenshotPath, DialogConfigurations.ShareText, OnScreenshotShared);

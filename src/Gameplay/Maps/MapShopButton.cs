@@ -9,9 +9,10 @@ namespace com.fenvito.blackbox.Gameplay.Maps
 	{
 		public Animator PulseAnimator;
 
-		protected void Start()
+		protected void OnEnable()
 		{
-			// The pulse stops forever once the shop has been opened and saved.
+			// The pulse stops forever once the shop has been opened and saved. Until then each
+			// enable subscribes again, as OnDisable unsubscribes.
 			if (Game.DataKeeper.Data.ShopWasOpened)
 			{
 				StopPulse();

@@ -103,7 +103,12 @@ namespace com.fenvito.blackbox.Gameplay.Shop
                 Debug.Log(e.Message);
             }
 
+            // The Java references are released here rather than left to the garbage collector.
+            packageManager.Dispose();
+            ca.Dispose();
+            up.Dispose();
             if (launchIntent == null) { return false; }
+            launchIntent.Dispose();
             return true;
         }
 

@@ -154,7 +154,7 @@ namespace com.fenvito.blackbox.Gameplay.Shop
         {
             if (_isSoftCloseTriggered)
             {
-                Close(false);
+                Close(_scrollRect.verticalNormalizedPosition <= 0);
             }
         }
 
