@@ -445,8 +445,8 @@ namespace com.fenvito.blackbox.Gameplay.Hints
         }
         
         /// <summary>
-        /// The share button stays disabled from here until OnScreenshotShared runs or the cancel
-        /// button is pressed, which prevents overlapping shares.
+        /// The share button stays disabled from the details dialog's OK until OnScreenshotShared
+        /// runs, which prevents overlapping shares.
         /// </summary>
         private void OnShareBtnClick()
         {
@@ -461,12 +461,12 @@ namespace com.fenvito.blackbox.Gameplay.Hints
                 return;
             }
 
-            _shareButton.interactable = false;
-            
             GenericDialogConfiguration detailsDialog = DialogConfigurations.ShareScreenShotDetailsDialog;
-            GenericDialog infoDialog = DialogSystem.ShowGenericDialog(detailsDialog, dimAmount: 0f, closeOnClickOutside: false);
+            GenericDialog infoDialog = DialogSystem.ShowGenericDialog(detailsDialog, dimAmount: 0f, closeOnClickOutside: true);
             detailsDialog.Buttons[0].Action = () =>
             {
+                // Disabled only while the share runs, so a tap beside the dialog leaves it usable.
+                _shareButton.interactable = false;
                 FacebookConnector.ShareScreenshot(screenshotPath, DialogConfigurations.ShareText, OnScreenshotShared);
             }; // OK button
             

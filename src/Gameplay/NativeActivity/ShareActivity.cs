@@ -48,17 +48,9 @@ namespace com.fenvito.blackbox.Gameplay.NativeActivity
 
                 intent.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
                 intent.Call<AndroidJavaObject>("setType", "image/jpeg");
-
-                AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-                AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
                 
-                // Android 7 and later refuse a file:// address in an intent: the app's FileProvider
-                // hands a content:// one, which the chosen app may read.
-                AndroidJavaClass fileProviderClass = new AndroidJavaClass("android.support.v4.content.FileProvider");
-                AndroidJavaObject fileObject = new AndroidJavaObject("java.io.File", imagePath);
-                AndroidJavaObject uriObject = fileProviderClass.CallStatic<AndroidJavaObject>("getUriForFile", currentActivity,
-                    currentActivity.Call<string>("getPackageName") + ".fileprovider", fileObject);
-                intent.Call<AndroidJavaObject>("addFlags", intentClass.GetStatic<int>("FLAG_GRANT_READ_URI_PERMISSION"));
+                AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
+                AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "file://" + imagePath);
                 
                 intent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
                 intent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), text);
@@ -66,6 +58,9 @@ namespace com.fenvito.blackbox.Gameplay.NativeActivity
                 {
                     intent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), subject);
                 }
+
+                AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+                AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
 
                 // Show intent chooser
                 AndroidJavaObject chooser = intentClass.CallStatic<AndroidJavaObject>("createChooser", intent, "BlackBox");
