@@ -10,7 +10,7 @@ namespace com.fenvito.blackbox.Gameplay.NativeActivity
             {
                 if (Application.platform != RuntimePlatform.Android)
                 {
-                    string message = (subject + " " + text).Replace(" ", "+");
+                    string message = System.Uri.EscapeDataString(subject + " " + text);
                     Application.OpenURL($"https://www.google.ru/search?q=\"{message}\"");
                     return;
                 }
