@@ -82,7 +82,7 @@ namespace Tests
             }.Concat(open).Concat(new[]
             {
                 "set Application.internetReachability ReachableViaLocalAreaNetwork", "wait 1.2",
-                "device words size 2", "device words get 0 hello", "device words get 1 \"say orbita\"",
+                "device words size 2", "device words get 0 hello", "device words get 1 Orbita",
                 "fire com.fenvito.systemutils.speech.RecognizerListener onResult words", "frames 2",
             }).ToArray());
 

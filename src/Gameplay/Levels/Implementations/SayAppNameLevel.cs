@@ -78,9 +78,9 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 
 		public void OnResult(string[] results)
 		{
-			// Any result containing one of the accepted words solves the level, in either language
-			// given.
-			if (results.Any(s => s.Contains("orbita") || s.Contains("orbit") || s.Contains("орбита")))
+			// Any result containing one of the accepted words, in any case, solves the level, in
+			// either language given.
+			if (results.Select(s => s.ToLowerInvariant()).Any(s => s.Contains("orbita") || s.Contains("orbit") || s.Contains("орбита")))
 			{
 				_complete = true;
 			}
