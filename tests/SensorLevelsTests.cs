@@ -91,12 +91,14 @@ namespace Tests
         }
 
         [Fact]
-        public void QrBackScanTakesEachPartsKeyInTurn()
+        public void QrBackScanTakesEachPartsKeyInTurnAndRetriesAWrongOneASecondLater()
         {
             var keys = Enumerable.Range(0, 24).SelectMany(i => new[] { Scan + "blackbox-" + (i % 4 + 1), "wait 1.05" });
             var output = Play(new[] { 3 }, out var saved,
                 new[] { "frames 3", Grant("CAMERA"), "wait 1", "tap " + Boxes + "Box_2000", "wait 2" }.Concat(keys).ToArray());
 
+            // A scan a second at most, each with its vibration.
+            Assert.InRange(output.Split("Vibrate\n").Length - 1, 4, 26);
             AssertCompleted(output, saved, 20, 2000);
         }
 
