@@ -131,6 +131,7 @@ namespace Tests
                 Screenshot, "drag MapCanvas/Map -1664 640", "wait 0.5", Screenshot, "wait 0.7", Screenshot, "frames 2");
 
             Assert.Contains("fired 0\nfired 0\n", output);
+            Assert.EndsWith("ScreenshotMonitor.stop()\n", output);
             AssertCompleted(output, saved, 14, 1400);
         }
 

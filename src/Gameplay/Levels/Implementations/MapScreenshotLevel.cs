@@ -83,6 +83,16 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
             }
         }
 
+        private void OnDestroy()
+        {
+            // A monitor still listening, while the box is centred, is stopped with the level.
+            if (_screenshotMonitor != null)
+            {
+                _screenshotMonitor.StopListening();
+                _screenshotMonitor.Dispose();
+            }
+        }
+
         private void OnScreenshotTaken()
         {
             // The level event is only dispatched when Complete reports a change.
