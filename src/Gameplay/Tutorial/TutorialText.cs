@@ -40,8 +40,8 @@ namespace com.fenvito.blackbox.Gameplay.Tutorial
                 }
             }
             // Dimming applies only while visible, and _dimmed is never reset, so the text can dim
-            // only once.
-            if(Visible && Dimmed != _dimmed){
+            // only once; clearing Dimmed afterwards starts no new dim.
+            if(Visible && Dimmed && !_dimmed){
                 Dimm();
             }
         }
