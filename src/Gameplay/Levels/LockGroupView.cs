@@ -54,5 +54,17 @@ namespace com.fenvito.blackbox.Gameplay.Levels
             // event.
             _requirementsHandler.PermissionRequirementsSatisfied -= OnPermissionRequirementSatisfied;
         }
+
+        /// <summary>
+        /// The cached handler outlives this view, so a view destroyed before the permissions are
+        /// granted unsubscribes too.
+        /// </summary>
+        private void OnDestroy()
+        {
+            if (_requirementsHandler != null)
+            {
+                _requirementsHandler.PermissionRequirementsSatisfied -= OnPermissionRequirementSatisfied;
+            }
+        }
     }
 }
