@@ -83,10 +83,9 @@ namespace com.fenvito.blackbox.Gameplay.Tutorial
             var rootWidth = ParticlesRoot.rect.width;
             var rootHeight = ParticlesRoot.rect.height;
 
-            // One particle every 0.1 s until ParticlesCount is reached; a shake before spawning
-            // ends leaves later particles flying around, since Complete only reaches those already
-            // in the list.
-            while (_particles.Count < ParticlesCount)
+            // One particle every 0.1 s until ParticlesCount is reached; a shake ends spawning, since
+            // Complete only reaches those already in the list.
+            while (_particles.Count < ParticlesCount && !_tutorialComplete)
             {
                 var particle = Instantiate(Particle, ParticlesRoot);
                 // Positions are local to ParticlesRoot, so the range spans its rect centred on the

@@ -76,6 +76,8 @@ namespace com.fenvito.blackbox.Gameplay.Tutorial
         {
             if (_activeTutorialSpot != null)
             {
+                // The spot's material is its own copy, made in Create.
+                Destroy(_activeTutorialSpot.GetComponent<Image>().material);
                 Destroy(_activeTutorialSpot);
             }
         }

@@ -131,10 +131,9 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 
             yield return waiter;
 
-            SecondChallengeCanvas.DOFade(1, duration).OnComplete(() =>
-            {
-                SecondChallengeCanvas.gameObject.SetActive(true);
-            });
+            // The canvas, inactive since loading, is shown before it fades in.
+            SecondChallengeCanvas.gameObject.SetActive(true);
+            SecondChallengeCanvas.DOFade(1, duration);
 
             AnimatePhoneNumberChange(duration);
 

@@ -53,6 +53,19 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
             AddChallengeProcessor(() => _challengeCompleted);
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+
+            // At quit the application goes too, and the singleton answers null.
+            var application = MonoSingleton<GameApplication>.Instance;
+            if (application != null)
+            {
+                application.HintScreen.OnOpen -= OnHintScreenOpen;
+                application.HintScreen.OnClose -= OnHintScreenClose;
+            }
+        }
+
         private void OnHintScreenOpen()
         {
             isHintScreenOpen = true;

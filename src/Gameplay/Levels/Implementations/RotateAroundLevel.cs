@@ -158,6 +158,11 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 			base.OnDestroy();
 			
 			_environmentMonitor.Dispose();
+
+			if (IsGyroEnabled)
+			{
+				gyro.enabled = false;
+			}
 		}
 
 		private class Dash

@@ -90,7 +90,8 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Requirements
                 foreach (var achievementType in requirementsData.Achievements)
                 {
                     var achievement = GameAchievementsManager.Get(achievementType);
-                    if (achievement.Status != Framework.Achievements.AchievementStatus.Unlocked)
+                    // An achievement that cannot be found does not block, as in the manager's check.
+                    if (achievement != null && achievement.Status != Framework.Achievements.AchievementStatus.Unlocked)
                     {
                         UnsatifiedAchievements.Add(achievementType);
                         var type = achievementType;
@@ -128,11 +129,12 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Requirements
         }
         
         /// <summary>
-        /// Buying any matching pack clears every outstanding achievement at once.
+        /// Buying any matching pack clears every outstanding achievement at once; with none
+        /// outstanding, nothing changes and no event is raised.
         /// </summary>
         private void OnUnlockPackPurchased(int packId)
         {
-            if (_unlockPacks.Contains(packId))
+            if (_unlockPacks.Contains(packId) && UnsatifiedAchievements.Count > 0)
             {
                 UnsatifiedAchievements.Clear();
                 AchievementRequirementsSatisfied();
