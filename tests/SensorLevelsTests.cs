@@ -82,7 +82,7 @@ namespace Tests
             }.Concat(open).Concat(new[]
             {
                 "set Application.internetReachability ReachableViaLocalAreaNetwork", "wait 1.2",
-                "device words size 2", "device words get 0 hello", "device words get 1 \"say orbita\"",
+                "device words size 2", "device words get 0 hello", "device words get 1 Orbita",
                 "fire com.fenvito.systemutils.speech.RecognizerListener onResult words", "frames 2",
             }).ToArray());
 
@@ -91,12 +91,14 @@ namespace Tests
         }
 
         [Fact]
-        public void QrBackScanTakesEachPartsKeyInTurn()
+        public void QrBackScanTakesEachPartsKeyInTurnAndRetriesAWrongOneASecondLater()
         {
             var keys = Enumerable.Range(0, 24).SelectMany(i => new[] { Scan + "blackbox-" + (i % 4 + 1), "wait 1.05" });
             var output = Play(new[] { 3 }, out var saved,
                 new[] { "frames 3", Grant("CAMERA"), "wait 1", "tap " + Boxes + "Box_2000", "wait 2" }.Concat(keys).ToArray());
 
+            // A scan a second at most, each with its vibration.
+            Assert.InRange(output.Split("Vibrate\n").Length - 1, 4, 26);
             AssertCompleted(output, saved, 20, 2000);
         }
 
@@ -129,6 +131,7 @@ namespace Tests
                 Screenshot, "drag MapCanvas/Map -1664 640", "wait 0.5", Screenshot, "wait 0.7", Screenshot, "frames 2");
 
             Assert.Contains("fired 0\nfired 0\n", output);
+            Assert.EndsWith("ScreenshotMonitor.stop()\n", output);
             AssertCompleted(output, saved, 14, 1400);
         }
 
