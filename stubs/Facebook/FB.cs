@@ -86,7 +86,9 @@ namespace Facebook.Unity
             };
             if (AnswerDelay > 0f)
             {
-                new GameObject("[Facebook]").AddComponent<Runner>().StartCoroutine(After(AnswerDelay, answer));
+                // The runner's object lives only until its answer comes.
+                var runner = new GameObject("[Facebook]").AddComponent<Runner>();
+                runner.StartCoroutine(After(AnswerDelay, () => { answer(); UnityEngine.Object.Destroy(runner.gameObject); }));
                 return;
             }
             answer();
