@@ -87,7 +87,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
             {
                 yield return secondWaiter;
                 // The arrow advances one step per real second, whatever the device clock is doing.
-                Arrow.transform.RotateAround(Clock.transform.position, Vector3.forward, AngleStep);
+                Arrow.transform.RotateAround(Clock.transform.position, Vector3.back, AngleStep);
             }
         }
     }
