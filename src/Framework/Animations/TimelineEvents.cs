@@ -6,16 +6,16 @@ namespace com.fenvito.blackbox.Framework.Animations
 
     public class TimelineEvents
     {
-        private static readonly Dictionary<string, List<Action>> Subscribtions;
+        private static readonly Dictionary<string, List<Action>> Subscriptions;
 
-        static TimelineEvents() { Subscribtions = new Dictionary<string, List<Action>>(); }
+        static TimelineEvents() { Subscriptions = new Dictionary<string, List<Action>>(); }
 
         public static void Subscribe(string eventName, Action callback)
         {
-            if (!Subscribtions.TryGetValue(eventName, out var list))
+            if (!Subscriptions.TryGetValue(eventName, out var list))
             {
                 list = new List<Action>();
-                Subscribtions[eventName] = list;
+                Subscriptions[eventName] = list;
             }
 
             list.Add(callback);
@@ -23,7 +23,7 @@ namespace com.fenvito.blackbox.Framework.Animations
 
         public static void Unsubscribe(string eventName, Action callback)
         {
-            if (Subscribtions.TryGetValue(eventName, out var list))
+            if (Subscriptions.TryGetValue(eventName, out var list))
             {
                 list.Remove(callback);
             }
@@ -31,7 +31,7 @@ namespace com.fenvito.blackbox.Framework.Animations
 
         public static void Dispatch(string eventName)
         {
-            if (Subscribtions.TryGetValue(eventName, out var list))
+            if (Subscriptions.TryGetValue(eventName, out var list))
             {
                 for (var i = list.Count - 1; i >= 0; i--)
                 {

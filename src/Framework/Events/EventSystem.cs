@@ -9,7 +9,7 @@ namespace com.fenvito.blackbox.Framework.Events
 	/// </summary>
 	public static class EventSystem
 	{
-		private static readonly Dictionary<Type, HashSet<object>> Subscribtions = new Dictionary<Type, HashSet<object>>();
+		private static readonly Dictionary<Type, HashSet<object>> Subscriptions = new Dictionary<Type, HashSet<object>>();
 		private static readonly Dictionary<Type, IEvent> SingletonEvents = new Dictionary<Type, IEvent>();
 		private static readonly List<SubscriptionData> OutdatedSubscriptions = new List<SubscriptionData>();
 
@@ -46,7 +46,7 @@ namespace com.fenvito.blackbox.Framework.Events
 			// a base-typed variable only reaches listeners of the derived type.
 			var type = e.GetType();
 			HashSet<object> eventListeners;
-			if ( Subscribtions.TryGetValue( type, out eventListeners ) )
+			if ( Subscriptions.TryGetValue( type, out eventListeners ) )
 			{
 				foreach ( var eventListener in new List<object>( eventListeners ) )
 				{
@@ -65,10 +65,10 @@ namespace com.fenvito.blackbox.Framework.Events
 		{
 			var type = typeof( T );
 			HashSet<object> eventListeners;
-			if ( !Subscribtions.TryGetValue( type, out eventListeners ) )
+			if ( !Subscriptions.TryGetValue( type, out eventListeners ) )
 			{
 				eventListeners = new HashSet<object>();
-				Subscribtions[type] = eventListeners;
+				Subscriptions[type] = eventListeners;
 			}
 
 			// Subscribing the same delegate twice is a no-op because the set ignores duplicates.
@@ -85,7 +85,7 @@ namespace com.fenvito.blackbox.Framework.Events
 			foreach ( var outdatedListener in OutdatedSubscriptions )
 			{
 				HashSet<object> eventListeners;
-				if ( !Subscribtions.TryGetValue( outdatedListener.EventType, out eventListeners ) )
+				if ( !Subscriptions.TryGetValue( outdatedListener.EventType, out eventListeners ) )
 					continue;
 				eventListeners.Remove( outdatedListener.Callback );
 			}
