@@ -15,7 +15,7 @@ namespace com.fenvito.blackbox.Framework.UI.Masking
 	{
 		#region Nested Types
 
-		struct MaskProperies
+		struct MaskProperties
 		{
 			public Texture Texture;
 			public Vector3 Scale;
@@ -36,11 +36,11 @@ namespace com.fenvito.blackbox.Framework.UI.Masking
 		[SerializeField]
 		RectTransform _maskProvider;
 
-		MaskProperies _currentMaskProperties;
+		MaskProperties _currentMaskProperties;
 		readonly Dictionary<Material, Material> _materialsMap = new Dictionary<Material, Material>();
 
 		#endregion
-		#region Propertise
+		#region Properties
 
 		static Dictionary<string,Shader> ReplacementMap
 		{
@@ -143,23 +143,23 @@ namespace com.fenvito.blackbox.Framework.UI.Masking
 		#endregion
 		#region Methods
 
-		void ApplyMaskProperties( MaskProperies maskProperies )
+		void ApplyMaskProperties( MaskProperties maskProperties )
 		{
 			foreach( var materialInstance in _materialsMap.Values )
 			{
-				ApplyMaskProperties( materialInstance, maskProperies );
+				ApplyMaskProperties( materialInstance, maskProperties );
 			}
 		}
 
-		void ApplyMaskProperties( Material material, MaskProperies maskProperies )
+		void ApplyMaskProperties( Material material, MaskProperties maskProperties )
 		{
-			material.SetTexture( "_MaskTex", maskProperies.Texture );
-			material.SetTextureScale( "_MaskTex", maskProperies.Scale );
-			material.SetTextureOffset( "_MaskTex", maskProperies.Offset );
-			material.SetFloat( "_MaskRotation", maskProperies.Rotation );
+			material.SetTexture( "_MaskTex", maskProperties.Texture );
+			material.SetTextureScale( "_MaskTex", maskProperties.Scale );
+			material.SetTextureOffset( "_MaskTex", maskProperties.Offset );
+			material.SetFloat( "_MaskRotation", maskProperties.Rotation );
 		}
 
-		MaskProperies CalculateMaskProperties( RectTransform maskTransform )
+		MaskProperties CalculateMaskProperties( RectTransform maskTransform )
 		{
 			var maskTexture = GetMaskTexture( maskTransform );
 
@@ -186,7 +186,7 @@ namespace com.fenvito.blackbox.Framework.UI.Masking
 			maskOffset.x	= (cos * orig.x - sin*orig.y ) * maskScale.x + 0.5f * scale.x;
 			maskOffset.y	= (sin * orig.x + cos*orig.y ) * maskScale.y + 0.5f * scale.y;
 			
-			return new MaskProperies()
+			return new MaskProperties()
 			{
 				Texture = maskTexture,
 				Scale = maskScale,

@@ -125,7 +125,7 @@ namespace com.fenvito.blackbox.Framework.UI.Masking
 				}
 				else if( maskable && !( maskContext is GraphicMaskable ) )
 				{
-					((Object)maskContext).SafeDestroy();
+					maskContext.SafeDestroy();
 					maskContext = child.gameObject.AddComponent<GraphicMaskable>();
 				}
 
