@@ -29,7 +29,6 @@ namespace com.fenvito.blackbox.Utils
         /// </summary>
         private void Resize()
         {
-            Camera cam = Camera.main;
 			Vector2 screen = new Vector2(Screen.width, Screen.height);
             
             Vector2 resultSize;

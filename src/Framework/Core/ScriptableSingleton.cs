@@ -35,8 +35,8 @@ namespace com.fenvito.blackbox.Framework.Core
             var attributes = typeof(T).GetCustomAttributes(true);
             foreach (var attribute in attributes)
             {
-                if (attribute is ResourcePathAttribute a)
-                    return a.Filepath;
+                if (attribute is ResourcePathAttribute pathAttribute)
+                    return pathAttribute.Filepath;
             }
 
             return null;

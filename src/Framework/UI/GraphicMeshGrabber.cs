@@ -51,7 +51,6 @@ namespace com.fenvito.blackbox.Framework.UI
 			// time.
 			for( var i = 0 ; i < verts.Count ; i += 6 )
 			{
-				var firstVert = verts[i];
 				// A quad whose first and third vertices share a y has zero height and is treated
 				// as a word break.
 				var isWordEnd = verts[i].position.y == verts[i + 2].position.y;
@@ -108,7 +107,7 @@ namespace com.fenvito.blackbox.Framework.UI
 					wordTransform.SetParent( WordsContainer, false );
 					wordTransform.anchoredPosition = new Vector2( x, y );
 					wordTransform.sizeDelta = new Vector2( width, height );
-					var s = wordObj.AddComponent<Image>();
+					wordObj.AddComponent<Image>();
 				}
 
 			} );

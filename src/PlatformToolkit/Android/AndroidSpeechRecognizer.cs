@@ -27,8 +27,7 @@ namespace com.fenvito.blackbox.PlatformToolkit.Android
         /// </summary>
         public void SetListener(ISpeechRecognitionListener listener)
         {
-            var recognitionListener = new AndroidSpeechRecognitionListener(listener);
-            Instance.Call("setListener", recognitionListener);
+            Instance.Call("setListener", new AndroidSpeechRecognitionListener(listener));
         }
 
         public bool IsRecognitionSupported()

@@ -40,8 +40,7 @@ namespace com.fenvito.blackbox.PlatformToolkit.Dummies
         /// </summary>
         public void RequestPermissions(Permission[] permissions, IPermissionRequestListener callback)
         {
-            GenericDialog dialog = null;
-            dialog = Gameplay.UI.Dialogs.DialogSystem.ShowGenericDialog(new GenericDialogConfiguration()
+            Gameplay.UI.Dialogs.DialogSystem.ShowGenericDialog(new GenericDialogConfiguration()
             {
                 Title = "Permission Request",
                 Message = permissions.Select(p => p.ToString()).Aggregate((p1, p2) => $"{p1}, {p2}"),
