@@ -18,12 +18,12 @@ namespace com.fenvito.blackbox.Framework.Extensions
 
 		public static Color ToColor( this uint rgba )
 		{
-			const uint maxAlpha = 0xFFFFFFFF;
-			var alpha = rgba & maxAlpha;
-			var r = (byte)( ( alpha >> 0x18 & 255 ) );
-			var g = (byte)( ( alpha >> 0x10 & 255 ) );
-			var b = (byte)( ( alpha >> 0x8 & 255 ) );
-			var a = (byte)( ( alpha >> 0x0 & 255 ) );
+			const uint allBits = 0xFFFFFFFF;
+			var value = rgba & allBits;
+			var r = (byte)( ( value >> 0x18 & 255 ) );
+			var g = (byte)( ( value >> 0x10 & 255 ) );
+			var b = (byte)( ( value >> 0x8 & 255 ) );
+			var a = (byte)( ( value >> 0x0 & 255 ) );
 			return new Color32( r, g, b, a );
 		}
 
@@ -37,9 +37,9 @@ namespace com.fenvito.blackbox.Framework.Extensions
 
 		public static uint ToRGBA( this Color32 color )
 		{
-			const uint maxAlpha = 0xFFFFFFFF;
+			const uint allBits = 0xFFFFFFFF;
 			// Packs back into 0xRRGGBBAA, the same layout the FromHex and ToColor methods read.
-			return ( (uint)color.r << 0x18 | (uint)color.g << 0x10 | (uint)color.b << 0x8 | (uint)color.a << 0x0 ) & maxAlpha;
+			return ( (uint)color.r << 0x18 | (uint)color.g << 0x10 | (uint)color.b << 0x8 | (uint)color.a << 0x0 ) & allBits;
 		}
 
 		public static uint ToRGBA( this Color color )

@@ -14,8 +14,8 @@ namespace com.fenvito.blackbox.Framework.UI
 		/// </summary>
 		public void OnEnable()
 		{
-			var graphic = GetComponentsInChildren<Graphic>();
-			foreach( var g in graphic )
+			var graphics = GetComponentsInChildren<Graphic>();
+			foreach( var g in graphics )
 			{
 				g.raycastTarget = RaycastTarget;
 			}
