@@ -77,7 +77,7 @@ namespace UnityEngine
             this.name = name;
             _transform = new Transform();
             Attach(_transform);
-            Runtime.RegisterRoot(this);
+            Runtime.Register(this);
             foreach (var type in components)
             {
                 AddComponent(type);

@@ -22,7 +22,7 @@ namespace UnityEngine.StandIn
         private static readonly Dictionary<(Type, string, int), MethodInfo> Messages = new Dictionary<(Type, string, int), MethodInfo>();
         private static bool _started;
 
-        internal static void RegisterRoot(GameObject gameObject) => Objects.Add(gameObject);
+        internal static void Register(GameObject gameObject) => Objects.Add(gameObject);
 
         /// <summary>Runs the [RuntimeInitializeOnLoadMethod] methods of the loaded assemblies, once.</summary>
         public static void Start()
