@@ -10,9 +10,8 @@ namespace UnityEngine.Analytics
     {
         public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
-            var fields = new Dictionary<string, object>(eventData ?? new Dictionary<string, object>());
             Console.WriteLine("analytics: " + customEventName + " {" +
-                string.Join(", ", fields.Select(f => f.Key + "=" + Convert.ToString(f.Value, CultureInfo.InvariantCulture))) + "}");
+                string.Join(", ", (eventData ?? new Dictionary<string, object>()).Select(f => f.Key + "=" + Convert.ToString(f.Value, CultureInfo.InvariantCulture))) + "}");
         }
     }
 }

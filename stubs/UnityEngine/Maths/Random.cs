@@ -40,8 +40,7 @@ namespace UnityEngine
         // Both ends included.
         public static float Range(float minInclusive, float maxInclusive)
         {
-            var t = value;
-            return minInclusive + (maxInclusive - minInclusive) * t;
+            return minInclusive + (maxInclusive - minInclusive) * value;
         }
 
         // The upper end is excluded; equal ends give min; reversed ends give a value in (max, min].

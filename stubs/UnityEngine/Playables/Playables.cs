@@ -223,9 +223,8 @@ namespace UnityEngine.Playables
             {
                 return;
             }
-            var info = new FrameData();
             root.SetTime(_time);
-            root.behaviour?.PrepareFrame(root, info);
+            root.behaviour?.PrepareFrame(root, new FrameData());
             if (root.IsValid() && _state == PlayState.Playing && _time >= duration)
             {
                 Stop();
