@@ -74,7 +74,7 @@ namespace com.fenvito.blackbox.Gameplay.Analysis
                 new EventHitBuilder()
                     .SetEventCategory(CategoryGame)
                     .SetEventAction("TutorialCompleted")
-                    .SetCustomMetric(MetricTimeSpentInGame, GetOveralIngameTime()));
+                    .SetCustomMetric(MetricTimeSpentInGame, GetOverallIngameTime()));
         }
 
         private static void OnShopOpened(ShopOpened data)
@@ -103,7 +103,7 @@ namespace com.fenvito.blackbox.Gameplay.Analysis
                     .SetEventAction("PackPurchased")
                     .SetEventLabel(GetTermValue(pack.NameTerm))
                     .SetCustomDimension(DimensionPackId, pack.Id.ToString())
-                    .SetCustomMetric(MetricTimeSpentInGame, GetOveralIngameTime()));
+                    .SetCustomMetric(MetricTimeSpentInGame, GetOverallIngameTime()));
         }
 
         private static void OnShopItemPurchased(int shopItemId, string transactionId)
@@ -130,7 +130,7 @@ namespace com.fenvito.blackbox.Gameplay.Analysis
                     .SetEventAction("PackUnlocked")
                     .SetEventLabel(GetTermValue(pack.NameTerm))
                     .SetCustomDimension(DimensionPackId, pack.Id.ToString())
-                    .SetCustomMetric(MetricTimeSpentInGame, GetOveralIngameTime()));
+                    .SetCustomMetric(MetricTimeSpentInGame, GetOverallIngameTime()));
         }
 
         private static void OnGoldHintDetailsShown(GoldHintOfferShown data)
@@ -146,7 +146,7 @@ namespace com.fenvito.blackbox.Gameplay.Analysis
                 .SetEventLabel(levelConfig.Name)
                 .SetCustomDimension(DimensionChallengeId, challenge.Id.ToString())
                 .SetCustomDimension(DimensionLevelId, levelData.Id.ToString())
-                .SetCustomMetric(MetricTimeSpentInGame, GetOveralIngameTime())
+                .SetCustomMetric(MetricTimeSpentInGame, GetOverallIngameTime())
                 .SetCustomMetric(MetricTimeSpentInLevel, levelData.TimeSpent));
         }
 
@@ -169,7 +169,7 @@ namespace com.fenvito.blackbox.Gameplay.Analysis
                     .SetEventCategory(CategoryGame)
                     .SetEventAction("SectetLevelUnlocked")
                     .SetEventLabel(data.LevelName)
-                    .SetCustomMetric(MetricTimeSpentInGame, GetOveralIngameTime()));
+                    .SetCustomMetric(MetricTimeSpentInGame, GetOverallIngameTime()));
         }
 
         private static void OnLevelCompleted(LevelCompleted data)
@@ -184,7 +184,7 @@ namespace com.fenvito.blackbox.Gameplay.Analysis
                     .SetEventAction("LevelCompleted")
                     .SetEventLabel(levelConfig.Name)
                     .SetCustomDimension(DimensionLevelId, levelConfig.Id.ToString())
-                    .SetCustomMetric(MetricTimeSpentInGame, GetOveralIngameTime())
+                    .SetCustomMetric(MetricTimeSpentInGame, GetOverallIngameTime())
                     .SetCustomMetric(MetricTimeSpentInLevel, levelData.TimeSpent));
         }
 
@@ -197,14 +197,14 @@ namespace com.fenvito.blackbox.Gameplay.Analysis
                     .SetEventAction("LevelOpened")
                     .SetEventLabel(levelConfig.Name)
                     .SetCustomDimension(DimensionLevelId, levelConfig.Id.ToString())
-                    .SetCustomMetric(MetricTimeSpentInGame, GetOveralIngameTime()));
+                    .SetCustomMetric(MetricTimeSpentInGame, GetOverallIngameTime()));
         }
 
         /// <summary>
         /// Returns 0 when the save data is not loaded yet, for example for events raised very
         /// early, rather than failing.
         /// </summary>
-        private static float GetOveralIngameTime()
+        private static float GetOverallIngameTime()
         {
             if (Game.DataKeeper == null || Game.DataKeeper.Data == null)
                 return 0;

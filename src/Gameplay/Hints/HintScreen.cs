@@ -154,7 +154,7 @@ namespace com.fenvito.blackbox.Gameplay.Hints
             // starts.
             gameObject.SetActive(false);
             
-            if (HintScreenShareReward.RewardRecieved())
+            if (HintScreenShareReward.RewardReceived())
             {
                 _shareButtonCoinImage.gameObject.SetActive(false);
             }
@@ -428,7 +428,7 @@ namespace com.fenvito.blackbox.Gameplay.Hints
             }
 
 
-            if (_box != null && Game.HintsManager.IsAllHintsForChallengeRevealed(_box.AssignedChallengeId) && !OverboardBonusResultKeeper.OverboardBonusRecieved())
+            if (_box != null && Game.HintsManager.IsAllHintsForChallengeRevealed(_box.AssignedChallengeId) && !OverboardBonusResultKeeper.OverboardBonusReceived())
             {
                 // The flag is set only when the player claims, so a dialog closed without its button
                 // is offered again on a later close.
@@ -436,7 +436,7 @@ namespace com.fenvito.blackbox.Gameplay.Hints
                 GenericDialog dialog = DialogSystem.ShowGenericDialog(wentOverboardDialog, dimAmount: 0f, closeOnClickOutside: true);
                 wentOverboardDialog.Buttons[0].Action = () =>
                 {
-                    OverboardBonusResultKeeper.SetOverboardBonusRecieved(true);
+                    OverboardBonusResultKeeper.SetOverboardBonusReceived(true);
                     Game.DataKeeper.Data.Credits.Count += _overboardBonus;
                     Game.DataKeeper.Save();
                     dialog.Hide();
@@ -488,13 +488,13 @@ namespace com.fenvito.blackbox.Gameplay.Hints
                 return;
             }
 
-            if (!HintScreenShareReward.RewardRecieved())
+            if (!HintScreenShareReward.RewardReceived())
             {
                 GenericDialogConfiguration resultDialog = DialogConfigurations.ShareRewardDialog;
                 GenericDialog dialog = DialogSystem.ShowGenericDialog(resultDialog, dimAmount: 0f, closeOnClickOutside: true);
                 resultDialog.Buttons[0].Action = () =>
                 {
-                    HintScreenShareReward.SetRewardRecieved(true);
+                    HintScreenShareReward.SetRewardReceived(true);
                     Game.DataKeeper.Data.Credits.Count += _shareBonus;
                     Game.DataKeeper.Save();
                     _shareButtonCoinImage.gameObject.SetActive(false);
@@ -547,14 +547,14 @@ namespace com.fenvito.blackbox.Gameplay.Hints
         {
             private const string ShareRewardKey = "_SHRRWRD";
             
-            public static bool RewardRecieved()
+            public static bool RewardReceived()
             {
                 return PlayerPrefs.GetInt(ShareRewardKey, 0) == 1;
             }
 
-            public static void SetRewardRecieved(bool recieved)
+            public static void SetRewardReceived(bool received)
             {
-                PlayerPrefs.SetInt(ShareRewardKey, recieved ? 1 : 0);
+                PlayerPrefs.SetInt(ShareRewardKey, received ? 1 : 0);
                 PlayerPrefs.Save();
             }
         }
@@ -563,14 +563,14 @@ namespace com.fenvito.blackbox.Gameplay.Hints
         {
             private const string OverboardBonusKey = "_OVRBRDBNS";
 
-            public static bool OverboardBonusRecieved()
+            public static bool OverboardBonusReceived()
             {
                 return PlayerPrefs.GetInt(OverboardBonusKey, 0) == 1;
             }
 
-            public static void SetOverboardBonusRecieved(bool recieved)
+            public static void SetOverboardBonusReceived(bool received)
             {
-                PlayerPrefs.SetInt(OverboardBonusKey, recieved ? 1 : 0);
+                PlayerPrefs.SetInt(OverboardBonusKey, received ? 1 : 0);
                 PlayerPrefs.Save();
             }
         }

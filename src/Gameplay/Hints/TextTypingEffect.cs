@@ -20,7 +20,7 @@ namespace com.fenvito.blackbox.Gameplay.Hints
 
 		private Text _textComponent;
 
-		private string _cashedString;
+		private string _cachedString;
 
 		private Coroutine _typingCoroutine;
 
@@ -56,7 +56,7 @@ namespace com.fenvito.blackbox.Gameplay.Hints
 			if (!string.IsNullOrEmpty(text))
 			{
 				_textComponent.text = text;
-				_cashedString = text;
+				_cachedString = text;
 			}
 			Apply();
 		}
@@ -67,14 +67,14 @@ namespace com.fenvito.blackbox.Gameplay.Hints
 			{
 				StopCoroutine(_typingCoroutine);
 				// Puts the full text back, because TypeText reads whatever the component holds.
-				_textComponent.text = _cashedString;
+				_textComponent.text = _cachedString;
 			}
 			_typingCoroutine = StartCoroutine(TypeText());
 		}
 
 		private IEnumerator TypeText()
 		{
-			_cashedString = _textComponent.text;
+			_cachedString = _textComponent.text;
 			_textComponent.text = string.Empty;
 			
 			WaitForSeconds waiter = new WaitForSeconds(TypeDelay);
@@ -82,14 +82,14 @@ namespace com.fenvito.blackbox.Gameplay.Hints
 			_textComponent.text += CaretSign;
 			yield return waiter;
 
-			for (int i = 0; i < _cashedString.Length; ++i)
+			for (int i = 0; i < _cachedString.Length; ++i)
 			{
 				int length = _textComponent.text.Length;
 				// Strips the trailing caret. The text always ends with a caret at this point, so
 				// the length is at least 1.
 				_textComponent.text = _textComponent.text.Remove(length - 1);
-				_textComponent.text += _cashedString[i];
-				if (i < _cashedString.Length - 1)
+				_textComponent.text += _cachedString[i];
+				if (i < _cachedString.Length - 1)
 				{
 					_textComponent.text += CaretSign;
 				}
@@ -101,7 +101,7 @@ namespace com.fenvito.blackbox.Gameplay.Hints
 				Finished();
 			}
 
-			_cashedString = string.Empty;
+			_cachedString = string.Empty;
 			_typingCoroutine = null;
 		}
 
@@ -115,9 +115,9 @@ namespace com.fenvito.blackbox.Gameplay.Hints
 			{
 				StopCoroutine(_typingCoroutine);
 				_typingCoroutine = null;
-				_textComponent.text = _cashedString;
+				_textComponent.text = _cachedString;
 			}
-			_cashedString = string.Empty;
+			_cachedString = string.Empty;
 		}
 	}
 }

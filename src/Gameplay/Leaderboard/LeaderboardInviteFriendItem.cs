@@ -35,7 +35,7 @@ namespace com.fenvito.blackbox.Gameplay.Leaderboard
 
             // The reward is granted once per install, because the flag lives in PlayerPrefs rather
             // than in the saved game data.
-            if (!LeaderboardScreenShareReward.RewardRecieved())
+            if (!LeaderboardScreenShareReward.RewardReceived())
             {
                 GenericDialogConfiguration config = DialogConfigurations.ShareRewardDialog;
                 GenericDialog dialog = DialogSystem.ShowGenericDialog(config, 0);
@@ -45,7 +45,7 @@ namespace com.fenvito.blackbox.Gameplay.Leaderboard
                 {
                     // The flag is set and saved before the credit is added. A second tap on the
                     // button therefore finds the reward already received.
-                    LeaderboardScreenShareReward.SetRewardRecieved(true);
+                    LeaderboardScreenShareReward.SetRewardReceived(true);
                     Game.DataKeeper.Data.Credits.Count += 1;
                     Game.DataKeeper.Save();
                     dialog.Hide();
@@ -63,8 +63,8 @@ namespace com.fenvito.blackbox.Gameplay.Leaderboard
             /// <summary>
             /// Any stored value other than 1, including a missing key, counts as not received.
             /// </summary>
-            public static bool RewardRecieved() { return PlayerPrefs.GetInt(ShareRewardKey, 0) == 1; }
-            public static void SetRewardRecieved(bool recieved) { PlayerPrefs.SetInt(ShareRewardKey, recieved ? 1 : 0); PlayerPrefs.Save(); }
+            public static bool RewardReceived() { return PlayerPrefs.GetInt(ShareRewardKey, 0) == 1; }
+            public static void SetRewardReceived(bool received) { PlayerPrefs.SetInt(ShareRewardKey, received ? 1 : 0); PlayerPrefs.Save(); }
         }
     }
 }

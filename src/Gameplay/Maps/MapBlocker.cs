@@ -47,7 +47,7 @@ namespace com.fenvito.blackbox.Gameplay.Maps
 			// second status check.
 			if (!RevealReqHandler.IsRequirementsSatisfied())
 			{
-				RevealReqHandler.RequirementsSatisfied += ForceSatusCheck;
+				RevealReqHandler.RequirementsSatisfied += ForceStatusCheck;
 			}
 
 			if (!UnlockReqHandler.IsRequirementsSatisfied())
@@ -60,7 +60,7 @@ namespace com.fenvito.blackbox.Gameplay.Maps
 					// The unlock event is dispatched before the status check so listeners see it
 					// ahead of the view update.
 					EventSystem.Dispatch(new MapBlockUnlocked(gameObject.name, UnlockRequirementId));
-					ForceSatusCheck();
+					ForceStatusCheck();
 				};
 			}
 
@@ -142,7 +142,7 @@ namespace com.fenvito.blackbox.Gameplay.Maps
 			return !UnlockReqHandler.IsPermissionsSatisfied() && UnlockReqHandler.IsAchievememtsSatisfied();
 		}
 
-		private void ForceSatusCheck()
+		private void ForceStatusCheck()
 		{
 			// Checks are dropped while the map is off screen; OnMapBecomeVisible runs the check
 			// later.
@@ -195,7 +195,7 @@ namespace com.fenvito.blackbox.Gameplay.Maps
 				}
 			}
 
-			ForceSatusCheck();
+			ForceStatusCheck();
 		}
 
 		private System.Collections.IEnumerator PostponeStatusCheck(Func<bool> condition)

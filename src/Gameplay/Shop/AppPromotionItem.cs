@@ -60,7 +60,7 @@ namespace com.fenvito.blackbox.Gameplay.Shop
         /// </summary>
         public static void CheckAppPromotionCompletion()
         {
-            if (!AppPromotionReward.RewardRecieved() && IsAppInstalled(PackageName))
+            if (!AppPromotionReward.RewardReceived() && IsAppInstalled(PackageName))
             {
                 var dialogConfiguration = DialogConfigurations.AppPromotionRewardDialog;
                 var dialog = DialogSystem.ShowGenericDialog(dialogConfiguration, 0, true);
@@ -68,7 +68,7 @@ namespace com.fenvito.blackbox.Gameplay.Shop
                 // action the shared configuration held before.
                 dialogConfiguration.Buttons[0].Action = () =>
                 {
-                        AppPromotionReward.SetRewardRecieved(true);
+                        AppPromotionReward.SetRewardReceived(true);
                         // The credit and the flag are saved separately; the flag goes first, so a
                         // failure between the two saves loses the credit rather than granting it
                         // twice.
@@ -121,15 +121,15 @@ namespace com.fenvito.blackbox.Gameplay.Shop
         {
             private const string AppPromotionRewardKey = "_APROMRWRD";
 
-            public static bool RewardRecieved()
+            public static bool RewardReceived()
             {
                 // Any stored value other than 1 reads as not received.
                 return PlayerPrefs.GetInt(AppPromotionRewardKey, 0) == 1;
             }
 
-            public static void SetRewardRecieved(bool recieved)
+            public static void SetRewardReceived(bool received)
             {
-                PlayerPrefs.SetInt(AppPromotionRewardKey, (recieved) ? 1 : 0);
+                PlayerPrefs.SetInt(AppPromotionRewardKey, (received) ? 1 : 0);
                 PlayerPrefs.Save();
             }
         }

@@ -38,8 +38,8 @@ namespace com.fenvito.blackbox.Gameplay.UI.Dialogs
                 Content.isKinematic = false;
             };
             
-            var hideHanlder = _animator.GetStateHandler("Hide");
-            hideHanlder.Exit = () =>
+            var hideHandler = _animator.GetStateHandler("Hide");
+            hideHandler.Exit = () =>
             {
                 gameObject.SetActive(false);
                 // Destroyed is raised after Destroy is scheduled; the object still exists until
