@@ -156,13 +156,13 @@ namespace com.fenvito.blackbox.Gameplay
                     orderby element.LastInteractionTime descending
                     select element;
                 
-                var metDroplet = false;
+                var cameraTargetSet = false;
                 
                 foreach (var mapElement in elements)
                 {
                     // Only the first element with a non-empty Node moves the camera; the rest just
                     // animate.
-                    if (mapElement.Node?.Count > 0 && !metDroplet)
+                    if (mapElement.Node?.Count > 0 && !cameraTargetSet)
                     {
                         // Input stays blocked for one second while the camera follows, then both
                         // are released.
@@ -181,7 +181,7 @@ namespace com.fenvito.blackbox.Gameplay
                             MonoSingleton<InputBlock>.Instance.Activate(false);
                         });
                         
-                        metDroplet = true;
+                        cameraTargetSet = true;
                     }
                     else
                     {

@@ -45,15 +45,15 @@ namespace com.fenvito.blackbox.Gameplay.Data
 		/// </summary>
 		public ChallengeData GetChallengeData(int challengeId)
 		{
-			var hintData = Challenges.Find(c => c.Id == challengeId);
+			var challengeData = Challenges.Find(c => c.Id == challengeId);
 
-			if (hintData == null)
+			if (challengeData == null)
 			{
-				hintData = new ChallengeData {Id = challengeId};
-				Challenges.Add(hintData);
+				challengeData = new ChallengeData {Id = challengeId};
+				Challenges.Add(challengeData);
 			}
 			
-			return hintData;
+			return challengeData;
 		}
 
 		public int GetCompletedChallengesCount()

@@ -38,18 +38,16 @@ namespace com.fenvito.blackbox.Gameplay.Data
 		public bool IsLevelComplete(int levelId)
 		{
 			var levelData = ScriptableSingleton<Levels.LevelsStorage>.Instance.GetLevel(levelId);
-			var hints = levelData.Challenges;
-			foreach (var hint in hints)
+			foreach (var challenge in levelData.Challenges)
 			{
-				if (!IsChallengeComplete(hint.Id)) return false;
+				if (!IsChallengeComplete(challenge.Id)) return false;
 			}
 			return true;
 		}
 
 		public bool IsChallengeComplete(int challengeId)
 		{
-			var hintData = Data.GetChallengeData(challengeId);
-			return hintData.Complete;
+			return Data.GetChallengeData(challengeId).Complete;
 		}
 		
 		public bool IsLevelPackPurchased(int packId)

@@ -22,9 +22,9 @@ namespace com.fenvito.blackbox.Gameplay.Observers
             return LastOpenedLevels.ToArray();
         }
 
-        private static void OnLevelOpen(IEvent obj)
+        private static void OnLevelOpen(IEvent e)
         {
-            var levelOpened = obj as LevelOpened;
+            var levelOpened = e as LevelOpened;
             if (levelOpened != null)
             {
                 if (LastOpenedLevels.Count >= Capacity)

@@ -90,9 +90,9 @@ namespace com.fenvito.blackbox.Gameplay.Shop
             {
                 return false; //in editor only uninstalled is available
             }
-            var up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            var ca = up.GetStatic<AndroidJavaObject>("currentActivity");
-            var packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
+            var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            var currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+            var packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
             AndroidJavaObject launchIntent = null;
             try
             {
@@ -105,8 +105,8 @@ namespace com.fenvito.blackbox.Gameplay.Shop
 
             // The Java references are released here rather than left to the garbage collector.
             packageManager.Dispose();
-            ca.Dispose();
-            up.Dispose();
+            currentActivity.Dispose();
+            unityPlayer.Dispose();
             if (launchIntent == null) { return false; }
             launchIntent.Dispose();
             return true;

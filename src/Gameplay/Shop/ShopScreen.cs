@@ -109,19 +109,19 @@ namespace com.fenvito.blackbox.Gameplay.Shop
         {
             if (_isScreenOpened)
             {
-                // Uses the absolute content offset in canvas units, despite the variable name.
-                var normalizedPositionDelta = Mathf.Abs(_scrollRect.content.anchoredPosition.y) ;
+                // Uses the absolute content offset in canvas units.
+                var offset = Mathf.Abs(_scrollRect.content.anchoredPosition.y) ;
                 var normalizedScrollPosition = _scrollRect.verticalNormalizedPosition;
                 // At or past the top, the offset is the overscroll. With a canvas height of 1000
                 // and a soft threshold of 0.2, a pull of 100 shows progress 0.5.
                 if (normalizedScrollPosition >= 1)
                 {
                     var threshold = _canvasRectTransform.rect.height * _softCloseThreshold;
-                    _isSoftCloseTriggered = normalizedPositionDelta >= threshold;
-                    _topPullText.SetProgress(normalizedPositionDelta / threshold);
+                    _isSoftCloseTriggered = offset >= threshold;
+                    _topPullText.SetProgress(offset / threshold);
 
-                    var halfThreshold = _canvasRectTransform.rect.height * _hardCloseThreshold;
-                    if (normalizedPositionDelta >= halfThreshold)
+                    var hardThreshold = _canvasRectTransform.rect.height * _hardCloseThreshold;
+                    if (offset >= hardThreshold)
                     {
                         Close(false);
                     }
@@ -132,12 +132,12 @@ namespace com.fenvito.blackbox.Gameplay.Shop
                     // added to both thresholds to measure only the overscroll.
                     var deltaContentHeight = _scrollRect.content.rect.height - _canvasRectTransform.rect.height;
                     var threshold = deltaContentHeight > 0 ? _canvasRectTransform.rect.height * _softCloseThreshold + deltaContentHeight : _canvasRectTransform.rect.height * _softCloseThreshold;
-                    _isSoftCloseTriggered = normalizedPositionDelta >= threshold;
+                    _isSoftCloseTriggered = offset >= threshold;
 
-                    _bottomPullText.SetProgress(normalizedPositionDelta / threshold);
+                    _bottomPullText.SetProgress(offset / threshold);
 
-                    var halfThreshold = deltaContentHeight > 0 ? _canvasRectTransform.rect.height * _hardCloseThreshold + deltaContentHeight : _canvasRectTransform.rect.height * _hardCloseThreshold;
-                    if (normalizedPositionDelta >= halfThreshold)
+                    var hardThreshold = deltaContentHeight > 0 ? _canvasRectTransform.rect.height * _hardCloseThreshold + deltaContentHeight : _canvasRectTransform.rect.height * _hardCloseThreshold;
+                    if (offset >= hardThreshold)
                     {
                         Close(true);
                     }
