@@ -462,7 +462,7 @@ namespace com.fenvito.blackbox.Gameplay.Hints
             }
 
             GenericDialogConfiguration detailsDialog = DialogConfigurations.ShareScreenShotDetailsDialog;
-            GenericDialog infoDialog = DialogSystem.ShowGenericDialog(detailsDialog, dimAmount: 0f, closeOnClickOutside: true);
+            DialogSystem.ShowGenericDialog(detailsDialog, dimAmount: 0f, closeOnClickOutside: true);
             detailsDialog.Buttons[0].Action = () =>
             {
                 // Disabled only while the share runs, so a tap beside the dialog leaves it usable.

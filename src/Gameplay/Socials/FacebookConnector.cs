@@ -62,16 +62,14 @@ namespace com.fenvito.blackbox.Gameplay.Socials
 
         private static void AppRequest(string message, string title, FacebookConnectorDelegate callback)
         {
-            var requestMessage = message;
-            var requestTitle = title;
             FB.AppRequest(
-                requestMessage,
+                message,
                 null,
                 null,
                 null,
                 null,
                 string.Empty,
-                requestTitle,
+                title,
                 result =>
                 {
                     // A request the player dismisses comes back without a RequestID and counts as

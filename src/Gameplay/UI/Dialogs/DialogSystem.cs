@@ -102,8 +102,7 @@ namespace com.fenvito.blackbox.Gameplay.UI.Dialogs
         public static int GetActiveDialogsCount()
         {
             // This counts every child of Container, including anything that is not a dialog.
-            var t = Instance.Container.transform;
-            return t.childCount;
+            return Instance.Container.transform.childCount;
         }
 
         /// <summary>
