@@ -35,7 +35,7 @@ namespace com.fenvito.blackbox.Gameplay.Challenges {
     	/// Integer division undoes the encoding: 307 / 100 = 3. This returns a level id, not a
     	/// level object.
     	/// </summary>
-    	public static int GetLevelByChallengeId(int challengeId) {
+    	public static int GetLevelIdByChallengeId(int challengeId) {
     		return challengeId / 100;
     	}
     	

@@ -28,7 +28,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels
         /// </summary>
         public LevelConfig GetLevelByChallengeId(int challengeId)
         {
-            return Levels.Find(l => l.Id == ChallengeUtils.GetLevelByChallengeId(challengeId));
+            return Levels.Find(l => l.Id == ChallengeUtils.GetLevelIdByChallengeId(challengeId));
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels
         /// </summary>
         public ChallengeConfig GetChallenge(int challengeId)
         {
-            int levelId = ChallengeUtils.GetLevelByChallengeId(challengeId);
+            int levelId = ChallengeUtils.GetLevelIdByChallengeId(challengeId);
             return GetLevel(levelId).Challenges.Find(c => c.Id == challengeId);
         }
     }
