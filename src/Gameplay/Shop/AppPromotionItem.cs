@@ -60,7 +60,7 @@ namespace com.fenvito.blackbox.Gameplay.Shop
         /// </summary>
         public static void CheckAppPromotionCompletion()
         {
-            if (!AppPromotionReward.RewardRecieved() && IsAppInstalled(PackageName))
+            if (!AppPromotionReward.RewardReceived() && IsAppInstalled(PackageName))
             {
                 var dialogConfiguration = DialogConfigurations.AppPromotionRewardDialog;
                 var dialog = DialogSystem.ShowGenericDialog(dialogConfiguration, 0, true);
@@ -68,7 +68,7 @@ namespace com.fenvito.blackbox.Gameplay.Shop
                 // action the shared configuration held before.
                 dialogConfiguration.Buttons[0].Action = () =>
                 {
-                        AppPromotionReward.SetRewardRecieved(true);
+                        AppPromotionReward.SetRewardReceived(true);
                         // The credit and the flag are saved separately; the flag goes first, so a
                         // failure between the two saves loses the credit rather than granting it
                         // twice.
@@ -90,9 +90,9 @@ namespace com.fenvito.blackbox.Gameplay.Shop
             {
                 return false; //in editor only uninstalled is available
             }
-            var up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            var ca = up.GetStatic<AndroidJavaObject>("currentActivity");
-            var packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
+            var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            var currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+            var packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
             AndroidJavaObject launchIntent = null;
             try
             {
@@ -105,8 +105,8 @@ namespace com.fenvito.blackbox.Gameplay.Shop
 
             // The Java references are released here rather than left to the garbage collector.
             packageManager.Dispose();
-            ca.Dispose();
-            up.Dispose();
+            currentActivity.Dispose();
+            unityPlayer.Dispose();
             if (launchIntent == null) { return false; }
             launchIntent.Dispose();
             return true;
@@ -121,15 +121,15 @@ namespace com.fenvito.blackbox.Gameplay.Shop
         {
             private const string AppPromotionRewardKey = "_APROMRWRD";
 
-            public static bool RewardRecieved()
+            public static bool RewardReceived()
             {
                 // Any stored value other than 1 reads as not received.
                 return PlayerPrefs.GetInt(AppPromotionRewardKey, 0) == 1;
             }
 
-            public static void SetRewardRecieved(bool recieved)
+            public static void SetRewardReceived(bool received)
             {
-                PlayerPrefs.SetInt(AppPromotionRewardKey, (recieved) ? 1 : 0);
+                PlayerPrefs.SetInt(AppPromotionRewardKey, (received) ? 1 : 0);
                 PlayerPrefs.Save();
             }
         }
