@@ -50,7 +50,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels
 
         protected bool IsUnloadingStarted { get; private set; }
         protected bool IsComplete { get; private set; }
-        protected int СompleteChallengesCount { get; private set; }
+        protected int CompleteChallengesCount { get; private set; }
         public LevelConfig Config { get; private set; }
         public LevelLayout Layout { get; private set; }
 
@@ -72,12 +72,12 @@ namespace com.fenvito.blackbox.Gameplay.Levels
             {
                 if (Game.DataKeeper.IsChallengeComplete(challenge.Id))
                 {
-                    СompleteChallengesCount++;
+                    CompleteChallengesCount++;
                 }
             }
 
             // A level that was already complete at load never fires LevelCompleted again.
-            if (СompleteChallengesCount == Config.Challenges.Count)
+            if (CompleteChallengesCount == Config.Challenges.Count)
             {
                 IsComplete = true;
             }
@@ -128,11 +128,11 @@ namespace com.fenvito.blackbox.Gameplay.Levels
         {
             if (initialCompletion)
             {
-                СompleteChallengesCount++;
+                CompleteChallengesCount++;
 
                 if (!IsComplete)
                 {
-                    if (СompleteChallengesCount >= Config.Challenges.Count)
+                    if (CompleteChallengesCount >= Config.Challenges.Count)
                     {
                         IsComplete = true;
                         EventSystem.Dispatch(new LevelCompleted(Config.Id));
@@ -143,9 +143,9 @@ namespace com.fenvito.blackbox.Gameplay.Levels
             }
         }
 
-        protected void AddChallengeProcessor(int challegeId, Func<bool> processor)
+        protected void AddChallengeProcessor(int challengeId, Func<bool> processor)
         {
-            _challengeProcessors.Add(new ChallengeProcessor(LevelsStorage.Instance.GetChallenge(challegeId), processor));
+            _challengeProcessors.Add(new ChallengeProcessor(LevelsStorage.Instance.GetChallenge(challengeId), processor));
         }
 
         /// <summary>
@@ -191,15 +191,14 @@ namespace com.fenvito.blackbox.Gameplay.Levels
 
         protected virtual void LateUpdate()
         {
-            foreach (var controller in _challengeProcessors)
+            foreach (var processor in _challengeProcessors)
             {
                 // Runs in LateUpdate so subclasses' Update values for this frame are already set.
                 // A check that stays true calls Complete every frame.
-                if (controller.Process())
+                if (processor.Process())
                 {
                     // Throws if no box carries this challenge id.
-                    bool wasComplete = _boxMap[controller.Challenge.Id].Complete();
-                    OnChallengeCompleted(wasComplete);
+                    OnChallengeCompleted(_boxMap[processor.Challenge.Id].Complete());
                 }
             }
         }

@@ -48,13 +48,13 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
             var targetBoxViewportPosition = RefrenceCamera.WorldToViewportPoint(_targetBox.transform.position);
             // Centred means within 0.025 of the viewport centre on both axes, for example x in
             // 0.475..0.525.
-            var isTargetBoxInCameraFrustrum = MathEx.Approximately(targetBoxViewportPosition.x, 0.5f, 0.025f) && 
-                                              MathEx.Approximately(targetBoxViewportPosition.y, 0.5f, 0.025f);
+            var isTargetBoxCentred = MathEx.Approximately(targetBoxViewportPosition.x, 0.5f, 0.025f) && 
+                                     MathEx.Approximately(targetBoxViewportPosition.y, 0.5f, 0.025f);
 
-            if (_shotHandlingActivated != isTargetBoxInCameraFrustrum)
+            if (_shotHandlingActivated != isTargetBoxCentred)
             {
-                Corners.DOFade(isTargetBoxInCameraFrustrum ? 1 : 0, 1.0f);
-                _shotHandlingActivated = isTargetBoxInCameraFrustrum;
+                Corners.DOFade(isTargetBoxCentred ? 1 : 0, 1.0f);
+                _shotHandlingActivated = isTargetBoxCentred;
                 // Real time is used, so the one-second delay does not depend on Time.timeScale.
                 _shotHandlingActivationTime = Time.realtimeSinceStartup;
             }
@@ -96,8 +96,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
         private void OnScreenshotTaken()
         {
             // The level event is only dispatched when Complete reports a change.
-            var complete = _targetBox.Complete();
-            if (complete)
+            if (_targetBox.Complete())
             {
                 var levelId = ScriptableSingleton<LevelsStorage>.Instance.GetLevelByChallengeId(Challenge).Id;
                 EventSystem.Dispatch(new LevelCompleted(levelId));

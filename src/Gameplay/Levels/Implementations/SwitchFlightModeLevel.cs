@@ -75,14 +75,14 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 			_previousFlightModeState = current;
 		}
 
-		private IEnumerator RotateHalfAround(RectTransform obj, Vector3 pont)
+		private IEnumerator RotateHalfAround(RectTransform plane, Vector3 pivot)
 		{
 			bool checkForCompletion = false;
 			while (true)
 			{
-				obj.transform.RotateAround(pont, Vector3.back, Speed * Time.deltaTime);
+				plane.transform.RotateAround(pivot, Vector3.back, Speed * Time.deltaTime);
 				// The value t runs from 0 (plane straight above the pivot) to 1 (straight below).
-				var t = Vector3.Angle(Vector3.up, obj.position - pont) / 180;
+				var t = Vector3.Angle(Vector3.up, plane.position - pivot) / 180;
 				if (checkForCompletion)
 				{
 					if (MathEx.Approximately(t, 0, 0.01f))
