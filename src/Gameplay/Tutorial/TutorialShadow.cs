@@ -56,16 +56,16 @@ namespace com.fenvito.blackbox.Gameplay.Tutorial
             SetUpHolderRect(blockingOverlay, holder);
 
             // 4. Create clean hole on the blocking overlay
-            var target0 = new GameObject("Target");
-            target0.transform.SetParent(blockingOverlay.transform, false);
-            target0.AddComponent<Image>().raycastTarget = true;
+            var hole = new GameObject("Target");
+            hole.transform.SetParent(blockingOverlay.transform, false);
+            hole.AddComponent<Image>().raycastTarget = true;
             
             // 5. Add event system for the shadow and specified target
-            var dispatcher = target0.AddComponent<TutorialEventDispatcher>();
+            var dispatcher = hole.AddComponent<TutorialEventDispatcher>();
             dispatcher.SetCallback(callback);
 
             // 6. Fit the sizes of blockingOverlay target
-            RectTransform blockingOverlayTarget = target0.GetComponent<RectTransform>();
+            RectTransform blockingOverlayTarget = hole.GetComponent<RectTransform>();
             // The hole copies sizeDelta and world position, so it matches the target only when the
             // anchors and scale correspond.
             blockingOverlayTarget.sizeDelta = target.sizeDelta;
@@ -118,34 +118,33 @@ namespace com.fenvito.blackbox.Gameplay.Tutorial
 
             //Calculate the "target size" - the rectangle which embeds TargetTransform including it's children
             var canvas = TargetTransform.GetComponentInParent<Canvas>();
-            Vector3 targetSize;
+            Vector3 targetCenter;
             // - global RectTransform values (be ware using child's coordinates in the case of RenderMode.WorldCanvas while using Game viewport as "world dimensions")
             Vector4 targetBounds = DefineTargetBounds(TargetTransform);
 
-            // Despite the name this holds the centre point of the bounds, e.g. x from 100 to 300
-            // gives 200.
-            targetSize = new Vector3((targetBounds.z - targetBounds.x) / 2 + targetBounds.x,
+            // The centre point of the bounds, e.g. x from 100 to 300 gives 200.
+            targetCenter = new Vector3((targetBounds.z - targetBounds.x) / 2 + targetBounds.x,
                 (targetBounds.w - targetBounds.y) / 2 + targetBounds.y);
 
             // - absolute screen-space coordinates according to the world canvas bounds(normalized, from [0, 0] to [1, 1])
             if (canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay)
             {
                 //Use the whole screen (error-proof mode in case of real UI tutorial for example)
-                targetSize.x = _ratio * targetSize.x / _worldSize.x;
-                targetSize.y = targetSize.y / _worldSize.y;
+                targetCenter.x = _ratio * targetCenter.x / _worldSize.x;
+                targetCenter.y = targetCenter.y / _worldSize.y;
             }
             else
             {
                 // Use the game scene viewport world point
-                targetSize = canvas.worldCamera.WorldToViewportPoint(targetSize);
-                targetSize.x *= _ratio;
+                targetCenter = canvas.worldCamera.WorldToViewportPoint(targetCenter);
+                targetCenter.x *= _ratio;
             }
 
             image.raycastTarget = false;
             
             image.material.SetFloat("_Ratio", _ratio);
-            image.material.SetFloat("_U", targetSize.x);
-            image.material.SetFloat("_V", targetSize.y);
+            image.material.SetFloat("_U", targetCenter.x);
+            image.material.SetFloat("_V", targetCenter.y);
             // targetSize divide by 2 considering the '* 2f' in "material postion => shader center".
             image.material.SetFloat("_D", Mathf.Max(targetBounds.w - targetBounds.y, targetBounds.z - targetBounds.x) /
                                           (2 * _worldSize.y));

@@ -92,14 +92,14 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
             Vector2 direction = _accelerationAverager.Value;
             
             // With z raised to the 10th power the weight stays near 1 until the device is almost
-            // flat, then drops toward 0; flat orientations give a small dot and count as level.
+            // flat, then drops toward 0; flat orientations give a small angle and count as level.
             float weight = 1 - Mathf.Pow(zAxis, 10f);
             // Angle from pointing down, signed by the x tilt, in degrees.
-            float dot = Vector3.Angle(direction, _defaultRotationDirection) * Mathf.Sign(direction.x) * weight;
+            float tiltAngle = Vector3.Angle(direction, _defaultRotationDirection) * Mathf.Sign(direction.x) * weight;
 
             // _fillrate starts at float.MaxValue and is never lowered here, so this check always
             // passes.
-            if (_fillrate > 0.997f && dot.Approximately(0, HeatAnimateSpeed) && !MonoSingleton<GameApplication>.Instance.LevelLoader.LevelCaptureCamera.isActive() && !isHintScreenOpen)
+            if (_fillrate > 0.997f && tiltAngle.Approximately(0, HeatAnimateSpeed) && !MonoSingleton<GameApplication>.Instance.LevelLoader.LevelCaptureCamera.isActive() && !isHintScreenOpen)
             {
                 if (_elapsedTime >= RequiredTime)
                 {

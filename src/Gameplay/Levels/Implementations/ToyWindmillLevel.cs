@@ -15,7 +15,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 
         private ISoundMeter _soundMeter;
         private Averager<float> _amplitudeAverager;
-        private float _timeSinceLevelStart ;
+        private float _timeAboveThreshold;
         private bool _calibrationFinished;
         private bool _challengeCompleted;
 
@@ -60,9 +60,9 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 
             if (_amplitudeAverager.Value >= UpperAmplitudeThreshold)
             {
-                _timeSinceLevelStart += Time.deltaTime;
+                _timeAboveThreshold += Time.deltaTime;
 
-                if (_timeSinceLevelStart >= CalibrationTime)
+                if (_timeAboveThreshold >= CalibrationTime)
                 {
                     _challengeCompleted = true;
                 }
@@ -71,7 +71,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
             {
                 // Any dip below the threshold restarts the 2.5 s count, so the blow must be
                 // continuous.
-                _timeSinceLevelStart = 0f;
+                _timeAboveThreshold = 0f;
             }
 
             // Speed grows with loudness. An averaged amplitude of 2 gives five times the base

@@ -11,24 +11,24 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Requirements
     {
         public static AggregatedRequirement CreateRequirement(LevelRequirementsData requirementsData)
         {
-            var aggregatedRequirement = new List<IRequirement>();
+            var requirements = new List<IRequirement>();
 
             foreach (var achievement in requirementsData.Achievements)
             {
-                aggregatedRequirement.Add(new UnlockedAchievementRequirement(achievement));
+                requirements.Add(new UnlockedAchievementRequirement(achievement));
             }
 
             foreach (var permission in requirementsData.Permissions)
             {
-                aggregatedRequirement.Add(new GrantedPermissionsRequirement(permission));
+                requirements.Add(new GrantedPermissionsRequirement(permission));
             }
 
             foreach (var level in requirementsData.Levels)
             {
-                aggregatedRequirement.Add(new CompletedLevelRequirement(level));
+                requirements.Add(new CompletedLevelRequirement(level));
             }
 
-            return new AggregatedRequirement(aggregatedRequirement.ToArray());
+            return new AggregatedRequirement(requirements.ToArray());
         }
 
         public static AggregatedRequirement CreateRequirement(int requirementDataId)
