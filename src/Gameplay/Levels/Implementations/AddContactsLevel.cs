@@ -54,7 +54,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 
             foreach (var letter in Letters)
             {
-                // The Z scale is set from the Y value; this is kept as written.
+                // The Z scale is set from the Y value.
                 letter.transform.localScale = new Vector3(-1, -1, letter.transform.localScale.y);
             }
         }
@@ -146,13 +146,13 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
             sequence.Join(PlusSign.DORotate(Vector3.zero, duration));
             // Each letter flips in two halves: it squashes to 0, mirrors X, then expands to −1,
             // each step taking half the duration.
-            float duration2 = duration / 2;
+            float halfDuration = duration / 2;
             foreach (RectTransform letter in Letters)
             {
                 Sequence letterSequence = DOTween.Sequence();
-                letterSequence.Append(letter.DOScaleY(0, duration2));
+                letterSequence.Append(letter.DOScaleY(0, halfDuration));
                 letterSequence.Append(letter.DOScaleX(-1, 0));
-                letterSequence.Join(letter.DOScaleY(-1, duration2));
+                letterSequence.Join(letter.DOScaleY(-1, halfDuration));
 
                 sequence.Join(letterSequence);
             }

@@ -77,8 +77,8 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
             // the 360 variant.
             _currentChallengeType = challengeData.Complete ? ChallengeType.Challenge360 : ChallengeType.Challenge180;
 
-            AddChallengeProcessor(() => CheckChallengeComplition(ChallengeType.Challenge180));
-            AddChallengeProcessor(() => CheckChallengeComplition(ChallengeType.Challenge360));
+            AddChallengeProcessor(() => CheckChallengeCompletion(ChallengeType.Challenge180));
+            AddChallengeProcessor(() => CheckChallengeCompletion(ChallengeType.Challenge360));
         }
 
         /// <summary>
@@ -250,7 +250,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
             _challengeChangeCoroutine = null;
         }
 
-        private bool CheckChallengeComplition(ChallengeType targetChallengeType)
+        private bool CheckChallengeCompletion(ChallengeType targetChallengeType)
         {
             var completed = false;
             if (_currentChallengeType == targetChallengeType &&

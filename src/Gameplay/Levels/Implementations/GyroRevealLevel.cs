@@ -44,9 +44,9 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
                 float duration = _currentValue >= 0 ? 0.25f : 0;
                 // Example: value 0.75 on a 400-wide container gives (0.25) * 400 * 0.9 = 90 from
                 // centre; the 0.9 keeps both ends inside the container.
-                float finalPosittion = (value - 0.5f) * _containerSize.x * 0.9f;
+                float finalPosition = (value - 0.5f) * _containerSize.x * 0.9f;
 
-                _image.transform.DOLocalMoveX(finalPosittion, duration);
+                _image.transform.DOLocalMoveX(finalPosition, duration);
 
                 _currentValue = value;
             }

@@ -6,7 +6,7 @@ using UnityEngine;
 namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 {
     /// <summary>
-    /// Completes when the last eight swipes on the hint screen match _requaredSwipes in order,
+    /// Completes when the last eight swipes on the hint screen match _requiredSwipes in order,
     /// checked as the screen closes.
     /// </summary>
     public class HintsToCodeLevel : LevelBase
@@ -15,7 +15,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 
         private bool _challengeCompleted;
 
-        private readonly List<Vector2> _requaredSwipes = new List<Vector2>
+        private readonly List<Vector2> _requiredSwipes = new List<Vector2>
         {
             Vector2.right,
             Vector2.right,
@@ -55,11 +55,11 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
             Vector2[] swipes = _lastSwipes.ToArray();
 
             // Fewer than eight swipes never match; earlier swipes outside the window are ignored.
-            if (swipes.Length == _requaredSwipes.Count)
+            if (swipes.Length == _requiredSwipes.Count)
             {
                 for (int i = 0; i < swipes.Length; i++)
                 {
-                    if (swipes[i] != _requaredSwipes[i])
+                    if (swipes[i] != _requiredSwipes[i])
                     {
                         return;
                     }

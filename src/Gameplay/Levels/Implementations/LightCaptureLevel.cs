@@ -54,14 +54,14 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
             isSecondChallengeReadyToGo = false;
             isSecondChallengeCompleted = false;
 
-            GameData.ChallengeData backFormChallengeData = Game.DataKeeper.Data.GetChallengeData(BackChallengeBox.AssignedChallengeId);
+            GameData.ChallengeData backChallengeData = Game.DataKeeper.Data.GetChallengeData(BackChallengeBox.AssignedChallengeId);
             // If the back challenge is already done, the level starts on the front camera.
             // Otherwise it starts on the back.
-            _currentCameraType = backFormChallengeData.Complete ? CamType.Front : CamType.Back;
+            _currentCameraType = backChallengeData.Complete ? CamType.Front : CamType.Back;
 
             // Front processor is registered first, back second.
-            AddChallengeProcessor(() => { return CheckChallengeComplition(CamType.Front); });
-            AddChallengeProcessor(() => { return CheckChallengeComplition(CamType.Back); });
+            AddChallengeProcessor(() => { return CheckChallengeCompletion(CamType.Front); });
+            AddChallengeProcessor(() => { return CheckChallengeCompletion(CamType.Back); });
         }
 
         protected void OnApplicationPause(bool paused)
@@ -186,7 +186,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
         /// Returns true only on the frame that starts a switch. Further calls return false while
         /// the coroutine handle is non-null.
         /// </summary>
-        private bool CheckChallengeComplition(CamType targetCamType)
+        private bool CheckChallengeCompletion(CamType targetCamType)
         {
             if (_currentCameraType == targetCamType && _currentBrightness > LIGHT_UP_VALUE)
             {

@@ -97,10 +97,10 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 
         private void ModifyParticlesEmission()
         {
-            float amplitide = _amplitudeAverager.Value;
+            float amplitude = _amplitudeAverager.Value;
             // Amplitude 0.02 or below gives 0. Above that it scales by 8, for example 4 gives 0.5.
             // Values past 8 exceed 1 before the curve is applied.
-            float normalizedAmplitude = amplitide <= LowerAmplitudeThreshold ? 0.0f : amplitide / UpperAmplitudeThreshold;
+            float normalizedAmplitude = amplitude <= LowerAmplitudeThreshold ? 0.0f : amplitude / UpperAmplitudeThreshold;
             float emissionRate = ParticlesEmissionCurve.Evaluate(normalizedAmplitude) * 100.0f;
             var emission = VerticalParticles.emission;
             // Emission module is a struct handle. Setting through the copy still changes the

@@ -86,13 +86,13 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
             CheckChallengeCompleted(isDaytime);
         }
 
-        private void UpdateLevelProgress(int currenSegment, bool isDaytime)
+        private void UpdateLevelProgress(int currentSegment, bool isDaytime)
         {
             for (int i = 0; i < ClockSegments.Length; i++)
             {
                 int segment = isDaytime ? ClockSegments[i].DaytimeSegment : ClockSegments[i].NighttimeSegment;
                 // Progress is only ever set true, never cleared.
-                if (currenSegment == segment && !OpenEveryHourLevelProgressKeeper.IsSegmentCompleted(segment))
+                if (currentSegment == segment && !OpenEveryHourLevelProgressKeeper.IsSegmentCompleted(segment))
                 {
                     OpenEveryHourLevelProgressKeeper.SetSegmentProgress(segment, true);
                 }

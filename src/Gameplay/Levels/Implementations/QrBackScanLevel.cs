@@ -36,7 +36,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
         private float _restartTime = 0;
         private Coroutine _animationRoutine;
 
-        private QrLevelPart _curreLevelPart;
+        private QrLevelPart _currentLevelPart;
 
         protected override void Awake()
         {
@@ -57,12 +57,12 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
             if (currentPart >= 0)
             {
                 // Find returns null when no part has the stored PartType.
-                _curreLevelPart = LevelParts.Find(part => (int) part.PartType == currentPart);
+                _currentLevelPart = LevelParts.Find(part => (int) part.PartType == currentPart);
             }
             else
             {
-                _curreLevelPart = LevelParts[UnityEngine.Random.Range(0, LevelParts.Count)];
-                QrLevelProgressKeeper.SetLevelPartInProgress((int) _curreLevelPart.PartType);
+                _currentLevelPart = LevelParts[UnityEngine.Random.Range(0, LevelParts.Count)];
+                QrLevelProgressKeeper.SetLevelPartInProgress((int) _currentLevelPart.PartType);
             }
 
             AddChallengeProcessor(() => _challengeCompleted);
@@ -105,7 +105,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 
             CameraGroup.gameObject.SetActive(true);
             CameraGroup.DOFade(1f, 1f);
-            _curreLevelPart.QrCodeGroup.DOFade(1f, 1f);
+            _currentLevelPart.QrCodeGroup.DOFade(1f, 1f);
             
             _animationRoutine = null;
         }
@@ -138,9 +138,9 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
             {
                 // Scanning stops on every result and restarts only through _restartTime.
                 _barcodeScanner.Stop();
-                if (barCodeValue.Equals(_curreLevelPart.KeyValue))
+                if (barCodeValue.Equals(_currentLevelPart.KeyValue))
                 {
-                    QrLevelProgressKeeper.SetLevelProgress((int) _curreLevelPart.PartType, true);
+                    QrLevelProgressKeeper.SetLevelProgress((int) _currentLevelPart.PartType, true);
                     if (IsAllLevelPartsCompleted())
                     {
                         _challengeCompleted = true;
@@ -180,7 +180,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 
         private IEnumerator DeactivateQRCode()
         {
-            _curreLevelPart.QrCodeGroup.DOFade(0f, 1f);
+            _currentLevelPart.QrCodeGroup.DOFade(0f, 1f);
 
             yield return new WaitForSeconds(1f);
             
@@ -202,14 +202,14 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 
         private IEnumerator ChangeQRCode(QrLevelPart newPart)
         {
-            // The old code fades out for 1.5 s before _curreLevelPart switches, so a scan in that
+            // The old code fades out for 1.5 s before _currentLevelPart switches, so a scan in that
             // window is still checked against the old part.
-            _curreLevelPart.QrCodeGroup.DOFade(0f, 1.5f);
+            _currentLevelPart.QrCodeGroup.DOFade(0f, 1.5f);
 
             yield return new WaitForSeconds(1.5f);
 
-            _curreLevelPart = newPart;
-            _curreLevelPart.QrCodeGroup.DOFade(1f, 1.5f);
+            _currentLevelPart = newPart;
+            _currentLevelPart.QrCodeGroup.DOFade(1f, 1.5f);
             
             yield return new WaitForSeconds(1.5f);
 

@@ -86,12 +86,12 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 			
 			FillerMask.gameObject.SetActive(false);
 			
-			IsGyroEnabled = EnagleGyro();
+			IsGyroEnabled = EnableGyro();
 		}
 
 		private bool IsGyroEnabled;
 
-		private bool EnagleGyro()
+		private bool EnableGyro()
 		{
 			if (SystemInfo.supportsGyroscope)
 			{

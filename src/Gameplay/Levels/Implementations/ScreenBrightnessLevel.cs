@@ -68,9 +68,9 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 
 		private List<Beam> _beams;
 		private float _currentBrightness;
-		private float _cashedBrightness;
+		private float _cachedBrightness;
 		private ISettingsMonitor _settingsMonitor;
-		private BrightnessType _currentTargeBrightnessType;
+		private BrightnessType _currentTargetBrightnessType;
 		private Coroutine _switchChallengeCoroutine;
 		private float secondStageChallengeMinPositionX = -228;
 		private float secondStageChallengeMaxPositionX = 228;
@@ -101,7 +101,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 			// Completion of the Min challenge is persisted, so reloading the level resumes at the
 			// Max stage with both boxes already split apart.
 			var data = Game.DataKeeper.Data.GetChallengeData(MinChallengeBox.AssignedChallengeId);
-			_currentTargeBrightnessType = data.Complete ? BrightnessType.Max : BrightnessType.Min;
+			_currentTargetBrightnessType = data.Complete ? BrightnessType.Max : BrightnessType.Min;
 			isOneOrMoreChallengeCompleted = data.Complete;
 			if (data.Complete)
 			{
@@ -111,8 +111,8 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 
 			// Both processors require focus, so a brightness reading taken while the player is in
 			// system settings does not complete a stage until the game is back in front.
-			AddChallengeProcessor(() => { return GameApplication.Instance.InFocus && CheckChallengeComplition(BrightnessType.Min, (v) => v < 0.05f); });
-			AddChallengeProcessor(() => { return GameApplication.Instance.InFocus && CheckChallengeComplition(BrightnessType.Max, (v) => v > 0.95f); });
+			AddChallengeProcessor(() => { return GameApplication.Instance.InFocus && CheckChallengeCompletion(BrightnessType.Min, (v) => v < 0.05f); });
+			AddChallengeProcessor(() => { return GameApplication.Instance.InFocus && CheckChallengeCompletion(BrightnessType.Max, (v) => v > 0.95f); });
 		}
 
 		protected override void Update()
@@ -131,7 +131,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 		{
 			base.OnLoadingFinished();
 
-			if (_currentTargeBrightnessType == BrightnessType.Min)
+			if (_currentTargetBrightnessType == BrightnessType.Min)
 			{
 				MinBrightnessBox.gameObject.SetActive(true);
 				MaxBrightnessBox.gameObject.SetActive(isOneOrMoreChallengeCompleted);
@@ -182,11 +182,11 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 			_settingsMonitor.Dispose();
 		}
 
-		private bool CheckChallengeComplition(BrightnessType targetBrightnessType, Func<float, bool> valueCheck)
+		private bool CheckChallengeCompletion(BrightnessType targetBrightnessType, Func<float, bool> valueCheck)
 		{
 			// Only the stage currently targeted can complete, and never while a switch is running,
 			// so one brightness extreme cannot complete both challenges.
-			if (_currentTargeBrightnessType == targetBrightnessType && valueCheck(_currentBrightness) && _switchChallengeCoroutine == null)
+			if (_currentTargetBrightnessType == targetBrightnessType && valueCheck(_currentBrightness) && _switchChallengeCoroutine == null)
 			{
 				_switchChallengeCoroutine = StartCoroutine(SwitchChallenge());
 				return true;
@@ -202,13 +202,13 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 
 			// The target flips before the first wait, so the finished stage's processor stops
 			// matching at once even though the coroutine is still running.
-			_currentTargeBrightnessType = _currentTargeBrightnessType == BrightnessType.Max ? BrightnessType.Min : BrightnessType.Max;
+			_currentTargetBrightnessType = _currentTargetBrightnessType == BrightnessType.Max ? BrightnessType.Min : BrightnessType.Max;
 
 			yield return waiter;
 
 			// Min is reached again only from Max; the else branch is the normal first-stage exit
 			// and reveals the Max box, then slides both boxes to the split positions.
-			if (_currentTargeBrightnessType == BrightnessType.Min)
+			if (_currentTargetBrightnessType == BrightnessType.Min)
 			{
 				MinBrightnessBox.gameObject.SetActive(true);
 
@@ -244,7 +244,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 			}
 
 			// The tutorial points at whichever box is the current target.
-			IngameBox target = _currentTargeBrightnessType == BrightnessType.Max ? MaxBrightnessBox.GetComponent<IngameBox>() : MinBrightnessBox.GetComponent<IngameBox>();
+			IngameBox target = _currentTargetBrightnessType == BrightnessType.Max ? MaxBrightnessBox.GetComponent<IngameBox>() : MinBrightnessBox.GetComponent<IngameBox>();
 			FueTutorialController.Instance.CreateTutorialShadow(target.GetComponent<RectTransform>(), () =>
 			{
 				FueTutorialController.Instance.DestroyTutorialShadow();
@@ -298,14 +298,14 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 			{
 				if (focusStatus)
 				{
-					if (!Mathf.Approximately(_currentBrightness, _cashedBrightness))
+					if (!Mathf.Approximately(_currentBrightness, _cachedBrightness))
 					{
 						TimelineEvents.Dispatch("FueBrightnessChangeComplete");
 					}
 				}
 				else
 				{
-					_cashedBrightness = _currentBrightness;
+					_cachedBrightness = _currentBrightness;
 				}
 			}
 		}

@@ -15,13 +15,13 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 		{
 			private const string ShutdownEventKey = "_SHTDWN";
 			
-			public static bool EventRecievedStatus() { return PlayerPrefs.GetInt(ShutdownEventKey, 0) == 1; }
+			public static bool EventReceivedStatus() { return PlayerPrefs.GetInt(ShutdownEventKey, 0) == 1; }
 
 			/// <summary>
 			/// Saved right away because the app may be killed by the shutdown before any later
 			/// save.
 			/// </summary>
-			public static void SetEventRecievedStatus(bool recieved) { PlayerPrefs.SetInt(ShutdownEventKey, recieved ? 1 : 0); PlayerPrefs.Save(); }
+			public static void SetEventReceivedStatus(bool received) { PlayerPrefs.SetInt(ShutdownEventKey, received ? 1 : 0); PlayerPrefs.Save(); }
 		}
 
 		private IShutdownMonitor _shutdownMonitor;
@@ -37,12 +37,12 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 			_shutdownMonitor.RegisterReceiver();
 			_shutdownMonitor.SetCallback(ShutdownEventCallback);
 
-			AddChallengeProcessor(ShutdownEventDataKeeper.EventRecievedStatus);
+			AddChallengeProcessor(ShutdownEventDataKeeper.EventReceivedStatus);
 		}		
 
 		private void ShutdownEventCallback()
 		{
-			ShutdownEventDataKeeper.SetEventRecievedStatus(true);
+			ShutdownEventDataKeeper.SetEventReceivedStatus(true);
 			OnChallengeCompleted(ChallengeBox.Complete());
 			Game.DataKeeper.Save();
 		}
@@ -53,9 +53,9 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 
 			// The flag is cleared when the level is destroyed, so a later load cannot complete the
 			// challenge again from a stale shutdown.
-			if (ShutdownEventDataKeeper.EventRecievedStatus())
+			if (ShutdownEventDataKeeper.EventReceivedStatus())
 			{
-				ShutdownEventDataKeeper.SetEventRecievedStatus(false);
+				ShutdownEventDataKeeper.SetEventReceivedStatus(false);
 			}			
 
 			_shutdownMonitor.UnregisterReceiver();

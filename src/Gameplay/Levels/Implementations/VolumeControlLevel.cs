@@ -69,7 +69,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
 
         private IVolumeManager _volumeManager;
         private IKeyInputMonitor _keyInputMonitor;
-        private bool _checkLastChallengeComplition;
+        private bool _checkLastChallengeCompletion;
         private bool _lastChallengeComplete;
         private LineController[] _lineControllers;
 
@@ -115,7 +115,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
             // volume-down press on a frame where the previous frame was already at zero with the
             // key released.
             _lastChallengeComplete = _lastChallengeComplete && volume < 0.01f || 
-                _checkLastChallengeComplition && _keyInputMonitor.IsKeyDown(KeyInputType.VolumeDown);
+                _checkLastChallengeCompletion && _keyInputMonitor.IsKeyDown(KeyInputType.VolumeDown);
 
             if (_lastChallengeComplete)
             {
@@ -130,11 +130,11 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Implementations
             {
                 // Arms the check only when the key is up at zero, so the press that brought the
                 // volume to zero does not count.
-                _checkLastChallengeComplition = !_keyInputMonitor.IsKeyDown(KeyInputType.VolumeDown);
+                _checkLastChallengeCompletion = !_keyInputMonitor.IsKeyDown(KeyInputType.VolumeDown);
             }
             else
             {
-                _checkLastChallengeComplition = false;
+                _checkLastChallengeCompletion = false;
             }
         }
 
