@@ -139,7 +139,7 @@ namespace com.fenvito.blackbox.Gameplay.Maps
 			if (Status == MapElementStatus.Unlocked)
 				return false;
 
-			return !UnlockReqHandler.IsPermissionsSatisfied() && UnlockReqHandler.IsAchievememtsSatisfied();
+			return !UnlockReqHandler.IsPermissionsSatisfied() && UnlockReqHandler.IsAchievementsSatisfied();
 		}
 
 		private void ForceSatusCheck()
@@ -222,7 +222,7 @@ namespace com.fenvito.blackbox.Gameplay.Maps
 
 			// Missing achievements take priority; the permissions request appears only once
 			// achievements are satisfied.
-			if (!UnlockReqHandler.IsAchievememtsSatisfied())
+			if (!UnlockReqHandler.IsAchievementsSatisfied())
 			{
 				dialogConfig = DialogConfigurations.CreateUnlockLevelsOffer(UnlockReqHandler);
 			}

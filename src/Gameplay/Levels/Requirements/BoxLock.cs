@@ -27,7 +27,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Requirements
                     Title = MonoSingleton<LocalizationManager>.Instance.GetString("Dialog.PermissionsRequest.Title"),
                     Message = string.Format("{0} ",
                         MonoSingleton<LocalizationManager>.Instance.GetString("Dialog.PermissionsRequest.Message")) +
-                              RequirementsHandler.UnsatifiedPermissions.Select(p => p.ToString()).Aggregate((s1, s2) => s1 + ", " + s2),
+                              RequirementsHandler.UnsatisfiedPermissions.Select(p => p.ToString()).Aggregate((s1, s2) => s1 + ", " + s2),
                     Buttons = new[]
                     {
                         new ButtonConfiguration()

@@ -24,8 +24,8 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Requirements
 
         public readonly int RequirementsId;
 
-        public readonly List<Permission> UnsatifiedPermissions;
-        public readonly List<GameAchievementType> UnsatifiedAchievements;
+        public readonly List<Permission> UnsatisfiedPermissions;
+        public readonly List<GameAchievementType> UnsatisfiedAchievements;
 
         private readonly IPermissionsManager _permissionsManager;
         private readonly List<int> _unlockPacks;
@@ -34,8 +34,8 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Requirements
         {
             RequirementsId = requirementsData.Id;
 
-            UnsatifiedPermissions = new List<Permission>();
-            UnsatifiedAchievements = new List<GameAchievementType>();
+            UnsatisfiedPermissions = new List<Permission>();
+            UnsatisfiedAchievements = new List<GameAchievementType>();
 
             // Any level pack tied to this requirements id can stand in for all of its
             // achievements.
@@ -49,27 +49,27 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Requirements
             {
                 if (!permissionsManager.IsPermissionGranted(permission))
                 {
-                    UnsatifiedPermissions.Add(permission);
+                    UnsatisfiedPermissions.Add(permission);
                 }
             }
 
             // The listener is registered only when something is missing, so a handler built with
             // all permissions granted never hears later grants.
-            if (UnsatifiedPermissions.Count > 0)
+            if (UnsatisfiedPermissions.Count > 0)
             {
                 var listener = new PermissionRequestListener(p =>
                 {
                     // Grants after the list is empty, or for permissions this entry never needed,
                     // are ignored, so the events fire at most once.
-                    if (UnsatifiedPermissions.Count == 0)
+                    if (UnsatisfiedPermissions.Count == 0)
                     {
                         return;
                     }
                     
-                    if (UnsatifiedPermissions.Remove(p) && UnsatifiedPermissions.Count == 0)
+                    if (UnsatisfiedPermissions.Remove(p) && UnsatisfiedPermissions.Count == 0)
                     {
                         PermissionRequirementsSatisfied();
-                        if (UnsatifiedAchievements.Count == 0)
+                        if (UnsatisfiedAchievements.Count == 0)
                         {
                             RequirementsSatisfied();
                         }
@@ -93,7 +93,7 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Requirements
                     // An achievement that cannot be found does not block, as in the manager's check.
                     if (achievement != null && achievement.Status != Framework.Achievements.AchievementStatus.Unlocked)
                     {
-                        UnsatifiedAchievements.Add(achievementType);
+                        UnsatisfiedAchievements.Add(achievementType);
                         var type = achievementType;
                         // Copying the loop variable gives each lambda its own achievement type.
                         achievement.StatusChanged += s => OnAchievementStatusChanged(type, s);
@@ -134,11 +134,11 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Requirements
         /// </summary>
         private void OnUnlockPackPurchased(int packId)
         {
-            if (_unlockPacks.Contains(packId) && UnsatifiedAchievements.Count > 0)
+            if (_unlockPacks.Contains(packId) && UnsatisfiedAchievements.Count > 0)
             {
-                UnsatifiedAchievements.Clear();
+                UnsatisfiedAchievements.Clear();
                 AchievementRequirementsSatisfied();
-                if (UnsatifiedPermissions.Count == 0)
+                if (UnsatisfiedPermissions.Count == 0)
                 {
                     RequirementsSatisfied();
                 }
@@ -149,12 +149,12 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Requirements
         {
             // Remove guards against a status change for a type already cleared, such as after a
             // pack purchase.
-            if (status == Framework.Achievements.AchievementStatus.Unlocked && UnsatifiedAchievements.Remove(type))
+            if (status == Framework.Achievements.AchievementStatus.Unlocked && UnsatisfiedAchievements.Remove(type))
             {
-                if (UnsatifiedAchievements.Count == 0)
+                if (UnsatisfiedAchievements.Count == 0)
                 {
                     AchievementRequirementsSatisfied();
-                    if(UnsatifiedPermissions.Count == 0)
+                    if(UnsatisfiedPermissions.Count == 0)
                     {
                         RequirementsSatisfied();
                     }
@@ -165,22 +165,22 @@ namespace com.fenvito.blackbox.Gameplay.Levels.Requirements
         public void RequestPermissions()
         {            
             // Requests only the permissions still missing, taken as a snapshot of the list.
-            _permissionsManager.RequestPermissions(UnsatifiedPermissions.ToArray());
+            _permissionsManager.RequestPermissions(UnsatisfiedPermissions.ToArray());
         }
 
         public bool IsPermissionsSatisfied()
         {
-            return UnsatifiedPermissions.Count == 0;
+            return UnsatisfiedPermissions.Count == 0;
         }
 
-        public bool IsAchievememtsSatisfied()
+        public bool IsAchievementsSatisfied()
         {
-            return UnsatifiedAchievements.Count == 0;
+            return UnsatisfiedAchievements.Count == 0;
         }
 
         public bool IsRequirementsSatisfied()
         {
-            return IsPermissionsSatisfied() && IsAchievememtsSatisfied();
+            return IsPermissionsSatisfied() && IsAchievementsSatisfied();
         }
     }
 }

@@ -11,7 +11,7 @@ namespace com.fenvito.blackbox.Gameplay.Maps.Blockers
     {
         protected override void ProcessClick()
         {
-            if (!UnlockReqHandler.IsAchievememtsSatisfied())
+            if (!UnlockReqHandler.IsAchievementsSatisfied())
             {
                 DialogSystem.ShowGenericDialog(DialogConfigurations.Share, 0f);
                 

@@ -233,7 +233,7 @@ namespace com.fenvito.blackbox.Gameplay.UI.Dialogs
             {
                 Title = MonoSingleton<LocalizationManager>.Instance.GetString("Dialog.PermissionsRequest.Title"),
                 Message = MonoSingleton<LocalizationManager>.Instance.GetString("Dialog.PermissionsRequest.Message") + " " +
-                          requirementsHandler.UnsatifiedPermissions.Select(p => p.ToString()).Aggregate((s1, s2) => s1 + ", " + s2),
+                          requirementsHandler.UnsatisfiedPermissions.Select(p => p.ToString()).Aggregate((s1, s2) => s1 + ", " + s2),
                 Buttons = new[]
                 {
                     new ButtonConfiguration
