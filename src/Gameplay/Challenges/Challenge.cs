@@ -32,8 +32,7 @@ namespace com.fenvito.blackbox.Gameplay.Challenges {
     	}
     	
     	/// <summary>
-    	/// Integer division undoes the encoding: 307 / 100 = 3. This returns a level id, not a
-    	/// level object.
+    	/// Integer division undoes the encoding: 307 / 100 = 3.
     	/// </summary>
     	public static int GetLevelIdByChallengeId(int challengeId) {
     		return challengeId / 100;
