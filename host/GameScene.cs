@@ -15,6 +15,7 @@ using com.fenvito.blackbox.Gameplay.Tutorial;
 using com.fenvito.blackbox.Gameplay.UI.Dialogs;
 using com.fenvito.blackbox.Localization;
 using com.fenvito.blackbox.Utils;
+using Framework.Enums;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.StandIn;
@@ -42,10 +43,7 @@ namespace Host
             Add(null, "GoogleAnalyticsV4", typeof(GoogleAnalyticsV4));
 
             // The map lies in the world, seen by the main camera that scrolls over it.
-            var mapCanvas = Canvas("MapCanvas");
-            mapCanvas.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
-            mapCanvas.transform.position = Vector3.zero;
-            mapCanvas.GetComponent<Canvas>().worldCamera = camera.GetComponent<Camera>();
+            var mapCanvas = WorldCanvas("MapCanvas", camera);
             var map = Add(mapCanvas, "Map", typeof(RectTransform), typeof(Map), typeof(MapTouchResponse), typeof(MapScrollView), typeof(MapControlsBehaviour));
             Stretch(map);
             var content = Object.Instantiate(Resources.Load<GameObject>("Map/MapContent"), map.transform);
@@ -64,7 +62,7 @@ namespace Host
             scroll.SoftBounds.sizeDelta = max - min + ScreenSize;
             scroll.HardBounds.sizeDelta = max - min + ScreenSize * 2f;
 
-            var levelCanvas = Canvas("LevelCanvas");
+            var levelCanvas = CameraCanvas("LevelCanvas", camera);
             var loader = Add(app, "LevelLoader", typeof(LevelLoader)).GetComponent<LevelLoader>();
             application.LevelLoader = loader;
             loader.LevelCanvas = levelCanvas.GetComponent<Canvas>();
@@ -78,7 +76,7 @@ namespace Host
             Set(group.TouchEventsProvider, "_coordinateSpace", levelCanvas.GetComponent<RectTransform>());
             group.TransitionController.TouchEventsProvider = group.TouchEventsProvider;
 
-            var dialogCanvas = Canvas("DialogCanvas");
+            var dialogCanvas = CameraCanvas("DialogCanvas", camera);
             var dialogs = dialogCanvas.AddComponent<DialogSystem>();
             dialogs.Container = dialogCanvas.GetComponent<Canvas>();
             dialogs.GenericDialog = Resources.Load<GenericDialog>("Dialogs/Generic");
@@ -144,6 +142,26 @@ namespace Host
             var canvas = Add(null, name, typeof(RectTransform), typeof(Canvas));
             canvas.GetComponent<RectTransform>().sizeDelta = ScreenSize;
             canvas.transform.position = ScreenSize / 2f;
+            return canvas;
+        }
+
+        /// <summary>A canvas in the main camera's world, with the camera as its world camera.</summary>
+        private static GameObject WorldCanvas(string name, GameObject camera)
+        {
+            var canvas = Canvas(name);
+            canvas.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
+            canvas.transform.position = Vector3.zero;
+            canvas.GetComponent<Canvas>().worldCamera = camera.GetComponent<Camera>();
+            return canvas;
+        }
+
+        /// <summary>A world canvas that stays before the main camera, kept on its x and y while the map scrolls it.</summary>
+        private static GameObject CameraCanvas(string name, GameObject camera)
+        {
+            var canvas = WorldCanvas(name, camera);
+            var follower = canvas.AddComponent<Follower>();
+            follower.SetTarget(camera.transform);
+            Set(follower, "_axis", Axis.X | Axis.Y);
             return canvas;
         }
 

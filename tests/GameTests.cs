@@ -16,12 +16,16 @@ namespace Tests
         {
             var data = HostRun.SavedGame(new { InitialTutorialComplete = true, BoughtLevelPacks = new[] { 2 } });
             var transition = "LevelCanvas/PutInBuffer(Clone)/Transition/LevelTransitionGroup/TouchEventsProvider";
+            var levelBox = "LevelCanvas/PutInBuffer(Clone)/Content/Boxes/Box";
             var output = HostRun.RunIn(data, "game",
                 "frames 3",
                 "drag MapCanvas/Map 0 1500",
                 "wait 3",
                 "tap " + Boxes + "Box_1900",
+                "frames 1",
+                "call " + levelBox + " get_position",
                 "wait 1",
+                "call " + levelBox + " get_position",
                 "device com.fenvito.systemutils.ClipboardManager GetClippedText Orbita",
                 "wait 2",
                 "tap " + transition,
@@ -37,6 +41,9 @@ namespace Tests
                 "tap LevelCanvas/PutInBuffer(Clone)");
 
             Assert.Contains("analytics: LevelOpened {Id=19", output);
+            // The level box starts on its map box and lands where the scrolled camera looks.
+            Assert.Contains("\n(896.00, 0.00, 0.00)\n", output);
+            Assert.Contains("\n(0.00, -1408.09, 0.00)\n", output);
             Assert.Contains("analytics: ChallengeCompleted {Id=1900", output);
             Assert.Contains("error: no object LevelCanvas/PutInBuffer(Clone)\nTrue\n", output);
             Assert.Equal(2, output.Split("error: no object LevelCanvas/PutInBuffer(Clone)").Length - 1);
@@ -75,7 +82,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ABlockerUnlocksWhenItsPermissionIsGranted()
+        public void ABlockerUnlocksWhenItsPermissionIsGrantedAndALetGoDialogFallsAndCloses()
         {
             var data = HostRun.SavedGame(new { InitialTutorialComplete = true });
             var output = HostRun.RunIn(data, "game",
@@ -89,12 +96,19 @@ namespace Tests
                 "fire com.fenvito.systemutils.PermissionRequestListener onPermissionGranted android.permission.READ_CONTACTS",
                 "wait 3",
                 "call " + Blockers + "Blocker_ContactsPermission get_Status",
-                "call " + Boxes + "Box_200 get_Status");
+                "call " + Boxes + "Box_200 get_Status",
+                "tap " + Blockers + "Blocker_PerplexingPack",
+                "wait 2",
+                "call GenericDialog Release",
+                "wait 45",
+                "call DialogCanvas get_childCount");
 
             Assert.Contains("following permissions: ReadContacts", output);
             Assert.Contains("java: com.fenvito.systemutils.PermissionsManager.requestPermissions(android.permission.READ_CONTACTS)", output);
             Assert.Contains("Locked\n", output);
-            Assert.EndsWith("Unlocked\nUnlocked\n", output);
+            Assert.Contains("Unlocked\nUnlocked\n", output);
+            // A dialog let go falls out of the camera's view and closes.
+            Assert.EndsWith("\n0\n", output);
         }
     }
 }
