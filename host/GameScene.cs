@@ -32,6 +32,7 @@ namespace Host
         {
             var camera = Add(null, "Main Camera", typeof(Camera), typeof(Follower));
             camera.tag = "MainCamera";
+            Set(camera.GetComponent<Follower>(), "_axis", Axis.X | Axis.Y);
             camera.GetComponent<Camera>().orthographic = true;
             // One world unit a screen pixel, so the canvases' units are pixels too.
             camera.GetComponent<Camera>().orthographicSize = ScreenSize.y / 2f;

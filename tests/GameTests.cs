@@ -38,7 +38,10 @@ namespace Tests
                 "wait 1",
                 "drag " + transition + " 0 -600",
                 "wait 2",
-                "tap LevelCanvas/PutInBuffer(Clone)");
+                "tap LevelCanvas/PutInBuffer(Clone)",
+                "drag MapCanvas/Map -300 0",
+                "wait 3",
+                "call \"Main Camera\" get_position");
 
             Assert.Contains("analytics: LevelOpened {Id=19", output);
             // The level box starts on its map box and lands where the scrolled camera looks.
@@ -47,6 +50,8 @@ namespace Tests
             Assert.Contains("analytics: ChallengeCompleted {Id=1900", output);
             Assert.Contains("error: no object LevelCanvas/PutInBuffer(Clone)\nTrue\n", output);
             Assert.Equal(2, output.Split("error: no object LevelCanvas/PutInBuffer(Clone)").Length - 1);
+            // After the level is left, a map drag glides on as a fresh one does.
+            Assert.EndsWith("\n(416.51, -1408.00, 0.00)\n", output);
         }
 
         [Fact]
@@ -94,6 +99,8 @@ namespace Tests
                 "wait 1",
                 "call " + Blockers + "Blocker_ContactsPermission get_Status",
                 "fire com.fenvito.systemutils.PermissionRequestListener onPermissionGranted android.permission.READ_CONTACTS",
+                "frames 2",
+                "call \"Main Camera\" get_position",
                 "wait 3",
                 "call " + Blockers + "Blocker_ContactsPermission get_Status",
                 "call " + Boxes + "Box_200 get_Status",
@@ -107,6 +114,8 @@ namespace Tests
             Assert.Contains("java: com.fenvito.systemutils.PermissionsManager.requestPermissions(android.permission.READ_CONTACTS)", output);
             Assert.Contains("Locked\n", output);
             Assert.Contains("Unlocked\nUnlocked\n", output);
+            // The camera goes to the blocker that the grant unlocks.
+            Assert.Contains("\n(-640.00, 256.00, 0.00)\n", output);
             // A dialog let go falls out of the camera's view and closes.
             Assert.EndsWith("\n0\n", output);
         }

@@ -128,7 +128,7 @@ namespace Tests
         {
             var output = Play(new[] { 2 }, out var saved,
                 "frames 3", Grant("READ_EXTERNAL_STORAGE"), Grant("WRITE_EXTERNAL_STORAGE"), "wait 1",
-                Screenshot, "drag MapCanvas/Map -1664 640", "wait 0.5", Screenshot, "wait 0.7", Screenshot, "frames 2");
+                Screenshot, "drag MapCanvas/Map -128 0", "wait 0.5", Screenshot, "wait 0.7", Screenshot, "frames 2");
 
             Assert.Contains("fired 0\nfired 0\n", output);
             Assert.EndsWith("ScreenshotMonitor.stop()\n", output);
